@@ -1,0 +1,24 @@
+namespace ObriTro
+{
+    /// <summary>
+    /// Holds a server status code, message and time. A new ResponseStatus() starts as UNKNOWN, with
+    /// a null message and a time of 0.
+    /// </summary>
+    public class ResponseStatus
+    {
+        public StatusCode status_no;
+        public string status_message;
+        public double time;
+
+        public ResponseStatus()
+        {
+            status_no = StatusCode.UNKNOWN;
+        }
+        public ResponseStatus(StatusCode code, string msg)
+        {
+            status_no = code;
+            status_message = msg;
+        }
+
+    }
+}

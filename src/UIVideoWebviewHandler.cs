@@ -1,0 +1,18 @@
+using UnityEngine;
+using ObriTro;
+
+/// <summary>
+/// Video screen helper that currently ignores the url it receives.
+/// </summary>
+public class UIVideoWebviewHandler : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+
+	public void ShowWebview(string url)
+	{
+		Service.Get<PopupService>().ShowPolling();
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+using BELRENEX;
+using LitJson;
+
+/// <summary>
+/// Holds an OK button image; Start sets nothing.
+/// </summary>
+public class loc_popup : MonoBehaviour
+{
+	[SerializeField] Image okbutton;
+	void Start()
+	{
+	}
+}
