@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using NTGUIMsgBox;
 
 public class AdsImageScript : MonoBehaviour
 {

@@ -10,7 +10,6 @@ using UnityEngine.Purchasing;
 using System.Collections.Generic;
 using System;
 using ObriTro;
-using GameDataEditor;
 using JsonFx.Json;
 public class GameUtility{
 	public static void InitializeGameServices(){

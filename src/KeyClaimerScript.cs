@@ -4,6 +4,7 @@
  * toward the target for one second, then calls ForceShowStory and hides the key.
  */
 using UnityEngine;
+using ObriTro;
 using System.Collections;
 
 public class KeyClaimerScript : MonoBehaviour {

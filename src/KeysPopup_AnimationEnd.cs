@@ -3,6 +3,7 @@
  * through PopupService.
  */
 using UnityEngine;
+using ObriTro;
 
 public class KeysPopup_AnimationEnd : StateMachineBehaviour {
 

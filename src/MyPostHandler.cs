@@ -5,7 +5,6 @@ using ObriTro;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using UnityExtensions;
-using RongCloudIM;
 using LitJson;
 
 /// <summary>
@@ -63,7 +62,7 @@ public class MyPostHandler : MonoBehaviour
 
 		m_userNameText.GetComponent<Text>().text = m_data.author;
 		m_likesText.GetComponent<Text> ().text = m_data.likes.ToString ();
-		m_dateTimeText.GetComponent<Text>().text = Utilities.FormattedTimeSince(m_data.date);
+		m_dateTimeText.GetComponent<Text>().text = Utilities.FormattedTimeSince(m_data.date, false);
 		BBCodeDocument document = new BBCodeDocument (m_data.message);
 
 		FormatDocument (document);

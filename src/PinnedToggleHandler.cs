@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using NTGUIMsgBox;
 using UnityEngine.UI.Extensions;
 
 public class PinnedToggleHandler : MonoBehaviour

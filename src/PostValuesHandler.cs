@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using JsonFx.Json;
 using ObriTro;
-using NTGUIMsgBox;
 using System;
 
 public class PostValuesHandler : MonoBehaviour

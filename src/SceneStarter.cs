@@ -53,9 +53,9 @@ public class SceneStarter : MonoBehaviour, IGameLoader
 	public string GetGameServerBaseUrl()
 	{
 #if (UNITY_ANDROID || UNITY_IPHONE) && !UNITY_EDITOR
-		return "http://203.0.113.10/";
+		return System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:5080/";
 #else
-		return "http://203.0.113.10/";
+		return System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:5080/";
 #endif
 	}
 	

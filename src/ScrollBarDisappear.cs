@@ -2,7 +2,6 @@
  * Fades a scrollbar out after it sits idle for m_durationBeforeFade seconds and fades it back in
  * when ScrollBarMoved is called, driving the required TweenFade.
  */
-using SybeTo;
 using UnityEngine;
 using UnityEngine.UI;
 

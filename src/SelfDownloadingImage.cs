@@ -4,7 +4,6 @@
  * progress to an optional text label. m_isdownloading keeps Update from starting a second request,
  * and getimage disables the component once the sprite arrives, which ends all polling.
  */
-using SybeTo;
 using UnityEngine;
 using UnityEngine.UI;
 

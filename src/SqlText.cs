@@ -1,7 +1,6 @@
 using UnityEngine;
 using LitJson;
 using ObriTro;
-using BELRENEX;
 using System.Collections.Generic;
 using System;
 using System.Linq;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ObriTro;
-using ObriTro.UI;
 using JsonFx.Json;
 using UnityEngine.UI;
 using System.Collections;

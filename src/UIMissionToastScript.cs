@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI.Extensions;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms.Impl;
 using System.Collections.Generic;
 using UnityExtensions;
 

@@ -3,7 +3,6 @@ using ObriTro;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using UnityExtensions;
-using RongCloudIM;
 using LitJson;
 using System;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using ObriTro;
-using UnityImage;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms.Impl;
 
 public class UIPopupYesNoScript : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
-using NTGUIMsgBox;
 using JsonFx.Json;
 
 public class UITabPinnedPostHandler : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
-using NTGUIMsgBox;
 using ObriTro;
 
 public class UITabPinnedPostObject : HorizontalScrollSnapObject

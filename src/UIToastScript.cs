@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using NTGUIMsgBox;
 using UnityExtensions;
 
 public class UIToastScript : MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BELRENEX;
 using LitJson;
 
 /// <summary>

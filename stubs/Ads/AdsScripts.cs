@@ -1,0 +1,29 @@
+/*
+ * Stand-in for the ad service. There is no ad network here: no interstitial is ever cached, and a
+ * reward video request fails and says so through videoFailed.
+ */
+using UnityEngine;
+using ObriTro;
+
+public class AdsScripts : CSingleton
+{
+	public static event BELRENEXAction videoFailed;
+	public static event BELRENEXAction videoSkipped;
+	public static event BELRENEXAction videoSuccess;
+
+	public void RequestCBInterstitial()
+	{
+		Debug.Log("Ads: no ad network, no interstitial cached");
+	}
+
+	public void ShowInterstitials()
+	{
+		Debug.Log("Ads: no interstitial cached, none shown");
+	}
+
+	public void ShowRewardVideo()
+	{
+		Debug.Log("Ads: no reward video to show");
+		videoFailed.InvokeEvent("no reward video available");
+	}
+}
