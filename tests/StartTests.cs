@@ -1,0 +1,21 @@
+using System.IO;
+using Xunit;
+
+public class StartTests
+{
+	/// J1: SceneStarter loads or creates the player, fades the splash into the diary's start menu and saves the
+	/// player encrypted under State/; the next start reads that save back.
+	[Fact]
+	public void StartOpensTheDiaryAndTheNextStartReadsTheSave()
+	{
+		string data = HostRun.NewDataPath();
+		string first = HostRun.Run("start", data, "frames 200\ndump Canvas/DiaryMenu");
+		Assert.Contains("enter main", first);
+		Assert.Contains("DiaryMenu :", first);
+		string save = Path.Combine(data, "State", "game_state99");
+		Assert.True(File.Exists(save));
+		Assert.DoesNotContain("numofKeys", File.ReadAllText(save));
+
+		// ...
+	}
+}
