@@ -52,6 +52,7 @@ public static class Program
 				break;
 			}
 			case "call": Call(rest); break;
+			case "drag": Drag(rest); break;
 			case "scene": EngineLoop.LoadScene(rest); break;
 			default: Console.WriteLine("[host] unknown command: " + w[0]); break;
 		}
@@ -59,7 +60,8 @@ public static class Program
 
 	static GameObject Find(string path) { return EngineLoop.FindPath(path) ?? throw new Exception("no object at " + path); }
 
-	/// Prints the tree: names ("-" marks an inactive object), components, and the texts, states and sprites they show.
+	/// Prints the tree: names ("-" marks an inactive object), components, and the texts, states, sprites, sounds, sort orders,
+	/// fades and switched-off buttons they show.
 	static void Dump(GameObject go, string indent)
 	{
 		var sb = new StringBuilder(indent + EngineLoop.PathName(go) + (go.activeSelf ? "" : " -") + " :");
@@ -75,6 +77,10 @@ public static class Program
 				case Toggle t: sb.Append(t.isOn ? " on" : " off"); break;
 				case Image i: sb.Append(" <").Append(i.overrideSprite != null ? i.overrideSprite.name : i.sprite != null ? i.sprite.name : "").Append('>'); break;
 				case Animator a: sb.Append(" {").Append(string.Join(", ", a.Parameters.Select(p => p.Key + "=" + p.Value))).Append('}'); break;
+				case AudioSource a: sb.Append(" <").Append(a.clip != null ? a.clip.name : "").Append("> volume ").Append(a.volume.ToString(System.Globalization.CultureInfo.InvariantCulture)).Append(a.loop ? " loop" : ""); break;
+				case Canvas cv when cv.sortingOrder != 0: sb.Append(" order ").Append(cv.sortingOrder); break;
+				case CanvasGroup g when g.alpha != 1f: sb.Append(" alpha ").Append(g.alpha.ToString(System.Globalization.CultureInfo.InvariantCulture)); break;
+				case Selectable sel when !sel.interactable: sb.Append(" not interactable"); break;
 			}
 			sb.Append(';');
 		}
@@ -93,7 +99,26 @@ public static class Program
 		foreach (IPointerClickHandler h in handlers) h.OnPointerClick(new PointerEventData { pointerPress = go, position = go.transform.position });
 	}
 
-	/// "call PATH Component.Method [ARGS]": calls a method by reflection with int/float/bool/string arguments.
+	/// "drag PATH DX DY": a finger drag over ten frames (begin, a move each frame, end) to the object's drag handlers.
+	static void Drag(string rest)
+	{
+		string[] p = rest.Split(' ');
+		GameObject go = Find(p[0]);
+		var to = new Vector2((float)Convert(p[1], typeof(float)), (float)Convert(p[2], typeof(float)));
+		var e = new PointerEventData { pointerPress = go };
+		foreach (IBeginDragHandler h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(e);
+		for (int i = 1; i <= 10; i++)
+		{
+			e.position = to * (i / 10f);
+			foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(e);
+			EngineLoop.Step();
+		}
+		foreach (IEndDragHandler h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(e);
+	}
+
+	/// "call PATH Component.Method [ARGS]": calls a method by reflection with int/float/bool/string arguments, a list of
+	/// strings as "a,b", null as null
+	/// (GameObject.SetActive too, as the editor wires it).
 	/// For a StateMachineBehaviour, OnStateEnter/OnStateExit run as the Animator on that object enters or leaves the state.
 	static void Call(string rest)
 	{
@@ -109,7 +134,7 @@ public static class Program
 			animator.EnterState(type, method == "OnStateExit");
 			return;
 		}
-		Component c = go.GetComponent(type) ?? throw new Exception("no " + typeName + " on " + p[0]);
+		object c = type == typeof(GameObject) ? go : go.GetComponent(type) ?? throw new Exception("no " + typeName + " on " + p[0]);
 		MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
 			.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length) ?? throw new Exception("no " + method + " with " + args.Length + " arguments");
 		object[] values = m.GetParameters().Select((q, i) => Convert(args[i], q.ParameterType)).ToArray();
@@ -139,6 +164,8 @@ public static class Program
 	static object Convert(string s, Type t)
 	{
 		if (t == typeof(string)) return s;
+		if (s == "null" && !t.IsValueType) return null;
+		if (t == typeof(System.Collections.Generic.List<string>)) return s.Split(',').ToList();
 		if (t.IsEnum) return Enum.Parse(t, s);
 		return System.Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
 	}

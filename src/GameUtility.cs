@@ -74,7 +74,9 @@ public class GameUtility{
 			return false;
 		}
 
-		int val = 0;
+		// The value the choices set (ParseAndSetValues); one never set reads as 0.
+		Dictionary<string, object> values = GetGamePlayer().GetExtraInfo("VN", "values");
+		int val = values != null && values.ContainsKey(variableName) ? Convert.ToInt32(values[variableName]) : 0;
 
 		// Codes come from getCharOperatorValue: 0 means equality, 1 greater-than and 2 less-than.
 		switch(opValue){
@@ -131,8 +133,29 @@ public class GameUtility{
 		return tasks;
 	}
 
+	/// <summary>
+	/// Applies a choice's values, each "name=5", "name+1" or "name-1", to the values the player keeps
+	/// (extra info "VN", "values") for parseAndCheckCondition; false when one of them does not parse.
+	/// </summary>
 	public static bool ParseAndSetValues(List<string> value){
-		return false;
+		GamePlayer player = GetGamePlayer();
+		Dictionary<string, object> values = player.GetExtraInfo("VN", "values") ?? new Dictionary<string, object>();
+		bool parsed = true;
+		foreach(string entry in value){
+			int at = 0, point;
+			while(at < entry.Length && getCharValue(entry[at]) == -1) at++;
+			if(at == 0 || at == entry.Length || !int.TryParse(entry.Substring(at + 1), out point)){
+				D.Error("INVALID CHOICE VALUE: " + entry, false);
+				parsed = false;
+				continue;
+			}
+			string name = entry.Substring(0, at).Trim();
+			int old = values.ContainsKey(name) ? Convert.ToInt32(values[name]) : 0;
+			int op = getCharValue(entry[at]);
+			values[name] = op == 1 ? point : op == 2 ? old + point : old - point;
+		}
+		player.SaveExtraInfo("VN", "values", values);
+		return parsed;
 	}
 
 	/// <summary>

@@ -61,6 +61,7 @@ public class ImageDownloadService : CSingleton<ImageDownloadService>
 			else
 			{
 				sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+				sprite.name = url;
 				m_cache[url] = sprite;
 			}
 		}

@@ -114,7 +114,8 @@ public class MyPostHandler : MonoBehaviour
 			AddText (m_dealingText);
 			m_dealingText = string.Empty;
 		}
-
+		// Attachments that no [attach] tag placed come after the text.
+		addUnconsumedAttachments ();
 	}
 
 	void CrawlBBCodeObj(BBCodeObject obj)
@@ -179,9 +180,6 @@ public class MyPostHandler : MonoBehaviour
 		}
 
 
-		// Runs after every node, including the recursive ones, so leftover attachments may be
-		// added more than once.
-		addUnconsumedAttachments ();
 	}
 
 	void AddImage(string url)

@@ -34,6 +34,6 @@ public class MyThreadPanelHandler : MonoBehaviour {
 
 	public void OnClick()
 	{
-		Service.Get<PopupService>().ShowThreadPopup(m_id);
+		Service.Get<PopupService>().ShowThreadPopup(m_id, m_subjectText.GetComponent<Text>().text);
 	}
 }

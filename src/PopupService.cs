@@ -195,10 +195,8 @@ public class PopupService : ObriTro.CSingleton {
 		// The coroutine runs on this service, so it stops if the service object is destroyed.
 		StartCoroutine(canvas.GetComponent<QuestionTrial>().delay(m_Choices, question));
 	}
-	public void ShowThreadPopup(int tid) {
-		GameObject m_inboxCanvas = CreateUiLayer("UIThreadScreen", false);
-		if (m_inboxCanvas != null) {
-		}
+	public void ShowThreadPopup(int tid, string subject = "") {
+		ShowPostsPopup(tid, subject);
 	}
 	public void ShowMyThreadPopup() {
 		GameObject m_inboxCanvas = CreateUiLayer("UIMyThreadCanvas", false);

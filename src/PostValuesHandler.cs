@@ -129,6 +129,8 @@ public class PostValuesHandler : MonoBehaviour
             AddText(m_dealingText);
             m_dealingText = string.Empty;
         }
+        // Attachments that no [attach] tag placed come after the text.
+        addUnconsumedAttachments();
     }
     private void CrawlBBCodeObj(BBCodeObject obj)
     {
@@ -206,9 +208,6 @@ public class PostValuesHandler : MonoBehaviour
                 }
             }
         }
-        // This runs after every crawled object, including nested ones, so leftover attachments may
-        // be added more than once in a single post.
-        addUnconsumedAttachments();
 
     }
     private void AddImage(string url)

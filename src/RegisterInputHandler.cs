@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ObriTro;
 using System.Text.RegularExpressions;
+using JsonFx.Json;
 
 /// <summary>
 /// This handler is put in both the login and register handler to handle a lot of the input functions.
@@ -211,6 +212,36 @@ public class RegisterInputHandler : MonoBehaviour
         Service.Get<ServerService>().RegisterAccount(0, m_username.text, m_email.text, m_password.text,
                                              new BELRENEXAction(RegisterCallback));
 
+    }
+
+    /// <summary>
+    /// The login canvas's button: logs in with the typed username and password.
+    /// </summary>
+    public void LoginAccount()
+    {
+        Service.Get<PopupService>().ShowPolling();
+        Service.Get<ServerService>().LoginAccount(0, m_username.text, m_password.text, new BELRENEXAction(LoginCallback));
+    }
+
+    /// <summary>
+    /// On success the player takes the reply as logged in, the canvas closes and the profile is refreshed.
+    /// </summary>
+    public void LoginCallback(object[] param)
+    {
+        HttpResponse httpResponse = (HttpResponse)param[0];
+        Service.Get<PopupService>().HidePolling();
+        if (!httpResponse.IsSuccess())
+        {
+            Service.Get<PopupService>().ShowToast(httpResponse.Status == StatusCode.USER_PASSWORD_MISMATCH ? "用户名或密码错误." : "发生错误!");
+            return;
+        }
+        GameUtility.GetGamePlayer().processServerResponseLogin(JsonReader.Deserialize<LoginResponse>(httpResponse.GetDecodedResponse()));
+        Service.Get<PopupService>().ShowToast("成功登入!");
+        MoveOutRegisterCanvas();
+        if (MainControl.Instance != null)
+        {
+            MainControl.Instance.Init();
+        }
     }
 
     /// <summary>

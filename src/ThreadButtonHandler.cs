@@ -26,6 +26,6 @@ public class ThreadButtonHandler : MonoBehaviour
 
     public void OnClick()
     {
-        Service.Get<PopupService>().ShowThreadPopup(m_id);
+        Service.Get<PopupService>().ShowThreadPopup(m_id, subjectText.text);
     }
 }

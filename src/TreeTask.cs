@@ -56,7 +56,7 @@ public class TreeNodeTask : Task{
 	}
 	
 	public TreeNodeTask(MonoBehaviour monoClass, IEnumerator coroutine){
-		m_task = new Task(monoClass, coroutine);
+		m_task = new Task(monoClass, coroutine, false);
 		m_trunk = null;
 		m_branch = null;
 		m_parent = null;
@@ -212,7 +212,7 @@ public class TreeNodeTask : Task{
 	}
 		
 	public void addNextBranch(IEnumerator coroutine){
-		m_branch = new Task(m_monoClass, coroutine);
+		m_branch = new Task(m_monoClass, coroutine, false);
 	}
 
 	//Pause the children of this node instead of
@@ -435,9 +435,9 @@ public class TreeTask : Task{
 		m_currentTrunk.Start();
 
 		while(m_running){
-			//If this current node task is still running and
+			//If this current node task or its parent's branch is still running and
 			//not paused.
-			if(m_currentTrunk.Running && isSiblinRunning(m_currentTrunk)){
+			if(m_currentTrunk.Running || isSiblinRunning(m_currentTrunk)){
 				if(m_paused){
 					m_currentTrunk.Pause();
 					if(m_currentTrunk.parent != null)
@@ -513,7 +513,7 @@ public class TreeTask : Task{
 		if(coroutine == null)
 			return;
 
-		Task t = new Task(m_monoClass, coroutine);
+		Task t = new Task(m_monoClass, coroutine, false);
 		TreeNodeTask mTask = new TreeNodeTask(t);
 
 		// A branch attached here is started when the tree moves past this new node.

@@ -36,6 +36,6 @@ public class UITabPinnedPostObject : HorizontalScrollSnapObject
     }
     public void OnClick()
     {
-        Service.Get<PopupService>().ShowThreadPopup(m_id);
+        Service.Get<PopupService>().ShowThreadPopup(m_id, m_subject);
     }
 }

@@ -334,6 +334,7 @@ public class VNManager : MonoBehaviour
 			Service.Get<PopupService> ().FadeOut (currentItem.speed);
 			break;
 		case VNActions.fadein:
+			Service.Get<PopupService> ().FadeIn (currentItem.speed);
 			break;
 		case VNActions.wait:
 			

@@ -91,6 +91,9 @@ public class VNSaveLoadHandler : MonoBehaviour
 				if (button.isOn) {
 					int id = button.GetComponent<QuestionButton> ().id;
 					button.GetComponentInChildren<Text> ().text = "Saved File " + id;
+					// The scene's state goes into the player, which the slot's file holds; VNUIManager.UILoad reads it back.
+					GameUtility.GetGamePlayer().SaveExtraInfo("VN", "manager", FindObjectOfType<VNManager>().ToDict());
+					GameUtility.GetGamePlayer().SaveExtraInfo("VN", "ui", FindObjectOfType<VNUIManager>().ToDict());
 					GameUtility.GetGameStateManager().saveData(id);
 				}
 			}

@@ -512,7 +512,13 @@ public class VNUIManager : MonoBehaviour
             m_VNPortrait.sprite = null;
     }
 
+    /// <summary>
+    /// Restores the scene that VNSaveLoadHandler.SaveGame kept in the loaded slot's player.
+    /// </summary>
     public void UILoad()
     {
+        GamePlayer player = GameUtility.GetGamePlayer();
+        FindObjectOfType<VNManager>().FromDict(new DictionaryExtended(player.GetExtraInfo("VN", "manager")));
+        FromDict(new DictionaryExtended(player.GetExtraInfo("VN", "ui")));
     }
    }

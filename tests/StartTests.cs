@@ -16,6 +16,11 @@ public class StartTests
 		Assert.True(File.Exists(save));
 		Assert.DoesNotContain("numofKeys", File.ReadAllText(save));
 
-		// ...
+		// A key spent on the first entry stays spent and the entry stays open at the next start.
+		Assert.Contains("m_keysText : Text \"0\"", HostRun.Run("start", data, DiaryTests.UnlockFirst + "dump Canvas/Footer/m_keysText"));
+		string next = HostRun.Run("start", data, DiaryTests.Season1 + "dump Canvas/Footer/m_keysText\ndump " + DiaryTests.Row);
+		Assert.Contains("m_keysText : Text \"0\"", next);
+		Assert.Contains("m_newMarker(Clone)", next);
+		Assert.DoesNotContain("m_lockedMarker(Clone)", next);
 	}
 }

@@ -98,8 +98,11 @@ public class GameStateManager : CSingleton {
 		yield return null;
 	}
 
+	/// <summary>
+	/// Writes the player to the slot once, so the slot keeps the state of the moment it was saved.
+	/// </summary>
 	public void saveData (int slotID) {
-		this.StartTask (CheckDirtyData (slotID));
+		PersistData (slotID);
 	}
 
 	/// <summary>

@@ -41,10 +41,12 @@ INSERT INTO localized_texts VALUES('SUCCESS_DESC','You got a free key!','¡Conse
 INSERT INTO localized_texts VALUES('SUCCESS_TEXT','Success','Éxito','Sucesso','Geschafft');
 CREATE TABLE english (did INTEGER PRIMARY KEY, groupid INTEGER, subject TEXT, message TEXT, attachment TEXT, dateofentry TEXT, choice1 TEXT, choice2 TEXT, choice3 TEXT);
 INSERT INTO english VALUES(1,1,'A new house','Dear diary, we moved into the house on the hill today. There are boxes everywhere, and a cat I have never seen sits on the porch.
-[p]Mum says the cat came with the house. I think it chose us.[/p]
+[attach]0[/attach]
+[p]Mum says the cat came with the house. I think it chose us. The house is on the old town map:[/p]
+[link]https://example.com/old-town-map[/link]
 [q]What should I call the cat?[/q][c]Pepper[/c][c]Captain[/c]',NULL,'May 2','[p]Pepper it is. She purred when I said it.[/p][next]2[/next]','[p]Captain it is. He looked at me as if he had always known.[/p][next]2[/next]',NULL);
 INSERT INTO english VALUES(2,1,'The old letter','Dear diary, behind a loose board in my room I found a letter with no name on the envelope.
-[attach]0[/attach]
+[attach]1[/attach]
 [p]It says: the key is where the light falls first. It is signed only with an R.[/p]
 [q]Should I tell Mum?[/q][c]Yes, tonight[/c][c]No, not yet[/c][c]Ask the neighbour first[/c]',NULL,'May 5','[p]Mum read it twice and smiled. She says old houses keep secrets.[/p][next]3[/next]','[p]I hid the letter in my drawer. It is my secret for now.[/p][next]3[/next]','[p]The neighbour went quiet, then said I should look at sunrise.[/p][next]3[/next]');
 INSERT INTO english VALUES(3,1,'First day at school','Dear diary, new school, new faces. A girl called Lena sat next to me and lent me a pencil.
@@ -58,7 +60,7 @@ INSERT INTO english VALUES(5,2,'The locked gate','Dear diary, Lena and I followe
 [p]The key fits. We did not turn it. Not yet.[/p]
 [q]When do we go back?[/q][c]At dawn[/c][c]After school[/c]',NULL,'May 20','[p]We will meet at the gate at dawn.[/p][next]6[/next]','[p]We will go straight after school.[/p][next]6[/next]',NULL);
 INSERT INTO english VALUES(6,2,'The garden','Dear diary, behind the gate is a garden nobody has kept for years, with a bench in the middle.
-[attach]1[/attach]
+[attach]2[/attach]
 [p]A letter R is carved in the bench, just like on my letter.[/p]
 [q]Who can tell us about R?[/q][c]Mum[/c][c]The neighbour[/c]',NULL,'May 23','[p]Mum did not know, but she said to ask next door.[/p][next]7[/next]','[p]The neighbour asked us in for tea.[/p][next]7[/next]',NULL);
 INSERT INTO english VALUES(7,2,'R','Dear diary, the neighbour laughed and told us that R was her sister, who lived in our house long ago and loved riddles.
@@ -66,10 +68,12 @@ INSERT INTO english VALUES(7,2,'R','Dear diary, the neighbour laughed and told u
 [q]What will we do with the garden?[/q][c]Plant something new[/c][c]Keep it as it is[/c]',NULL,'May 27','[p]We planted sunflowers by the bench. Lena says R would like that.[/p][end][/end]','[p]We swept the path and left the rest as R had it.[/p][end][/end]',NULL);
 CREATE TABLE spanish (did INTEGER PRIMARY KEY, groupid INTEGER, subject TEXT, message TEXT, attachment TEXT, dateofentry TEXT, choice1 TEXT, choice2 TEXT, choice3 TEXT);
 INSERT INTO spanish VALUES(1,1,'Una casa nueva','Querido diario, hoy nos mudamos a la casa de la colina. Hay cajas por todas partes y un gato que nunca había visto está sentado en el porche.
-[p]Mamá dice que el gato venía con la casa. Yo creo que nos eligió.[/p]
+[attach]0[/attach]
+[p]Mamá dice que el gato venía con la casa. Yo creo que nos eligió. La casa sale en el viejo mapa del pueblo:[/p]
+[link]https://example.com/old-town-map[/link]
 [q]¿Cómo llamo al gato?[/q][c]Pimienta[/c][c]Capitán[/c]',NULL,'Mayo 2','[p]Se llama Pimienta. Ronroneó al oírlo.[/p][next]2[/next]','[p]Se llama Capitán. Me miró como si siempre lo hubiera sabido.[/p][next]2[/next]',NULL);
 INSERT INTO spanish VALUES(2,1,'La carta vieja','Querido diario, detrás de una tabla suelta de mi cuarto encontré una carta sin nombre en el sobre.
-[attach]0[/attach]
+[attach]1[/attach]
 [p]Dice: la llave está donde cae primero la luz. Solo la firma una R.[/p]
 [q]¿Se lo cuento a mamá?[/q][c]Sí, esta noche[/c][c]Todavía no[/c][c]Primero a la vecina[/c]',NULL,'Mayo 5','[p]Mamá la leyó dos veces y sonrió. Dice que las casas viejas guardan secretos.[/p][next]3[/next]','[p]Escondí la carta en mi cajón. Por ahora es mi secreto.[/p][next]3[/next]','[p]La vecina se quedó callada y luego me dijo que mirara al amanecer.[/p][next]3[/next]');
 INSERT INTO spanish VALUES(3,1,'Primer día de clase','Querido diario, escuela nueva, caras nuevas. Una chica llamada Lena se sentó a mi lado y me prestó un lápiz.
@@ -83,7 +87,7 @@ INSERT INTO spanish VALUES(5,2,'La verja cerrada','Querido diario, Lena y yo seg
 [p]La llave encaja. No la giramos. Todavía no.[/p]
 [q]¿Cuándo volvemos?[/q][c]Al amanecer[/c][c]Después de clase[/c]',NULL,'Mayo 20','[p]Quedamos en la verja al amanecer.[/p][next]6[/next]','[p]Iremos directas después de clase.[/p][next]6[/next]',NULL);
 INSERT INTO spanish VALUES(6,2,'El jardín','Querido diario, detrás de la verja hay un jardín que nadie cuida desde hace años, con un banco en medio.
-[attach]1[/attach]
+[attach]2[/attach]
 [p]En el banco hay una R tallada, igual que en mi carta.[/p]
 [q]¿Quién puede hablarnos de R?[/q][c]Mamá[/c][c]La vecina[/c]',NULL,'Mayo 23','[p]Mamá no lo sabía, pero nos dijo que preguntáramos en la casa de al lado.[/p][next]7[/next]','[p]La vecina nos invitó a tomar el té.[/p][next]7[/next]',NULL);
 INSERT INTO spanish VALUES(7,2,'R','Querido diario, la vecina se rió y nos contó que R era su hermana, que vivió en nuestra casa hace mucho y adoraba los acertijos.

@@ -1,6 +1,6 @@
 /*
- * Stand-in for the ad service. There is no ad network here: no interstitial is ever cached, and a
- * reward video request fails and says so through videoFailed.
+ * Stand-in for the ad service. There is no ad network here: no interstitial is ever cached, and no
+ * reward video is shown, so the video events are never raised.
  */
 using UnityEngine;
 using ObriTro;
@@ -19,11 +19,5 @@ public class AdsScripts : CSingleton
 	public void ShowInterstitials()
 	{
 		Debug.Log("Ads: no interstitial cached, none shown");
-	}
-
-	public void ShowRewardVideo()
-	{
-		Debug.Log("Ads: no reward video to show");
-		videoFailed.InvokeEvent("no reward video available");
 	}
 }

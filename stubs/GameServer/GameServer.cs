@@ -351,7 +351,7 @@ public class GameServer
     {
         Topic t = TopicOf(r.I("tid"));
         AddPost(t.tid, r.User, r.F["post_body"]);
-        return Earned(r.User, t.tid == m_s.mission_tid ? 101 : 0, Credit(r.User, 2, "回帖"));
+        return Earned(r.User, t.tid == m_s.mission_tid ? 101 : 0, Credit(r.User, 2, "reply"));
     }
 
     object InsertThread(Req r)
@@ -363,7 +363,7 @@ public class GameServer
         var t = new Topic { tid = m_s.threads.Max(x => x.tid) + 1, fid = fid, authorid = u.uid, subject = subject };
         AddPost(t.tid, u, r.F["post_body"]);
         m_s.threads.Add(t);
-        return Earned(u, fid == m_s.mission_fid ? 102 : 0, Credit(u, 5, "发表主题"));
+        return Earned(u, fid == m_s.mission_fid ? 102 : 0, Credit(u, 5, "post"));
     }
 
     /// <summary>The reply's credit, and the mission's when this request completed it first.</summary>
@@ -387,7 +387,7 @@ public class GameServer
         if (r.Me != null && r.Me.searched / Day != Now / Day)
         {
             r.Me.searched = Now;
-            credit.Add(Credit(r.Me, 1, "每日搜索"));
+            credit.Add(Credit(r.Me, 1, "search"));
         }
         return new { thread_data = Rows(hits, ThreadJson), pinned_data = new List<object>(), credit };
     }

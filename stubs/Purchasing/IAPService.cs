@@ -1,7 +1,7 @@
 /*
  * Stand-in for the billing service, and the two store types it names (UnityEngine.Purchasing).
  * There is no store here and nothing is paid: a purchase fails (OnPurchaseFailed) and a restore
- * finds nothing.
+ * fails (reported to the open buy-keys popup).
  */
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -45,6 +45,7 @@ public class IAPService : CSingleton
 
 	public void RestorePurchases()
 	{
-		Debug.Log("IAP: restore found no purchases");
+		Debug.Log("IAP: restore failed: no store");
+		if (UIBuyKeysScript.m_UIBuyKeysController != null) UIBuyKeysScript.m_UIBuyKeysController.onSoomlaTransactionsRestored(false);
 	}
 }

@@ -29,7 +29,8 @@ public class DataTable
 
 /// <summary>
 /// Opens persistentDataPath/&lt;dbName&gt;. When that file is missing, or the bundled copy is newer,
-/// it is made afresh from the bundled SQL text, as the wrapper copies its bundled database. Each
+/// it is made afresh from the bundled SQL text, as the wrapper copies its bundled database; a file
+/// there that is SQL text (a downloaded update) is made into the database in its place. Each
 /// query opens and closes the file.
 /// </summary>
 public class SqliteDatabase
@@ -41,8 +42,9 @@ public class SqliteDatabase
 		string path = Path.Combine(Application.persistentDataPath, dbName);
 		string source = Path.Combine(Application.streamingAssetsPath, dbName + ".sql");
 		m_connectionString = new SqliteConnectionStringBuilder { DataSource = path, Pooling = false }.ToString();
-		if (File.Exists(path) && File.GetLastWriteTimeUtc(source) <= File.GetLastWriteTimeUtc(path)) return;
-		string script = File.ReadAllText(source);
+		bool text = File.Exists(path) && !IsDatabase(path);
+		if (File.Exists(path) && !text && File.GetLastWriteTimeUtc(source) <= File.GetLastWriteTimeUtc(path)) return;
+		string script = File.ReadAllText(text ? path : source);
 		File.Delete(path);
 		using (SqliteConnection connection = Open())
 		using (SqliteCommand command = connection.CreateCommand())
@@ -79,6 +81,14 @@ public class SqliteDatabase
 			}
 		}
 		return table;
+	}
+
+	/// <summary>An SQLite file starts with "SQLite format 3" and a zero byte.</summary>
+	private static bool IsDatabase(string path)
+	{
+		byte[] head = new byte[16];
+		using (FileStream f = File.OpenRead(path)) f.ReadExactly(head, 0, (int)System.Math.Min(16, f.Length));
+		return System.Text.Encoding.ASCII.GetString(head) == "SQLite format 3\0";
 	}
 
 	private SqliteConnection Open()

@@ -93,7 +93,7 @@ namespace UnityEngine
 		/// Asks for a scene load at the end of the frame (SceneManager.LoadScene).
 		internal static void RequestScene(string name) { s_pendingScene = name; }
 
-		/// Runs one frame: Start, Update, Invoke, coroutines, LateUpdate, end of frame, Destroy, a requested scene load.
+		/// Runs one frame: Start, Update, Invoke, the wait for pending WWW requests, coroutines, LateUpdate, end of frame, Destroy, a requested scene load.
 		public static void Step()
 		{
 			Time.deltaTime = FrameTime;
@@ -106,6 +106,8 @@ namespace UnityEngine
 				if (inv.at > Time.time + 1e-4f || !s_invokes.Remove(inv) || !inv.mb) continue;
 				Send(inv.mb, inv.method);
 			}
+			// Requests sent last frame are answered by now (up to 10 s), so a run is the same every time.
+			System.Threading.SpinWait.SpinUntil(() => WWW.s_pending == 0, 10000);
 			RunCoroutines(false);
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 				if (mb.m_live && mb.m_started) Send(mb, "LateUpdate");

@@ -19,10 +19,10 @@ namespace UnityEngine
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
 		}
 
-		/// Fills the game script's null serialized references: the field's type on the object or a parent,
+		/// Fills the game script's null serialized references (not the ones hidden from the editor, which no scene sets): the field's type on the object or a parent,
 		/// else a new placeholder child named after the field carrying that type; art (a sprite, texture, clip,
 		/// material) is a blank one named after the field. Other null serialized
-		/// fields get what the engine's loader gives them: "" for a string, an empty array or list, a new event or
+		/// fields, hidden ones too, get what the engine's loader gives them: "" for a string, an empty array or list, a new event or
 		/// serializable object.
 		internal static void Fill(Component c)
 		{
@@ -30,7 +30,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(Fields))
 				{
 					Type ft = f.FieldType;
-					if (!Serialized(f) || f.IsDefined(typeof(HideInInspector), true) || !ReferenceEquals(f.GetValue(c), null)) continue;
+					if (!Serialized(f) || (f.IsDefined(typeof(HideInInspector), true) && typeof(Object).IsAssignableFrom(ft)) || !ReferenceEquals(f.GetValue(c), null)) continue;
 					object v = ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) ? Resolve(c.m_gameObject, f.Name, ft)
 						: typeof(Object).IsAssignableFrom(ft) ? Resources.Missing(f.Name, ft) : Blank(ft, 0);
 					if (v != null) f.SetValue(c, v);

@@ -22,6 +22,10 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<(string, Type), Object> s_cache = new Dictionary<(string, Type), Object>();
 
+		/// What the host adds to a placeholder prefab of this path when it is made: what the prefab held that code
+		/// cannot work out (array sizes, as a scene builder sets them).
+		public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
+
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -30,9 +34,9 @@ namespace UnityEngine
 		public static Object Load(string path, Type type)
 		{
 			path = path.Trim('/');
-			if (s_cache.TryGetValue((path, type), out Object cached) && cached) return cached;
 			string file = FindFile(path);
 			if (type == typeof(Object)) type = file != null ? TypeOfFile(file) : MissingType(path);
+			if (s_cache.TryGetValue((path, type), out Object cached) && cached) return cached;
 			Object asset = file != null ? FromFile(file, type) : Missing(path, type);
 			if (asset != null) { asset.name = Path.GetFileName(path); s_cache[(path, type)] = asset; }
 			return asset;
@@ -100,6 +104,7 @@ namespace UnityEngine
 				GameObject prefab = GameObject.Placeholder(Path.GetFileName(path));
 				prefab.m_asset = true;
 				EngineLoop.s_roots.Remove(prefab);
+				if (Prefabs.TryGetValue(path, out Action<GameObject> build)) build(prefab);
 				asset = prefab;
 			}
 			else if (type == typeof(Sprite)) asset = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));

@@ -50,16 +50,35 @@ namespace UnityEngine.UI
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 		bool m_IsOn;
+		/// Of the toggles of one group, one at most is on.
+		public ToggleGroup group;
 
 		public Toggle() { }
 
-		/// Setting it fires onValueChanged when the value changes.
-		public bool isOn { get { return m_IsOn; } set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
+		/// Setting it fires onValueChanged when the value changes; turned on, the others of its group go off first.
+		public bool isOn
+		{
+			get { return m_IsOn; }
+			set
+			{
+				if (m_IsOn == value) return;
+				m_IsOn = value;
+				if (value && group != null)
+					foreach (Toggle t in new System.Collections.Generic.List<Object>(EngineLoop.AllObjects(typeof(Toggle)))) if (t != this && t.group == group) t.isOn = false;
+				onValueChanged.Invoke(value);
+			}
+		}
 
+		/// A tap switches it, except that one on in a group stays on unless the group lets all be off.
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (IsActive() && IsInteractable()) isOn = !isOn;
+			if (IsActive() && IsInteractable() && !(isOn && group != null && !group.allowSwitchOff)) isOn = !isOn;
 		}
+	}
+
+	public class ToggleGroup : UIBehaviour
+	{
+		public bool allowSwitchOff;
 	}
 
 	public class Slider : Selectable

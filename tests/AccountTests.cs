@@ -1,0 +1,91 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class AccountTests
+{
+	const string Toast = "dump UIToastPopup(Clone)/m_Text\n";
+
+	/// Fills the register canvas and presses its button; the check calls are the fields' editor-wired events.
+	static string Register(string name, string email, string password, string confirm) =>
+		"call Service PopupService.RegisterPopup\nframes 2\n" +
+		$"type UIRegisterCanvas(Clone)/m_username {name}\ntype UIRegisterCanvas(Clone)/m_email {email}\n" +
+		"call UIRegisterCanvas(Clone) RegisterInputHandler.CheckEmail\n" +
+		$"type UIRegisterCanvas(Clone)/m_password {password}\ncall UIRegisterCanvas(Clone) RegisterInputHandler.CheckPassword\n" +
+		$"type UIRegisterCanvas(Clone)/m_confirmPassword {confirm}\ncall UIRegisterCanvas(Clone) RegisterInputHandler.CheckConfirmPassword\n" +
+		"call UIRegisterCanvas(Clone) RegisterInputHandler.RegisterAccount\nframes 2\n" + Toast;
+
+	/// Logs in on the open login canvas.
+	static string Login(string name, string password) =>
+		$"type UILoginCanvas(Clone)/m_username {name}\ntype UILoginCanvas(Clone)/m_password {password}\n" +
+		"call UILoginCanvas(Clone) RegisterInputHandler.LoginAccount\nframes 2\n" + Toast;
+
+	/// Each part appears in the output, in this order.
+	static void InOrder(string output, params string[] parts)
+	{
+		int at = 0;
+		foreach (string part in parts)
+		{
+			at = output.IndexOf(part, at);
+			Assert.True(at >= 0, "missing, or out of order: " + part);
+		}
+	}
+
+	/// J2: the start's GetTime → Login → Session fills the player's key and forum_data (the forum's tab row shows the
+	/// server's forums); the next start goes straight to the session with the saved key. With no server the start ends
+	/// in the retry popup, whose button asks the time again.
+	[Fact]
+	public void HandshakeLogsInThenResumesTheSessionAndRetriesWithoutServer()
+	{
+		var server = new GameServer();
+		try
+		{
+			string url = "http://127.0.0.1:" + server.Start() + "/", data = HostRun.NewDataPath();
+			string first = HostRun.Run("start", data, "frames 60", url);
+			InOrder(first, "gettime -> SUCCESS", "/login -> SUCCESS", "/session -> SUCCESS");
+			string second = HostRun.Run("forum", data, "frames 30\ndump Canvas/MainTabsHeader/ForumList", url);
+			Assert.Contains("session -> SUCCESS", second);
+			Assert.DoesNotContain("/login ->", second);
+			Assert.Contains("Text \"城门公告栏\"", second);
+		}
+		finally { server.Stop(); }
+
+		string offline = HostRun.Run("start", HostRun.NewDataPath(), "frames 30\ncall UIRetryNetPopup(Clone) UIPopupRetryNet.RetryButtonClicked\nframes 3\ndump UIRetryNetPopup(Clone)", "http://127.0.0.1:9/");
+		Assert.Equal(2, Regex.Matches(offline, "gettime -> CONNECTION_PROBLEM").Count);
+		Assert.Contains("buttonText : Text \"Retry\"", offline);
+	}
+
+	/// J3: a new name registers and the same name again is refused; logging in shows the user on the profile and is
+	/// saved, so the next start is logged in; the settings panel's logout clears it for good.
+	[Fact]
+	public void RegisterLogInAndLogOut()
+	{
+		var server = new GameServer();
+		try
+		{
+			string url = "http://127.0.0.1:" + server.Start() + "/", data = HostRun.NewDataPath();
+			string run = HostRun.Run("forum", data, "frames 30\nclick Canvas/Footer/Toggle5\nclick Canvas/Home/m_topProfileImage\nframes 2\n"
+				+ Register("newbie", "newbie@example.com", "secret1", "secret1") + "frames 30\n" + Register("newbie", "other@example.com", "secret2", "secret2")
+				+ "frames 30\n" + Login("newbie", "wrong12") + Login("newbie", "secret1") + "dump Canvas/Home/m_topEmail\nframes 40", url);
+			InOrder(run, "注册成功!", "用户名已被别人使用了", "用户名或密码错误", "成功登入!", "m_topEmail : Text \"newbie\"");
+
+			string next = HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail\nclick Canvas/Footer/Toggle5\n"
+				+ "call Canvas/Settings GameObject.SetActive true\nframes 2\ncall Canvas/Settings SettingsMainScript.LogoutClicked\nframes 2\n"
+				+ Toast + "dump Canvas/Home/m_topEmail\nframes 40", url);
+			InOrder(next, "m_topEmail : Text \"newbie\"", "成功登出!", "m_topEmail : Text \"立即登入\"");
+			Assert.Contains("m_topEmail : Text \"立即登入\"", HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail", url));
+		}
+		finally { server.Stop(); }
+	}
+
+	/// RegisterInputHandler's checks, each refusing before anything is sent: a short name, a bad e-mail, a short
+	/// password, a confirmation that differs.
+	[Fact]
+	public void RegisterRefusesBadFields()
+	{
+		string run = HostRun.Run("forum", HostRun.NewDataPath(), "frames 30\n" + Register("ab", "ab@example.com", "secret1", "secret1")
+			+ Register("abc", "abc@example", "secret1", "secret1") + Register("abc", "abc@example.com", "short", "short")
+			+ Register("abc", "abc@example.com", "secret1", "secret2"));
+		InOrder(run, "用户名至少需要3个字", "电子邮件不符合标准", "密码至少需要6个字", "您输入两个密码不同");
+		Assert.DoesNotContain("account/register", run);
+	}
+}

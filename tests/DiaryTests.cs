@@ -1,0 +1,114 @@
+// J4-J8: the diary in the start scene, run by the host with the calls that the scene's buttons and animation
+// states make. A new player holds one key and season 1 opens on its first entry, locked.
+using Xunit;
+
+public class DiaryTests
+{
+	public const string Menu = "frames 100\ncall Canvas/PromotionalBanner NormalizeIsTransitioning.OnStateEnter\n"
+		+ "call Canvas/PromotionalBanner UIPromotionalBanner.CloseClicked\ncall Canvas/PromotionalBanner UIPromotionalBanner.ForceBackHome\n";
+	public const string Seasons = Menu + "call Canvas/DiaryMenu UIDiaryStart.OpenDiary\nframes 30\ncall Canvas/SelectSeason NormalizeIsTransitioning.OnStateEnter\n";
+	public const string Season1 = Seasons + "call Canvas/SelectSeason/Season1 UISeasonButton.OnClick\ncall Canvas/SelectSeason UISelectSeason.DoAction\n"
+		+ "call Canvas/StoryList NormalizeIsTransitioning.OnStateEnter\n";
+	public const string Row = "Canvas/StoryList/m_scrollRect/m_panel/m_button(Clone)";
+	/// Spends the new player's key on season 1's first entry: the key flies to the row, then the lock animation plays.
+	public const string UnlockFirst = Season1 + "call " + Row + " UIStoryValues.ShowStory\nframes 250\n";
+	const string Story = "Canvas/WholeStory", Choice = Story + "/m_messagePanel/m_choicesPanel(Clone)/m_questionTemplate(Clone)/m_QuestionPlateTransform/m_toggleTemplate(Clone)";
+
+	static string Read(string row = Row)
+	{
+		return "call " + row + " UIStoryValues.ShowStory\ncall Canvas/StoryList Storylist_AnimationEnd.OnStateEnter\ncall " + Story + " NormalizeIsTransitioning.OnStateEnter\nframes 1\n";
+	}
+
+	const string Answer = "click " + Choice + "\ncall " + Story + " UIWholeStory.OnClickConfirm\n";
+
+	/// J4: the sound switch is kept in PlayerPrefs across starts; the banner closes and the diary opens on the seasons,
+	/// the first open and the later ones locked.
+	[Fact]
+	public void StartMenuSwitchesSoundAndOpensTheSeasons()
+	{
+		string data = HostRun.NewDataPath();
+		string run = HostRun.Run("start", data, Menu + "call Canvas/DiaryMenu UIDiaryStart.SoundButtonClicked\n" + Seasons.Substring(Menu.Length) + "dump Canvas");
+		Assert.Contains("PromotionalBanner - :", run);
+		Assert.Contains("DiaryMenu - :", run);
+		Assert.Matches("Season1 :[^\\n]*\\n *m_ButtonImage : Image <m_UnlockedSprite>", run);
+		Assert.Matches("Season3 :[^\\n]*\\n *m_ButtonImage : Image <m_LockedSprite>", run);
+		Assert.Contains("m_audioToggleImage : Image <m_audioOff>", HostRun.Run("start", data, "frames 100\ndump Canvas/DiaryMenu"));
+	}
+
+	/// J5: a locked season says why in its popup; season 1 lists its first entry locked, with a key to open it.
+	[Fact]
+	public void ALockedSeasonSaysWhyAndSeasonOneListsItsFirstEntryLocked()
+	{
+		string run = HostRun.Run("start", HostRun.NewDataPath(), Seasons + "call Canvas/SelectSeason/Season2 UISeasonButton.OnClick\ndump UISeasonInfoPopup(Clone)\n"
+			+ "call UISeasonInfoPopup(Clone) KeysPopup_AnimationEnd.OnStateEnter\n" + Season1.Substring(Seasons.Length) + "dump Canvas/StoryList\ndump Canvas/Footer/m_keysText");
+		Assert.Contains("m_MessageText : Text \"Finish season 1 to open season 2.\"", run);
+		Assert.Matches("m_button\\(Clone\\) : UIStoryValues\\n *m_lockedMarker\\(Clone\\) :\\n *m_subjText : Text \"A new house\"", run);
+		Assert.DoesNotContain("m_button(Clone)#2", run);
+		Assert.Contains("m_keysText : Text \"1\"", run);
+	}
+
+	/// J6: the entry's BBCode becomes text blocks, its picture (from ImagesGetterScript), its link and its question
+	/// with the choices, in the order written.
+	[Fact]
+	public void ReadingTheFirstEntryShowsItsTextPictureLinkAndQuestion()
+	{
+		string run = HostRun.Run("start", HostRun.NewDataPath(), UnlockFirst + Read() + "dump " + Story + "/m_messagePanel");
+		Assert.Matches("Text \"Dear diary, we moved [^\"]*\"\\n *m_imageTemplate\\(Clone\\) : Image <img_0>[^\\n]*\\n(.*\\n)*"
+			+ " *m_textTemplate\\(Clone\\)#2 : Text \"[^\"]*Mum says[^\"]*\"\\n *m_linkTemplate\\(Clone\\) : UIUrlLinkScript\\n *m_TextScript : Text \"https://example.com/old-town-map\"", run);
+		Assert.Contains("m_questionText : Text \"What should I call the cat?\"", run);
+		Assert.Matches("m_toggleTemplate\\(Clone\\) : Toggle off; DiaryChoiceScript\\n *m_choiceText : Text \"Pepper\"", run);
+		Assert.Contains("m_choiceText : Text \"Captain\"", run);
+	}
+
+	/// J7: confirming a choice shows its follow-up and the next button and locks the next entry; after a restart (the
+	/// player is saved once a second) the entry opens with that choice made and no confirm button.
+	[Fact]
+	public void AnAnswerShowsItsFollowUpAndIsKeptAfterARestart()
+	{
+		string data = HostRun.NewDataPath();
+		string run = HostRun.Run("start", data, UnlockFirst + Read() + Answer + "frames 30\ndump " + Story + "/m_messagePanel");
+		Assert.Contains("Pepper it is. She purred when I said it.\"", run);
+		Assert.Contains("m_nextButton(Clone)", run);
+		Assert.Contains("Child0 - :", run);
+
+		// The answered entry now comes second, under the locked next one.
+		string next = HostRun.Run("start", data, Season1 + "dump Canvas/StoryList/m_scrollRect\n" + Read(Row + "#2") + "dump " + Story + "/m_messagePanel");
+		Assert.Matches("m_lockedMarker\\(Clone\\) :\\n *m_subjText : Text \"The old letter\"", next);
+		Assert.Matches("m_currMarker\\(Clone\\) :\\n *m_subjText : Text \"A new house\"", next);
+		Assert.Contains("Toggle on; DiaryChoiceScript", next);
+		Assert.Contains("Pepper it is.", next);
+		Assert.DoesNotContain("Child0 :", next);
+	}
+
+	/// J8: with no key the next entry stays locked and the buy-keys popup opens; a free key from the server then
+	/// unlocks it through the lock animation, the count falls, and previous/next move between the open entries free.
+	[Fact]
+	public void NextEntryTakesAKeyAndWithoutOneStaysLocked()
+	{
+		var server = new GameServer();
+		try
+		{
+			server.Start();
+			string subject = "dump " + Story + "/m_subject\n", keys = "dump Canvas/Footer/m_keysText\n";
+			string run = HostRun.Run("start", HostRun.NewDataPath(), UnlockFirst + Read() + Answer + keys + "call " + Story + " UIWholeStory.NextEntry\nframes 200\n" + subject
+				+ "dump UIBuyKeysPopup(Clone)\ncall Canvas/Header UIDiaryHeaderScript.ClaimKey\nframes 30\ndump Canvas/Header/m_numKeysText\n"
+				+ "call " + Story + " UIWholeStory.NextEntry\nframes 200\n" + subject + keys + "dump " + Story + "/m_messagePanel\n"
+				+ "call " + Story + " UIWholeStory.PreviousEntry\ncall " + Story + "/StoryScrollRect StoryNextPrevNormalize.OnStateEnter\n" + subject
+				+ "call " + Story + " NormalizeIsTransitioning.OnStateEnter\ncall " + Story + " UIWholeStory.NextEntry\ncall " + Story + "/StoryScrollRect StoryNextPrevNormalize.OnStateEnter\n" + subject + keys,
+				server.BaseUrl);
+			string[] parts = run.Split("> dump " + Story + "/m_subject");
+			Assert.Equal(5, parts.Length);
+			Assert.Contains("m_keysText : Text \"0\"", parts[0]);
+			Assert.Contains("m_subject : Text \"A new house\"", parts[1]);
+			Assert.Matches("UIBuyKeysPopup\\(Clone\\) : .*UIBuyKeysScript", parts[1]);
+			Assert.Contains("m_numKeysText : InputField \"1\"", parts[1]);
+			Assert.Contains("m_subject : Text \"The old letter\"", parts[2]);
+			Assert.Contains("m_keysText : Text \"0\"", parts[2]);
+			Assert.Contains("m_imageTemplate(Clone) : Image <img_1>", parts[2]);
+			Assert.Contains("m_subject : Text \"A new house\"", parts[3]);
+			Assert.Contains("m_subject : Text \"The old letter\"", parts[4]);
+			Assert.Contains("m_keysText : Text \"0\"", parts[4]);
+		}
+		finally { server.Stop(); }
+	}
+}
