@@ -97,7 +97,7 @@ public class ForumTests
 			"subjectText : Text \"哪里有好吃的小笼包?\"", "thread/more -> SUCCESS", "subjectText : Text \"今天的马尼拉好热\"",
 			"thread/update -> SUCCESS", "m_refreshText : Text \"刷新完成\"", "m_refreshText : Text \"下拉刷新\"", "m_timeText : Text \"刚刚\"",
 			"Toggle1 : Toggle off", "Toggle2 : Toggle on", "MainTabsHeader - :", "MainTabsHeader :", "> drag Canvas/MainTabs/Snap", "thread/get -> SUCCESS",
-			"Name : Text \"视频分享\"\n    Selected :");
+			"Name : Text \"视频分享\"\n  Selected :");
 	}
 
 	/// J20: a thread row opens the thread (ShowThreadPopup hands the tid and subject on): its posts, with their BBCode
