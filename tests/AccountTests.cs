@@ -19,17 +19,6 @@ public class AccountTests
 		$"type UILoginCanvas(Clone)/m_username {name}\ntype UILoginCanvas(Clone)/m_password {password}\n" +
 		"call UILoginCanvas(Clone) RegisterInputHandler.LoginAccount\nframes 2\n" + Toast;
 
-	/// Each part appears in the output, in this order.
-	static void InOrder(string output, params string[] parts)
-	{
-		int at = 0;
-		foreach (string part in parts)
-		{
-			at = output.IndexOf(part, at);
-			Assert.True(at >= 0, "missing, or out of order: " + part);
-		}
-	}
-
 	/// J2: the start's GetTime → Login → Session fills the player's key and forum_data (the forum's tab row shows the
 	/// server's forums); the next start goes straight to the session with the saved key. With no server the start ends
 	/// in the retry popup, whose button asks the time again.
@@ -41,7 +30,7 @@ public class AccountTests
 		{
 			string url = "http://127.0.0.1:" + server.Start() + "/", data = HostRun.NewDataPath();
 			string first = HostRun.Run("start", data, "frames 60", url);
-			InOrder(first, "gettime -> SUCCESS", "/login -> SUCCESS", "/session -> SUCCESS");
+			HostRun.InOrder(first, "gettime -> SUCCESS", "/login -> SUCCESS", "/session -> SUCCESS");
 			string second = HostRun.Run("forum", data, "frames 30\ndump Canvas/MainTabsHeader/ForumList", url);
 			Assert.Contains("session -> SUCCESS", second);
 			Assert.DoesNotContain("/login ->", second);
@@ -66,12 +55,12 @@ public class AccountTests
 			string run = HostRun.Run("forum", data, "frames 30\nclick Canvas/Footer/Toggle5\nclick Canvas/Home/m_topProfileImage\nframes 2\n"
 				+ Register("newbie", "newbie@example.com", "secret1", "secret1") + "frames 30\n" + Register("newbie", "other@example.com", "secret2", "secret2")
 				+ "frames 30\n" + Login("newbie", "wrong12") + Login("newbie", "secret1") + "dump Canvas/Home/m_topEmail\nframes 40", url);
-			InOrder(run, "注册成功!", "用户名已被别人使用了", "用户名或密码错误", "成功登入!", "m_topEmail : Text \"newbie\"");
+			HostRun.InOrder(run, "注册成功!", "用户名已被别人使用了", "用户名或密码错误", "成功登入!", "m_topEmail : Text \"newbie\"");
 
 			string next = HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail\nclick Canvas/Footer/Toggle5\n"
 				+ "call Canvas/Settings GameObject.SetActive true\nframes 2\ncall Canvas/Settings SettingsMainScript.LogoutClicked\nframes 2\n"
 				+ Toast + "dump Canvas/Home/m_topEmail\nframes 40", url);
-			InOrder(next, "m_topEmail : Text \"newbie\"", "成功登出!", "m_topEmail : Text \"立即登入\"");
+			HostRun.InOrder(next, "m_topEmail : Text \"newbie\"", "成功登出!", "m_topEmail : Text \"立即登入\"");
 			Assert.Contains("m_topEmail : Text \"立即登入\"", HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail", url));
 		}
 		finally { server.Stop(); }
@@ -85,7 +74,7 @@ public class AccountTests
 		string run = HostRun.Run("forum", HostRun.NewDataPath(), "frames 30\n" + Register("ab", "ab@example.com", "secret1", "secret1")
 			+ Register("abc", "abc@example", "secret1", "secret1") + Register("abc", "abc@example.com", "short", "short")
 			+ Register("abc", "abc@example.com", "secret1", "secret2"));
-		InOrder(run, "用户名至少需要3个字", "电子邮件不符合标准", "密码至少需要6个字", "您输入两个密码不同");
+		HostRun.InOrder(run, "用户名至少需要3个字", "电子邮件不符合标准", "密码至少需要6个字", "您输入两个密码不同");
 		Assert.DoesNotContain("account/register", run);
 	}
 }

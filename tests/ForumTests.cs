@@ -70,17 +70,6 @@ public class ForumTests
 		lock (output) return output.ToString();
 	}
 
-	/// Each part appears in the output, in this order.
-	static void InOrder(string output, params string[] parts)
-	{
-		int at = 0;
-		foreach (string part in parts)
-		{
-			at = output.IndexOf(part, at);
-			Assert.True(at >= 0, "missing, or out of order: " + part);
-		}
-	}
-
 	/// J19: the tab row and one tab per forum; the first tab shows its pinned post and its thread. 生活闲聊's button
 	/// loads its ten newest threads; a scroll up brings the more button in (the eleventh); a pull down at the top
 	/// refreshes and shows the time of the fetch. The footer's toggles switch the screens; a swipe goes to the next tab.
@@ -92,7 +81,7 @@ public class ForumTests
 			+ $"drag {Tab(3)} 0 700\nframes 5\ndump {Row(3, 11)}\ndrag {Tab(3)} 0 -1600\ndump {threads}/m_refreshText\nframes 30\n"
 			+ $"dump {threads}/m_refreshText\ndump {threads}/m_timeText\nclick Canvas/Footer/Toggle2\ndump Canvas/Footer\ndump Canvas/MainTabsHeader\n"
 			+ "click Canvas/Footer/Toggle1\ndump Canvas/MainTabsHeader\ndrag Canvas/MainTabs/Snap -500 0\nframes 5\ndump Canvas/MainTabsHeader/ForumList/Forum(Clone)#4");
-		InOrder(run, "Name : Text \"城门公告栏\"", "Name : Text \"生活闲聊\"", "Name : Text \"视频分享\"",
+		HostRun.InOrder(run, "Name : Text \"城门公告栏\"", "Name : Text \"生活闲聊\"", "Name : Text \"视频分享\"",
 			"m_subjectText : Text \"[用户必读] 社区总版规\"", "subjectText : Text \"社区活动公告\"", "messageText : Text \"本周六社区聚会: 欢迎大家参加.\"",
 			"subjectText : Text \"哪里有好吃的小笼包?\"", "thread/more -> SUCCESS", "subjectText : Text \"今天的马尼拉好热\"",
 			"thread/update -> SUCCESS", "m_refreshText : Text \"刷新完成\"", "m_refreshText : Text \"下拉刷新\"", "m_timeText : Text \"刚刚\"",
@@ -116,7 +105,7 @@ public class ForumTests
 			+ $"call {Quick} ThreadCommentScript.OnMakePostClicked\nframes 2\ndump UIPostEditPopup(Clone)/m_subjectInput\ntype UIPostEditPopup(Clone)/m_messageInput 谢谢小编\n"
 			+ "call UIPostEditPopup(Clone) UIPostEditPopupScript.OnSendClicked\nframes 3\ndump UIPostEditPopup(Clone)\n" + Close
 			+ $"call {pinned} UITabPinnedPostObject.OnClick\nframes 15\ndump {Popup}/m_postGroupPanel");
-		InOrder(run, "post/get -> SUCCESS", "m_userNameText : Text \"小编\"", "m_textTemplate(Clone) : Text \"本周六社区聚会:",
+		HostRun.InOrder(run, "post/get -> SUCCESS", "m_userNameText : Text \"小编\"", "m_textTemplate(Clone) : Text \"本周六社区聚会:",
 			"t1.png>; UIPopupThreadImageScript(off)", "Text \"\\n欢迎大家参加.\"", "请先登入才能点赞!", "请先登入才能发帖!",
 			"成功登入!", "m_likesText : Text \"1\"", "ALREADY_LIKED_POST", "您已给此帖子加过赞了!", "post/insert -> SUCCESS", "回帖成功!",
 			"回复帖子 贝壳 +2", "m_Text : Text \"贝壳 +20\"", "m_Title : Text \"入乡知俗！\"", "CustomizeInputField \"回复: [用户必读] 社区总版规\"",
@@ -139,7 +128,7 @@ public class ForumTests
 			+ "frames 2\ndump Canvas/Post/Gallery/Photos\ncall Canvas/Post UIPostEditPopupScript.OnSendClicked\nframes 3\n" + Toast + Credit
 			+ $"dump Canvas/Post/Gallery/Photos\ndump Canvas/Post/Subject\nclick Canvas/Footer/Toggle1\ndrag {Tab(3)} 0 -1000\nframes 30\ndump {Row(3, 1)}\n"
 			+ OpenThread(Row(3, 1)) + $"dump {Popup}/m_postGroupPanel");
-		InOrder(run, "请选择版块!", "m_text : Text \"生活闲聊\"", "Photo(Clone) : LayoutElement", "thread/insert -> SUCCESS",
+		HostRun.InOrder(run, "请选择版块!", "m_text : Text \"生活闲聊\"", "Photo(Clone) : LayoutElement", "thread/insert -> SUCCESS",
 			"发帖成功!", "发表帖子 贝壳 +5", "Photos :", "Subject : CustomizeInputField \"\"", "thread/update -> SUCCESS", "subjectText : Text \"新人报到\"",
 			"messageText : Text \"大家好, 我刚搬到宿务.\"", "m_userNameText : Text \"阿明\"", "Text \"大家好, 我刚搬到宿务.\\n",
 			"a3.png>; UIPopupThreadImageScript(off)");
@@ -157,7 +146,7 @@ public class ForumTests
 			+ "call UISearch(Clone) SearchMainScript.SearchButtonClicked\n" + Toast + "type UISearch(Clone)/m_SearchInput 马尼拉\n"
 			+ "call UISearch(Clone) SearchMainScript.SearchButtonClicked\nframes 20\n" + Credit + $"dump {results}\n"
 			+ OpenThread(results + "/m_SearchPanels(Clone)") + $"dump {Popup}/m_postGroupPanel");
-		InOrder(run, "搜索需要至少两个字。", "/search -> SUCCESS", "search/more -> SUCCESS", "搜索 贝壳 +1", "subjectText : Text \"今天下大雨了\"",
+		HostRun.InOrder(run, "搜索需要至少两个字。", "/search -> SUCCESS", "search/more -> SUCCESS", "搜索 贝壳 +1", "subjectText : Text \"今天下大雨了\"",
 			"subjectText : Text \"周末去哪里玩\"", "subjectText : Text \"今天的马尼拉好热\"", "subjectText : Text \"大家好, 我是阿明\"",
 			"Text \"街上都是水.\"", "Text \"马尼拉的第1天\"");
 		Assert.Contains("m_SearchPanels(Clone)#11 : ThreadButtonHandler", run);
@@ -166,7 +155,7 @@ public class ForumTests
 
 	/// J24: logged out, a tile of the profile asks to log in. Logged in, after 阿明's nine replies: my posts shows the ten
 	/// newest with their text and pages to the other seven, and a like there counts; my threads lists his six threads,
-	/// favourites his one.
+	/// favourites his eleven over two pages.
 	[Fact]
 	public void MyPostsThreadsAndFavouritesPageForTheLoggedInPlayer()
 	{
@@ -175,10 +164,10 @@ public class ForumTests
 			+ Replies + "click Canvas/Footer/Toggle5\nframes 2\n" + tile + "3\nframes 30\n" + $"call {posts}/m_myPostPanel(Clone) MyPostHandler.LikeClicked\nframes 3\n"
 			+ $"dump {posts}\n" + Close + tile + "1\nframes 10\ndump UIMyThreadCanvas(Clone)/m_myThreadPanel\n" + Close + tile + "2\nframes 40\n"
 			+ "dump UIFavoriteCanvas(Clone)/m_myFavePanel");
-		InOrder(run, "m_username : InputField \"\"", "成功登入!", "/post/mine -> SUCCESS", "post/mine/more -> SUCCESS", "post/like -> SUCCESS",
+		HostRun.InOrder(run, "m_username : InputField \"\"", "成功登入!", "/post/mine -> SUCCESS", "post/mine/more -> SUCCESS", "post/like -> SUCCESS",
 			"m_userNameText : Text \"阿明\"", "m_likesText : Text \"1\"", "m_textTemplate(Clone) : Text \"马尼拉的第9天\"", "Text \"马尼拉的第1天\"",
 			"Text \"收到, 谢谢小编!\"", "thread/mine -> SUCCESS", "subjectText : Text \"求租公寓\"", "subjectText : Text \"大家好, 我是阿明\"",
-			"favorite/get -> SUCCESS", "subjectText : Text \"[用户必读] 社区总版规\"");
+			"favorite/get -> SUCCESS", "favorite/more -> SUCCESS", "subjectText : Text \"[用户必读] 社区总版规\"", "subjectText : Text \"二手自行车转让\"");
 		Assert.Equal(17, run.Split("MyPostHandler; LayoutElement").Length - 1);
 	}
 	/// The lists' retry: with the server gone, 生活闲聊's tab, a thread, the search and the logged-in player's threads,
@@ -202,7 +191,7 @@ public class ForumTests
 		string back = run.Substring(run.IndexOf("> serverstarts"));
 		Assert.Equal(6, gone.Split("m_RetryPanel :").Length - 1);
 		Assert.Equal(6, back.Split("m_RetryPanel - :").Length - 1);
-		InOrder(back, "subjectText : Text \"今天下大雨了\"", "m_userNameText : Text \"小编\"", "subjectText : Text \"社区聚会照片\"",
+		HostRun.InOrder(back, "subjectText : Text \"今天下大雨了\"", "m_userNameText : Text \"小编\"", "subjectText : Text \"社区聚会照片\"",
 			"m_subjectText : Text \"求租公寓\"", "m_userNameText : Text \"阿明\"", "subjectText : Text \"[用户必读] 社区总版规\"");
 	}
 }

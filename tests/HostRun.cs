@@ -34,4 +34,15 @@ public static class HostRun
 		Assert.True(p.WaitForExit(120000), "the host did not stop");
 		return output.Result + err.Result;
 	}
+
+	/// Each part appears in the output, in this order.
+	public static void InOrder(string output, params string[] parts)
+	{
+		int at = 0;
+		foreach (string part in parts)
+		{
+			at = output.IndexOf(part, at);
+			Assert.True(at >= 0, "missing, or out of order: " + part);
+		}
+	}
 }

@@ -116,18 +116,6 @@ public class GameServer
             ["/search/more"] = r => Search(r, r.I("tid")),
             ["/favorite/get"] = r => Favorites(r.User, int.MaxValue),
             ["/favorite/more"] = r => Favorites(r.User, r.I("favid")),
-            ["/favorite/add"] = r =>
-            {
-                int tid = TopicOf(r.I("id")).tid;
-                if (!m_s.favorites.Any(f => f.uid == r.User.uid && f.tid == tid))
-                    m_s.favorites.Add(new Fav { favid = m_s.favorites.Select(f => f.favid).DefaultIfEmpty().Max() + 1, uid = r.User.uid, tid = tid });
-                return new { favorite_count = m_s.favorites.Count(f => f.uid == r.User.uid) };
-            },
-            ["/favorite/remove"] = r =>
-            {
-                m_s.favorites.RemoveAll(f => f.uid == r.User.uid && f.tid == r.I("id"));
-                return new { favorite_count = m_s.favorites.Count(f => f.uid == r.User.uid) };
-            },
             ["/comment/get"] = r => Comments(Board(r), int.MaxValue),
             ["/comment/more"] = r => Comments(Board(r), r.I("cid")),
             ["/comment/insert"] = r => AddComment(Board(r), r.User, Text(r, "message"), ""),
