@@ -154,8 +154,8 @@ public class ForumTests
 	}
 
 	/// J24: logged out, a tile of the profile asks to log in. Logged in, after 阿明's nine replies: my posts shows the ten
-	/// newest with their text and pages to the other seven, and a like there counts; my threads lists his six threads,
-	/// favourites his eleven over two pages.
+	/// newest with their text and pages to the other twelve, and a like there counts; my threads and favourites list his
+	/// eleven each over two pages.
 	[Fact]
 	public void MyPostsThreadsAndFavouritesPageForTheLoggedInPlayer()
 	{
@@ -166,9 +166,9 @@ public class ForumTests
 			+ "dump UIFavoriteCanvas(Clone)/m_myFavePanel");
 		HostRun.InOrder(run, "m_username : InputField \"\"", "成功登入!", "/post/mine -> SUCCESS", "post/mine/more -> SUCCESS", "post/like -> SUCCESS",
 			"m_userNameText : Text \"阿明\"", "m_likesText : Text \"1\"", "m_textTemplate(Clone) : Text \"马尼拉的第9天\"", "Text \"马尼拉的第1天\"",
-			"Text \"收到, 谢谢小编!\"", "thread/mine -> SUCCESS", "subjectText : Text \"求租公寓\"", "subjectText : Text \"大家好, 我是阿明\"",
+			"Text \"收到, 谢谢小编!\"", "thread/mine -> SUCCESS", "thread/mine/more -> SUCCESS", "subjectText : Text \"签到第五天\"", "subjectText : Text \"大家好, 我是阿明\"",
 			"favorite/get -> SUCCESS", "favorite/more -> SUCCESS", "subjectText : Text \"[用户必读] 社区总版规\"", "subjectText : Text \"二手自行车转让\"");
-		Assert.Equal(17, run.Split("MyPostHandler; LayoutElement").Length - 1);
+		Assert.Equal(22, run.Split("MyPostHandler; LayoutElement").Length - 1);
 	}
 	/// The lists' retry: with the server gone, 生活闲聊's tab, a thread, the search and the logged-in player's threads,
 	/// posts and favourites show their retry panels; with it back, each one's retry loads its list.
@@ -192,6 +192,6 @@ public class ForumTests
 		Assert.Equal(6, gone.Split("m_RetryPanel :").Length - 1);
 		Assert.Equal(6, back.Split("m_RetryPanel - :").Length - 1);
 		HostRun.InOrder(back, "subjectText : Text \"今天下大雨了\"", "m_userNameText : Text \"小编\"", "subjectText : Text \"社区聚会照片\"",
-			"m_subjectText : Text \"求租公寓\"", "m_userNameText : Text \"阿明\"", "subjectText : Text \"[用户必读] 社区总版规\"");
+			"m_subjectText : Text \"签到第五天\"", "m_userNameText : Text \"阿明\"", "subjectText : Text \"[用户必读] 社区总版规\"");
 	}
 }

@@ -49,7 +49,7 @@ public class SocialTests : IDisposable
 		string after = Dumped(run, "Home");
 		Assert.Contains("m_topEmail : Text \"阿明\"", after);
 		Assert.Contains("m_topGroupTitle : Text \"初级会员\"", after);
-		Assert.Matches("\"6\"\\s+m_midSubText : Text \"帖子\"[\\s\\S]*\"11\"\\s+m_midSubText : Text \"收藏\"[\\s\\S]*\"2\"\\s+m_midSubText : Text \"跟帖\"[\\s\\S]*\"60\"\\s+m_midSubText : Text \"贝壳\"", after);
+		Assert.Matches("\"11\"\\s+m_midSubText : Text \"帖子\"[\\s\\S]*\"11\"\\s+m_midSubText : Text \"收藏\"[\\s\\S]*\"2\"\\s+m_midSubText : Text \"跟帖\"[\\s\\S]*\"60\"\\s+m_midSubText : Text \"贝壳\"", after);
 	}
 
 	/// J25: on one's own board a one-letter comment is refused, a reply quotes the comment it answers, and the posted
