@@ -25,18 +25,16 @@ public class AccountTests
 	[Fact]
 	public void HandshakeLogsInThenResumesTheSessionAndRetriesWithoutServer()
 	{
-		var server = new GameServer();
-		try
+		HostRun.WithServer(server =>
 		{
-			string url = "http://127.0.0.1:" + server.Start() + "/", data = HostRun.NewDataPath();
+			string url = server.BaseUrl, data = HostRun.NewDataPath();
 			string first = HostRun.Run("start", data, "frames 60", url);
 			HostRun.InOrder(first, "gettime -> SUCCESS", "/login -> SUCCESS", "/session -> SUCCESS");
 			string second = HostRun.Run("forum", data, "frames 30\ndump Canvas/MainTabsHeader/ForumList", url);
 			Assert.Contains("session -> SUCCESS", second);
 			Assert.DoesNotContain("/login ->", second);
 			Assert.Contains("Text \"城门公告栏\"", second);
-		}
-		finally { server.Stop(); }
+		});
 
 		string offline = HostRun.Run("start", HostRun.NewDataPath(), "frames 30\ncall UIRetryNetPopup(Clone) UIPopupRetryNet.RetryButtonClicked\nframes 3\ndump UIRetryNetPopup(Clone)", "http://127.0.0.1:9/");
 		Assert.Equal(2, Regex.Matches(offline, "gettime -> CONNECTION_PROBLEM").Count);
@@ -48,10 +46,9 @@ public class AccountTests
 	[Fact]
 	public void RegisterLogInAndLogOut()
 	{
-		var server = new GameServer();
-		try
+		HostRun.WithServer(server =>
 		{
-			string url = "http://127.0.0.1:" + server.Start() + "/", data = HostRun.NewDataPath();
+			string url = server.BaseUrl, data = HostRun.NewDataPath();
 			string run = HostRun.Run("forum", data, "frames 30\nclick Canvas/Footer/Toggle5\nclick Canvas/Home/m_topProfileImage\nframes 2\n"
 				+ Register("newbie", "newbie@example.com", "secret1", "secret1") + "frames 30\n" + Register("newbie", "other@example.com", "secret2", "secret2")
 				+ "frames 30\n" + Login("newbie", "wrong12") + Login("newbie", "secret1") + "dump Canvas/Home/m_topEmail\nframes 40", url);
@@ -62,8 +59,7 @@ public class AccountTests
 				+ Toast + "dump Canvas/Home/m_topEmail\nframes 40", url);
 			HostRun.InOrder(next, "m_topEmail : Text \"newbie\"", "成功登出!", "m_topEmail : Text \"立即登入\"");
 			Assert.Contains("m_topEmail : Text \"立即登入\"", HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail", url));
-		}
-		finally { server.Stop(); }
+		});
 	}
 
 	/// RegisterInputHandler's checks, each refusing before anything is sent: a short name, a bad e-mail, a short

@@ -28,13 +28,6 @@ public class DiaryServicesTests
 		File.WriteAllText(path, ObriTroUtilities.EncodeBytesToBase64(GZipStream.CompressString(edit(json))).Encrypt());
 	}
 
-	static string WithServer(Func<string, string> run)
-	{
-		var server = new GameServer();
-		try { return run("http://127.0.0.1:" + server.Start() + "/"); }
-		finally { server.Stop(); }
-	}
-
 	/// J9: the footer's free key comes 24 hours (device clock) after the last one, counted down in game time, and only
 	/// to a player with no key; a tap before then opens the buy-keys popup and gives none.
 	[Fact]
@@ -62,10 +55,10 @@ public class DiaryServicesTests
 	{
 		string data = HostRun.NewDataPath(), first = null;
 		const string Check = "call Canvas/Header UIDiaryHeaderScript.CheckClaimKey\nframes 30\n", Claim = "call Canvas/Header UIDiaryHeaderScript.ClaimKey\nframes 30\ndump Canvas/Header\n";
-		string next = WithServer(url =>
+		string next = HostRun.WithServer(server =>
 		{
-			first = HostRun.Run("start", data, "frames 200\n" + Check + "dump Canvas/Header\n" + Claim + Claim, url);
-			return HostRun.Run("start", data, "frames 200\n" + Check + "frames 60\ndump Canvas/Header", url);
+			first = HostRun.Run("start", data, "frames 200\n" + Check + "dump Canvas/Header\n" + Claim + Claim, server.BaseUrl);
+			return HostRun.Run("start", data, "frames 200\n" + Check + "frames 60\ndump Canvas/Header", server.BaseUrl);
 		});
 		Assert.Contains("m_claimkeyButton : Button", Reply(first, "dump Canvas/Header", 1));
 		Assert.Contains("m_claimkeyButton - : Button", Reply(first, "dump Canvas/Header", 2));
@@ -112,7 +105,7 @@ public class DiaryServicesTests
 	public void ContentUpdateDownloadsTheDatabaseAndItsPictures()
 	{
 		string data = HostRun.NewDataPath();
-		string run = WithServer(url => HostRun.Run("start", data, "frames 200\ncall Canvas/DiaryMenu UIDiaryStart.DLCClicked\nframes 150\ndump", url));
+		string run = HostRun.WithServer(server => HostRun.Run("start", data, "frames 200\ncall Canvas/DiaryMenu UIDiaryStart.DLCClicked\nframes 150\ndump", server.BaseUrl));
 		Assert.Contains("m_DLCtext : Text \"2 of 2\"", run);
 		Assert.DoesNotContain("Network Error", run);
 		Assert.True(File.Exists(Path.Combine(data, "e1.png")) && File.Exists(Path.Combine(data, "e2.png")));

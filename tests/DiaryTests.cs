@@ -85,10 +85,8 @@ public class DiaryTests
 	[Fact]
 	public void NextEntryTakesAKeyAndWithoutOneStaysLocked()
 	{
-		var server = new GameServer();
-		try
+		HostRun.WithServer(server =>
 		{
-			server.Start();
 			string subject = "dump " + Story + "/m_subject\n", keys = "dump Canvas/Footer/m_keysText\n";
 			string run = HostRun.Run("start", HostRun.NewDataPath(), UnlockFirst + Read() + Answer + keys + "call " + Story + " UIWholeStory.NextEntry\nframes 200\n" + subject
 				+ "dump UIBuyKeysPopup(Clone)\ncall Canvas/Header UIDiaryHeaderScript.ClaimKey\nframes 30\ndump Canvas/Header/m_numKeysText\n"
@@ -108,7 +106,6 @@ public class DiaryTests
 			Assert.Contains("m_subject : Text \"A new house\"", parts[3]);
 			Assert.Contains("m_subject : Text \"The old letter\"", parts[4]);
 			Assert.Contains("m_keysText : Text \"0\"", parts[4]);
-		}
-		finally { server.Stop(); }
+		});
 	}
 }

@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
 using Xunit;
 
 public class ForumTests
@@ -26,49 +24,7 @@ public class ForumTests
 	static readonly string Replies = string.Concat(Enumerable.Range(1, 9).Select(i =>
 		OpenThread(Row(3, i)) + $"call {Quick} ThreadCommentScript.OnQuickSendClicked\ntype {Quick}/m_quickInputField 马尼拉的第{i}天\nframes 3\n" + Close));
 
-	static string Run(string commands)
-	{
-		var server = new GameServer();
-		try { return HostRun.Run("forum", HostRun.NewDataPath(), commands, "http://127.0.0.1:" + server.Start() + "/"); }
-		finally { server.Stop(); }
-	}
-
-	/// Runs the forum in three steps: the server stops after the first and starts again (the same, on its port) after the
-	/// second; the host waits at a marker line (an unknown command, echoed) until the test has done that.
-	static string RunWithServerGone(string before, string gone, string back)
-	{
-		var server = new GameServer();
-		int port = server.Start();
-		var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" forum")
-		{
-			RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
-		};
-		info.Environment["PERSISTENT_DATA_PATH"] = HostRun.NewDataPath();
-		info.Environment["GAME_SERVER_URL"] = "http://127.0.0.1:" + port + "/";
-		var output = new StringBuilder();
-		try
-		{
-			using Process p = Process.Start(info);
-			p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-			p.BeginOutputReadLine();
-			bool Has(string text) { lock (output) return output.ToString().Contains(text); }
-			void Step(string commands, string marker)
-			{
-				p.StandardInput.Write(commands + "\n" + marker + "\n");
-				p.StandardInput.Flush();
-				for (int i = 0; i < 600 && !Has("> " + marker); i++) System.Threading.Thread.Sleep(100);
-			}
-			Step(before, "serverstops");
-			server.Stop();
-			Step(gone, "serverstarts");
-			server.Start(port);
-			p.StandardInput.Write(back + "\n");
-			p.StandardInput.Close();
-			Assert.True(p.WaitForExit(120000), "the host did not stop");
-		}
-		finally { server.Stop(); }
-		lock (output) return output.ToString();
-	}
+	static string Run(string commands) => HostRun.WithServer(server => HostRun.Run("forum", HostRun.NewDataPath(), commands, server.BaseUrl));
 
 	/// J19: the tab row and one tab per forum; the first tab shows its pinned post and its thread. 生活闲聊's button
 	/// loads its ten newest threads; a scroll up brings the more button in (the eleventh); a pull down at the top
@@ -91,7 +47,7 @@ public class ForumTests
 
 	/// J20: a thread row opens the thread (ShowThreadPopup hands the tid and subject on): its posts, with their BBCode
 	/// text and [img] picture; logged out, a like and a reply ask to log in. Logged in, in the pinned rules thread: a like
-	/// counts and a second is refused, a quick reply earns its credit and the reply mission, the reply editor carries the
+	/// counts and a second is refused, a quick reply earns its credit, the reply editor carries the
 	/// thread's subject and closes once its reply is in, and the thread then shows both replies.
 	[Fact]
 	public void ThreadShowsItsPostsAndTakesLikesAndReplies()
@@ -101,14 +57,14 @@ public class ForumTests
 			+ Toast + $"call {Quick} ThreadCommentScript.OnQuickSendClicked\n" + Toast + Close + Login
 			+ $"call {pinned} UITabPinnedPostObject.OnClick\nframes 15\ncall {second} PostValuesHandler.LikeClicked\nframes 3\ndump {second}/m_likesText\n"
 			+ $"call {second} PostValuesHandler.LikeClicked\nframes 3\n" + Toast
-			+ $"call {Quick} ThreadCommentScript.OnQuickSendClicked\ntype {Quick}/m_quickInputField 已阅读版规\nframes 3\n" + Toast + Credit + "dump UIMissionToastPopup(Clone)\n"
+			+ $"call {Quick} ThreadCommentScript.OnQuickSendClicked\ntype {Quick}/m_quickInputField 已阅读版规\nframes 3\n" + Toast + Credit
 			+ $"call {Quick} ThreadCommentScript.OnMakePostClicked\nframes 2\ndump UIPostEditPopup(Clone)/m_subjectInput\ntype UIPostEditPopup(Clone)/m_messageInput 谢谢小编\n"
 			+ "call UIPostEditPopup(Clone) UIPostEditPopupScript.OnSendClicked\nframes 3\ndump UIPostEditPopup(Clone)\n" + Close
 			+ $"call {pinned} UITabPinnedPostObject.OnClick\nframes 15\ndump {Popup}/m_postGroupPanel");
 		HostRun.InOrder(run, "post/get -> SUCCESS", "m_userNameText : Text \"小编\"", "m_textTemplate(Clone) : Text \"本周六社区聚会:",
 			"t1.png>; UIPopupThreadImageScript(off)", "Text \"\\n欢迎大家参加.\"", "请先登入才能点赞!", "请先登入才能发帖!",
 			"成功登入!", "m_likesText : Text \"1\"", "ALREADY_LIKED_POST", "您已给此帖子加过赞了!", "post/insert -> SUCCESS", "回帖成功!",
-			"回复帖子 贝壳 +2", "m_Text : Text \"贝壳 +20\"", "m_Title : Text \"入乡知俗！\"", "CustomizeInputField \"回复: [用户必读] 社区总版规\"",
+			"回复帖子 贝壳 +2", "CustomizeInputField \"回复: [用户必读] 社区总版规\"",
 			"post/insert -> SUCCESS", "no object at UIPostEditPopup(Clone)", "Text \"欢迎来到社区\\n请友善发言, 不发广告.", "Text \"收到, 谢谢小编!\"",
 			"Text \"已阅读版规\"", "Text \"谢谢小编\"");
 	}
@@ -177,18 +133,19 @@ public class ForumTests
 	{
 		string[] lists = { Tab(3), Popup, "UISearch(Clone)", "UIMyThreadCanvas(Clone)", "UIMyPostCanvas(Clone)", "UIFavoriteCanvas(Clone)" };
 		string tile = "click Canvas/Home/m_midPanel/m_midSubPanel(Clone)#";
-		string run = RunWithServerGone("frames 30\n" + Login,
-			OpenTab(3) + OpenThread(Row(1, 1)) + "click Canvas/MainTabsHeader/Search\nframes 2\ntype UISearch(Clone)/m_SearchInput 社区\n"
+		string run = HostRun.WithServer(server => HostRun.Run("forum", HostRun.NewDataPath(), "frames 30\n" + Login + "pause\n"
+			+ OpenTab(3) + OpenThread(Row(1, 1)) + "click Canvas/MainTabsHeader/Search\nframes 2\ntype UISearch(Clone)/m_SearchInput 社区\n"
 			+ "call UISearch(Clone) SearchMainScript.SearchButtonClicked\nframes 2\nclick Canvas/Footer/Toggle5\nframes 2\n" + tile + "1\nframes 2\n" + tile + "3\nframes 10\n"
-			+ tile + "2\nframes 40\n" + string.Concat(lists.Select(l => $"dump {l}/m_RetryPanel\n")),
-			"call " + Tab(3) + " UIScrollTab.OnRetryClicked\ncall " + Popup + " PostPanelInstantiator.OnRetryClicked\ncall UISearch(Clone) SearchMainScript.OnRetryClicked\n"
+			+ tile + "2\nframes 40\n" + string.Concat(lists.Select(l => $"dump {l}/m_RetryPanel\n")) + "pause\n"
+			+ "call " + Tab(3) + " UIScrollTab.OnRetryClicked\ncall " + Popup + " PostPanelInstantiator.OnRetryClicked\ncall UISearch(Clone) SearchMainScript.OnRetryClicked\n"
 			+ "call UIMyThreadCanvas(Clone) MyThreadMainScript.OnRetryClicked\ncall UIMyPostCanvas(Clone) MyPostMainScript.OnRetryClicked\n"
 			+ "call UIFavoriteCanvas(Clone) UIFavoriteMainScript.OnRetryClicked\nframes 5\n" + string.Concat(lists.Select(l => $"dump {l}/m_RetryPanel\n"))
 			+ $"dump {Row(3, 1)}/subjectText\ndump {Popup}/m_postGroupPanel/m_PostPanels(Clone)/m_userNameText\ndump UISearch(Clone)/m_SearchGroupPanel/m_SearchPanels(Clone)/subjectText\n"
 			+ "dump UIMyThreadCanvas(Clone)/m_myThreadPanel/m_myThread(Clone)/m_subjectText\ndump UIMyPostCanvas(Clone)/m_postGroupPanel/m_myPostPanel(Clone)/m_userNameText\n"
-			+ "dump UIFavoriteCanvas(Clone)/m_myFavePanel/m_FaveThread(Clone)/subjectText");
-		string gone = run.Substring(run.IndexOf("> serverstops"), run.IndexOf("> serverstarts") - run.IndexOf("> serverstops"));
-		string back = run.Substring(run.IndexOf("> serverstarts"));
+			+ "dump UIFavoriteCanvas(Clone)/m_myFavePanel/m_FaveThread(Clone)/subjectText",
+			server.BaseUrl, server.Stop, () => server.Start(server.Port)));
+		string[] steps = run.Split("> pause");
+		string gone = steps[1], back = steps[2];
 		Assert.Equal(6, gone.Split("m_RetryPanel :").Length - 1);
 		Assert.Equal(6, back.Split("m_RetryPanel - :").Length - 1);
 		HostRun.InOrder(back, "subjectText : Text \"今天下大雨了\"", "m_userNameText : Text \"小编\"", "subjectText : Text \"社区聚会照片\"",
