@@ -24,8 +24,8 @@ public class ImageDownloadService : CSingleton<ImageDownloadService>
 		Sprite sprite;
 		if (m_cache.TryGetValue(url, out sprite))
 		{
-			Call(onProgress, 100f);
-			Call(onSprite, sprite);
+			onProgress.InvokeEvent(100f);
+			onSprite.InvokeEvent(sprite);
 			return;
 		}
 		bool loading = m_waiting.ContainsKey(url);
@@ -76,12 +76,12 @@ public class ImageDownloadService : CSingleton<ImageDownloadService>
 		{
 			if (sprite == null)
 			{
-				Call(w.Value, error);
+				w.Value.InvokeEvent(error);
 			}
 			else
 			{
-				Call(w.Value, 100f);
-				Call(w.Key, sprite);
+				w.Value.InvokeEvent(100f);
+				w.Key.InvokeEvent(sprite);
 			}
 		}
 	}
@@ -90,18 +90,7 @@ public class ImageDownloadService : CSingleton<ImageDownloadService>
 	{
 		foreach (KeyValuePair<BELRENEXAction, BELRENEXAction> w in m_waiting[url])
 		{
-			Call(w.Value, percent);
-		}
-	}
-
-	/// <summary>
-	/// Skips callbacks whose component was destroyed while the image loaded.
-	/// </summary>
-	static void Call(BELRENEXAction action, object value)
-	{
-		if (action != null && (!(action.Target is Object) || (action.Target as Object) != null))
-		{
-			action(value);
+			w.Value.InvokeEvent(percent);
 		}
 	}
 }

@@ -458,7 +458,7 @@ public class TreeTask : Task{
 					if(m_currentTrunk.nextTrunk != null){
 						m_currentTrunk = m_currentTrunk.startNextTree();
 					} else {
-						// At the last node this loop ends at once, without waiting for branches.
+						// The last node and its branches are done: the tree ends.
 						m_running = false;
 						m_isTrunkRunning = false;
 					}

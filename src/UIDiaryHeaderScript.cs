@@ -1,5 +1,6 @@
 using UnityEngine;
 using ObriTro;
+using ObriTro.UI;
 using JsonFx.Json;
 using UnityEngine.UI;
 using System.Collections;

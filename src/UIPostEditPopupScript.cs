@@ -88,11 +88,6 @@ public class UIPostEditPopupScript : MonoBehaviour
 		popup.ShowPolling();
 	}
 
-	public void OnCloseClicked()
-	{
-		Service.Get<PopupService>().CloseTopestPopup();
-	}
-
 	void OnPosted(object[] param)
 	{
 		HttpResponse response = (HttpResponse)param[0];

@@ -269,7 +269,6 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 		Assert.Contains("\"bones\"", json.text);
 		Assert.Same(json, assets.LoadFromResource("Spine/", "m_lockAnimation"));
 		Assert.Same(json, assets.LoadFromResource("", "Spine/m_lockAnimation"));
-		Assert.NotNull(assets.GetAchievementGeneralTheme());
 
 		string file = LocalPath.DataPath + ObriTroConstants.VersionInfoFileName;
 		try

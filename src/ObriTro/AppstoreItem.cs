@@ -3,7 +3,7 @@
  */
 using System.Collections.Generic;
 
-namespace ObriTro
+namespace BELRENEXMaha
 {
     public class AppstoreItem
     {

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
+using ObriTro;
 
-namespace ObriTro
+namespace BELRENEXMaha
 {
     /// <summary>
     /// Which server a request goes to. BELRENEXLive is the account service (query-string bodies);
@@ -62,7 +63,6 @@ namespace ObriTro
             yield return www;
 
             HttpResponse response = new HttpResponse(www.text, www.error);
-            task.Response = response;
             D.Log("HTTP " + task.url + " -> " + response.Status, false);
             if (task.waitMeta)
             {

@@ -1,10 +1,11 @@
 using UnityEngine;
+using BELRENEXMaha;
 
 namespace ObriTro
 {
     /// <summary>
     /// The handle of one request, returned by HttpService.POST and GET: a Task that HttpService
-    /// runs until the reply has been handed to the callback. Response is null until then.
+    /// runs until the reply has been handed to the callback.
     /// </summary>
     public class HttpTask : Task
     {
@@ -32,8 +33,6 @@ namespace ObriTro
         public readonly bool showPolling;
         public readonly bool offerRetry;
         public readonly bool waitMeta;
-
-        public HttpResponse Response { get; internal set; }
 
         /// <summary>
         /// Starts at once on the service.

@@ -7,17 +7,13 @@ using System.Collections.Generic;
 using System.IO;
 using JsonFx.Json;
 using UnityEngine;
+using BELRENEXMaha;
 
 namespace ObriTro
 {
     public static class ObriTroUtilities
     {
         private static readonly DateTime s_epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
-        /// <summary>
-        /// The config_data of the last session reply.
-        /// </summary>
-        public static ConfigData CurrentConfig { get; private set; }
 
         public static string Platform
         {
@@ -120,9 +116,11 @@ namespace ObriTro
             return Application.internetReachability == NetworkReachability.NotReachable;
         }
 
+        /// <summary>
+        /// Nothing reads the config back: GameLoader acts on the fields it needs itself.
+        /// </summary>
         public static void setConfigData(ConfigData config)
         {
-            CurrentConfig = config;
         }
 
         public static string GetNetwork(NetworkType network)

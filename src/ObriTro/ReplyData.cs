@@ -230,11 +230,14 @@ public sealed class JsonUpdateData
     public int server_timestamp;
 }
 
-/// <summary>
-/// Which key request failed, for the retry popup.
-/// </summary>
-public enum AddKeyReponse
+namespace ObriTro.UI
 {
-    CLAIM_KEY_RESPONSE,
-    CHECK_CLAIM_KEY_RESPONSE
+    /// <summary>
+    /// Which key request failed, for the retry popup.
+    /// </summary>
+    public enum AddKeyReponse
+    {
+        CLAIM_KEY_RESPONSE,
+        CHECK_CLAIM_KEY_RESPONSE
+    }
 }

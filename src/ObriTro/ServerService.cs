@@ -4,6 +4,7 @@ using System.Text;
 using UnityEngine;
 using System;
 using ObriTro;
+using BELRENEXMaha;
 
 namespace ObriTro
 {

@@ -440,7 +440,7 @@ public class GameServer
     object Claim(Req r, bool take)
     {
         string key = r.S("player_key");
-        if (key == "") throw new Refuse(INVALID_GAME_USER, "no player_key");
+        if (!m_keys.ContainsKey(key)) throw new Refuse(INVALID_GAME_USER, "unknown player_key");
         m_claims.TryGetValue(key, out long last);
         bool free = Now >= last + Day;
         if (free && take) m_claims[key] = last = Now;

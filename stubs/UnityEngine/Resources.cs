@@ -30,12 +30,12 @@ namespace UnityEngine
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		/// The asset at path (no extension) under src/Resources: a file if there is one, else a blank asset of the
-		/// asked type, a placeholder prefab for a GameObject, or null for a missing TextAsset.
+		/// asked type, a placeholder prefab for a GameObject (or an untyped load), or null for a missing TextAsset.
 		public static Object Load(string path, Type type)
 		{
 			path = path.Trim('/');
 			string file = FindFile(path);
-			if (type == typeof(Object)) type = file != null ? TypeOfFile(file) : MissingType(path);
+			if (type == typeof(Object)) type = file != null ? TypeOfFile(file) : typeof(GameObject);
 			if (s_cache.TryGetValue((path, type), out Object cached) && cached) return cached;
 			Object asset = file != null ? FromFile(file, type) : Missing(path, type);
 			if (asset != null) { asset.name = Path.GetFileName(path); s_cache[(path, type)] = asset; }
@@ -71,16 +71,6 @@ namespace UnityEngine
 				case ".wav": case ".mp3": case ".ogg": return typeof(AudioClip);
 				default: return typeof(TextAsset);
 			}
-		}
-
-		/// An untyped load of a missing asset: the folders the game keeps its sounds and pictures in give blank
-		/// ones of those kinds; anything else stands for a prefab.
-		static Type MissingType(string path)
-		{
-			string folder = path.Split('/')[0];
-			if (folder == "Sounds") return typeof(AudioClip);
-			if (folder == "Achievement") return typeof(Texture2D);
-			return typeof(GameObject);
 		}
 
 		static Object FromFile(string file, Type type)

@@ -81,30 +81,18 @@ namespace UnityEngine.UI.Extensions
 
 		public void OnBeginDrag(PointerEventData eventData)
 		{
-			if (Content == null)
-			{
-				return;
-			}
 			m_lerp = false;
 			m_dragStart = Content.localPosition;
 		}
 
 		public void OnDrag(PointerEventData eventData)
 		{
-			if (Content == null)
-			{
-				return;
-			}
 			m_lerp = false;
 			Content.localPosition = new Vector3(m_dragStart.x + eventData.position.x - eventData.pressPosition.x, m_dragStart.y, m_dragStart.z);
 		}
 
 		public void OnEndDrag(PointerEventData eventData)
 		{
-			if (Content == null)
-			{
-				return;
-			}
 			float moved = eventData.position.x - eventData.pressPosition.x;
 			int page = Mathf.RoundToInt(-Content.localPosition.x / PageWidth());
 			if (page == m_currentPage && Mathf.Abs(moved) > m_fastSwipeThreshold)
@@ -116,7 +104,7 @@ namespace UnityEngine.UI.Extensions
 
 		void Update()
 		{
-			if (!m_lerp || Content == null)
+			if (!m_lerp)
 			{
 				return;
 			}
