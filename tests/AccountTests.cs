@@ -20,8 +20,8 @@ public class AccountTests
 		"call UILoginCanvas(Clone) RegisterInputHandler.LoginAccount\nframes 2\n" + Toast;
 
 	/// J2: the start's GetTime → Login → Session fills the player's key and forum_data (the forum's tab row shows the
-	/// server's forums); the next start goes straight to the session with the saved key. With no server the start ends
-	/// in the retry popup, whose button asks the time again.
+	/// server's forums); the next start goes straight to the session with the saved key. With no server the forum's start
+	/// ends in the retry popup, whose button asks the time again; with the server back, it enters the forum.
 	[Fact]
 	public void HandshakeLogsInThenResumesTheSessionAndRetriesWithoutServer()
 	{
@@ -34,11 +34,16 @@ public class AccountTests
 			Assert.Contains("session -> SUCCESS", second);
 			Assert.DoesNotContain("/login ->", second);
 			Assert.Contains("Text \"城门公告栏\"", second);
-		});
 
-		string offline = HostRun.Run("start", HostRun.NewDataPath(), "frames 30\ncall UIRetryNetPopup(Clone) UIPopupRetryNet.RetryButtonClicked\nframes 3\ndump UIRetryNetPopup(Clone)", "http://127.0.0.1:9/");
-		Assert.Equal(2, Regex.Matches(offline, "gettime -> CONNECTION_PROBLEM").Count);
-		Assert.Contains("buttonText : Text \"Retry\"", offline);
+			server.Stop();
+			const string Retry = "call UIRetryNetPopup(Clone) UIPopupRetryNet.RetryButtonClicked\nframes 30\n";
+			string offline = HostRun.Run("forum", HostRun.NewDataPath(), "frames 30\n" + Retry + "dump UIRetryNetPopup(Clone)\npause\n" + Retry
+				+ "dump Canvas/MainTabsHeader/ForumList\ndump Canvas/MainTabs/Snap/Content/Tab(Clone)/Scroll/Threads", url, () => server.Start(server.Port));
+			Assert.Equal(2, Regex.Matches(offline, "gettime -> CONNECTION_PROBLEM").Count);
+			Assert.Contains("buttonText : Text \"Retry\"", offline);
+			HostRun.InOrder(offline, "> pause", "/session -> SUCCESS", "Name : Text \"城门公告栏\"", "subjectText : Text \"社区活动公告\"");
+			Assert.DoesNotContain("Exception", offline);
+		});
 	}
 
 	/// J3: a new name registers and the same name again is refused; logging in shows the user on the profile and is
