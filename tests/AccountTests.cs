@@ -36,7 +36,7 @@ public class AccountTests
 			Assert.Contains("Text \"城门公告栏\"", second);
 
 			server.Stop();
-			const string Retry = "call UIRetryNetPopup(Clone) UIPopupRetryNet.RetryButtonClicked\nframes 30\n";
+			const string Retry = "click UIRetryNetPopup(Clone)/buttonText\nframes 30\n";
 			string offline = HostRun.Run("forum", HostRun.NewDataPath(), "frames 30\n" + Retry + "dump UIRetryNetPopup(Clone)\npause\n" + Retry
 				+ "dump Canvas/MainTabsHeader/ForumList\ndump Canvas/MainTabs/Snap/Content/Tab(Clone)/Scroll/Threads", url, () => server.Start(server.Port));
 			Assert.Equal(2, Regex.Matches(offline, "gettime -> CONNECTION_PROBLEM").Count);
