@@ -1,7 +1,7 @@
 /*
  * Sets up one bottom panel button and acts on its clicks by the button's position among its
- * siblings. Index 0 opens home comments, 1 the MyDoURL view and 2 the missions canvas, and each
- * asks for login first when the player is logged out.
+ * siblings. Index 0 opens home comments, 1 the MyDoURL view, 2 the missions canvas and 3 the
+ * settings panel, and each asks for login first when the player is logged out.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +21,9 @@ public class BottomPanelHandler : MonoBehaviour {
 
 	[SerializeField]
 	MainControl m_mainControl;
+
+	[SerializeField]
+	GameObject m_settingsCanvas;
 
 	// Use this for initialization
 	void Start () {
@@ -76,11 +79,12 @@ public class BottomPanelHandler : MonoBehaviour {
 			}
 			break;
 
-		// The fourth panel only prompts logged-out players and does nothing once they are logged
-		// in; the fifth and any later index do nothing.
+		// The fifth and any later index do nothing.
 		case BottomPanel.FourthBottomPanel:
 			if (GameUtility.GetGamePlayer ().is_logged_in == false) {
 				ObriTro.Service.Get<PopupService> ().LoginPopup ();
+			} else {
+				m_settingsCanvas.SetActive (true);
 			}
 			break;
 

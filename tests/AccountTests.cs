@@ -5,19 +5,18 @@ public class AccountTests
 {
 	const string Toast = "dump UIToastPopup(Clone)/m_Text\n";
 
-	/// Fills the register canvas and presses its button; the check calls are the fields' editor-wired events.
+	/// Opens the login canvas from the profile's picture, then the register canvas from its button.
+	const string OpenRegister = "click Canvas/Footer/Toggle5\nclick Canvas/Home/m_topProfileImage\nframes 2\nclick UILoginCanvas(Clone)/m_registerButton\nframes 2\n";
+
+	/// Types the register canvas's fields (each checks itself as it changes) and taps its button.
 	static string Register(string name, string email, string password, string confirm) =>
-		"call Service PopupService.RegisterPopup\nframes 2\n" +
-		$"type UIRegisterCanvas(Clone)/m_username {name}\ntype UIRegisterCanvas(Clone)/m_email {email}\n" +
-		"call UIRegisterCanvas(Clone) RegisterInputHandler.CheckEmail\n" +
-		$"type UIRegisterCanvas(Clone)/m_password {password}\ncall UIRegisterCanvas(Clone) RegisterInputHandler.CheckPassword\n" +
-		$"type UIRegisterCanvas(Clone)/m_confirmPassword {confirm}\ncall UIRegisterCanvas(Clone) RegisterInputHandler.CheckConfirmPassword\n" +
-		"call UIRegisterCanvas(Clone) RegisterInputHandler.RegisterAccount\nframes 2\n" + Toast;
+		$"type UIRegisterCanvas(Clone)/m_username {name}\ntype UIRegisterCanvas(Clone)/m_email {email}\ntype UIRegisterCanvas(Clone)/m_password {password}\n" +
+		$"type UIRegisterCanvas(Clone)/m_confirmPassword {confirm}\nclick UIRegisterCanvas(Clone)/m_registerButton\nframes 2\n" + Toast;
 
 	/// Logs in on the open login canvas.
 	static string Login(string name, string password) =>
 		$"type UILoginCanvas(Clone)/m_username {name}\ntype UILoginCanvas(Clone)/m_password {password}\n" +
-		"call UILoginCanvas(Clone) RegisterInputHandler.LoginAccount\nframes 2\n" + Toast;
+		"click UILoginCanvas(Clone)/m_loginButton\nframes 2\n" + Toast;
 
 	/// J2: the start's GetTime → Login → Session fills the player's key and forum_data (the forum's tab row shows the
 	/// server's forums); the next start goes straight to the session with the saved key. With no server the forum's start
@@ -46,21 +45,25 @@ public class AccountTests
 		});
 	}
 
-	/// J3: a new name registers and the same name again is refused; logging in shows the user on the profile and is
-	/// saved, so the next start is logged in; the settings panel's logout clears it for good.
+	/// J3: a register with an empty e-mail is refused, a new name registers and the same name again is refused (the
+	/// register canvas's back button closes it); logging in shows the user on the profile and is saved, so the next
+	/// start is logged in; the profile's settings item shows the settings panel, whose logout clears it for good.
 	[Fact]
 	public void RegisterLogInAndLogOut()
 	{
 		HostRun.WithServer(server =>
 		{
 			string url = server.BaseUrl, data = HostRun.NewDataPath();
-			string run = HostRun.Run("forum", data, "frames 30\nclick Canvas/Footer/Toggle5\nclick Canvas/Home/m_topProfileImage\nframes 2\n"
-				+ Register("newbie", "newbie@example.com", "secret1", "secret1") + "frames 30\n" + Register("newbie", "other@example.com", "secret2", "secret2")
-				+ "frames 30\n" + Login("newbie", "wrong12") + Login("newbie", "secret1") + "dump Canvas/Home/m_topEmail\nframes 40", url);
-			HostRun.InOrder(run, "注册成功!", "用户名已被别人使用了", "用户名或密码错误", "成功登入!", "m_topEmail : Text \"newbie\"");
+			string run = HostRun.Run("forum", data, "frames 30\n" + OpenRegister + Register("newbie", "", "secret1", "secret1")
+				+ "type UIRegisterCanvas(Clone)/m_email newbie@example.com\nclick UIRegisterCanvas(Clone)/m_registerButton\nframes 2\n" + Toast + "frames 30\n"
+				+ "click UILoginCanvas(Clone)/m_registerButton\nframes 2\n" + Register("newbie", "other@example.com", "secret2", "secret2")
+				+ "click UIRegisterCanvas(Clone)/m_backButton\nframes 30\n" + Login("newbie", "wrong12") + Login("newbie", "secret1")
+				+ "dump Canvas/Home/m_topEmail\nframes 40\ndump UILoginCanvas(Clone)", url);
+			HostRun.InOrder(run, "电子邮件不符合标准", "注册成功!", "用户名已被别人使用了", "用户名或密码错误", "成功登入!", "m_topEmail : Text \"newbie\"",
+				"no object at UILoginCanvas(Clone)");
 
-			string next = HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail\nclick Canvas/Footer/Toggle5\n"
-				+ "call Canvas/Settings GameObject.SetActive true\nframes 2\ncall Canvas/Settings SettingsMainScript.LogoutClicked\nframes 2\n"
+			string next = HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail\nclick Canvas/Footer/Toggle5\nframes 2\n"
+				+ "click Canvas/Home/m_bottomPanel/m_bottomButton(Clone)#4\nframes 30\nclick Canvas/Settings/m_logoutButton\nframes 2\n"
 				+ Toast + "dump Canvas/Home/m_topEmail\nframes 40", url);
 			HostRun.InOrder(next, "m_topEmail : Text \"newbie\"", "成功登出!", "m_topEmail : Text \"立即登入\"");
 			Assert.Contains("m_topEmail : Text \"立即登入\"", HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail", url));
@@ -72,9 +75,9 @@ public class AccountTests
 	[Fact]
 	public void RegisterRefusesBadFields()
 	{
-		string run = HostRun.Run("forum", HostRun.NewDataPath(), "frames 30\n" + Register("ab", "ab@example.com", "secret1", "secret1")
-			+ Register("abc", "abc@example", "secret1", "secret1") + Register("abc", "abc@example.com", "short", "short")
-			+ Register("abc", "abc@example.com", "secret1", "secret2"));
+		string run = HostRun.WithServer(server => HostRun.Run("forum", HostRun.NewDataPath(), "frames 30\n" + OpenRegister
+			+ Register("ab", "ab@example.com", "secret1", "secret1") + Register("abc", "abc@example", "secret1", "secret1")
+			+ Register("abc", "abc@example.com", "short", "short") + Register("abc", "abc@example.com", "secret1", "secret2"), server.BaseUrl));
 		HostRun.InOrder(run, "用户名至少需要3个字", "电子邮件不符合标准", "密码至少需要6个字", "您输入两个密码不同");
 		Assert.DoesNotContain("account/register", run);
 	}

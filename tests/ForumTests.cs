@@ -17,7 +17,7 @@ public class ForumTests
 
 	/// 阿明 logs in from the profile's picture, and the main tabs show again.
 	const string Login = "click Canvas/Footer/Toggle5\nclick Canvas/Home/m_topProfileImage\nframes 2\ntype UILoginCanvas(Clone)/m_username 阿明\n"
-		+ "type UILoginCanvas(Clone)/m_password aming123\ncall UILoginCanvas(Clone) RegisterInputHandler.LoginAccount\nframes 30\n" + Toast + "click Canvas/Footer/Toggle1\nframes 2\n";
+		+ "type UILoginCanvas(Clone)/m_password aming123\nclick UILoginCanvas(Clone)/m_loginButton\nframes 30\n" + Toast + "click Canvas/Footer/Toggle1\nframes 2\n";
 
 	/// Quick replies "马尼拉的第N天" to the first nine threads of 生活闲聊 (its tab open): with the seed's two, eleven
 	/// threads then speak of 马尼拉, and 阿明 has seventeen posts.

@@ -22,7 +22,7 @@ public class SocialTests : IDisposable
 	static string Login(string user, string password)
 	{
 		return "click " + Menu + "\nframes 30\ntype UILoginCanvas(Clone)/m_username " + user + "\ntype UILoginCanvas(Clone)/m_password " + password
-			+ "\ncall UILoginCanvas(Clone) RegisterInputHandler.LoginAccount\nframes 60\n";
+			+ "\nclick UILoginCanvas(Clone)/m_loginButton\nframes 60\n";
 	}
 
 	/// The last dump of a root object (or of a path's last object): its line and the indented lines under it.

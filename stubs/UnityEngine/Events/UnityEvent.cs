@@ -40,7 +40,7 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
-		public void Invoke(T0 arg0) { InvokeAll(d => ((UnityAction<T0>)d)(arg0)); }
+		public void Invoke(T0 arg0) { InvokeAll(d => { if (d is UnityAction call) call(); else ((UnityAction<T0>)d)(arg0); }); }
 	}
 }
 
@@ -53,5 +53,7 @@ namespace UnityEditor.Events
 	{
 		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { unityEvent.m_persistent.Add(call); }
 		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { unityEvent.m_persistent.Add(call); }
+		/// A listener that takes no argument, on an event of any kind (the editor wiring a void method).
+		public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) { unityEvent.m_persistent.Add(call); }
 	}
 }
