@@ -19,7 +19,7 @@ public class VisualNovelTests
 	public void TapsPlayChapterOneIntoChapterTwoToTheEnd()
 	{
 		string output = HostRun.Run("vn", HostRun.NewDataPath(), Start + Tap + "frames 20\ndump VNCanvas/TextBox\n" + Tap + "dump VNCanvas/TextBox\n"
-			+ Tap + "frames 100\n" + Tap + "frames 130\n" + Tap + "frames 5\ndump QuestionCanvas(Clone)\n" + string.Format(Choose, "")
+			+ Tap + "frames 100\n" + Tap + "frames 130\n" + Tap + "frames 5\ndump QuestionCanvas(Clone)\ncall CharSprite(Clone)#2 Transform.get_localScale\n" + string.Format(Choose, "")
 			+ "frames 90\n" + Tap + "frames 90\n" + Tap + "frames 90\n" + Tap + "frames 45\n" + Tap + "frames 100\ndump VNCanvas/TextBox\n"
 			+ Tap + "frames 90\n" + Tap + "frames 20\ncall Fade(Clone) TweenFade.get_alpha\nframes 120\ndump VNCanvas/TextBox\n" + Tap + "frames 40\n");
 		string[] texts = Texts(output);
@@ -31,6 +31,7 @@ public class VisualNovelTests
 		Assert.Contains("ID: 14. Line Number: 13", output);
 		Assert.Contains("textbox : Text \"Where should they look for the page?\"", output);
 		Assert.Contains("Child2(Clone)#2 : Text \"The old gym\"", output);
+		Assert.Contains("get_localScale\n= (1.2, 1.2, 0.0)", output.Replace("\r", ""));
 		Assert.Contains("Value: " + Library, output);
 		Assert.Equal("Do you really think we will find it? ", texts[2]);
 		Assert.Contains("Portrait : Image <worried>", output);
@@ -79,16 +80,17 @@ public class VisualNovelTests
 	[Fact]
 	public void ASavedSlotLoadsBackTheMomentItWasSaved()
 	{
-		const string panel = "frames 2\nclick SaveLoadPanel(Clone)/Slot1\ncall SaveLoadPanel(Clone) VNSaveLoadHandler.";
+		const string panel = "frames 2\nclick SaveLoadPanel(Clone)/Slot1\ncall SaveLoadPanel(Clone) VNSaveLoadHandler.", Lilian = "call CharSprite(Clone)#2 Transform.get_";
 		string output = HostRun.Run("vn", HostRun.NewDataPath(), Start + Skip + "frames 60\nclick VNCanvas/m_VNSaveButton\n" + panel + "SaveGame\n"
 			+ "call SaveLoadPanel(Clone) VNSaveLoadHandler.ClosePanel\n" + string.Format(Choose, "") + "frames 60\nclick VNCanvas/m_VNLoadButton\n"
-			+ "frames 2\ndump SaveLoadPanel(Clone)\n" + panel + "LoadGame\nframes 30\ndump\n" + string.Format(Choose, "#2") + "frames 2\n" + Skip + "frames 150\n").Replace("\r", "");
+			+ "frames 2\ndump SaveLoadPanel(Clone)\n" + panel + "LoadGame\nframes 30\ndump\n" + Lilian + "position\n" + Lilian + "localScale\n" + string.Format(Choose, "#2") + "frames 2\n" + Skip + "frames 150\n").Replace("\r", "");
 		Assert.Contains("Slot1 : QuestionButton; Toggle off\n    Label : Text \"Saved File 1\"", output);
 		Assert.Contains("Slot0 : QuestionButton; Toggle off\n    Label : Text \"Empty Slot\"", output);
 		string loaded = output.Substring(output.IndexOf("> dump\n"));
 		Assert.Contains("Text : Text \"Rain taps on the window while they look at each other. \"", loaded);
 		Assert.Contains("textbox : Text \"Where should they look for the page?\"", loaded);
 		Assert.Contains("CharSprite(Clone)#2", loaded);
+		Assert.Contains("get_position\n= (0.5, -1.0, 0.0)\n> " + Lilian + "localScale\n= (1.2, 1.2, 0.0)", loaded);
 		Assert.Contains("Value: " + Gym, loaded);
 		Assert.Contains("Value: " + Alone, loaded);
 		Assert.DoesNotContain("Value: " + Trusted, loaded);
