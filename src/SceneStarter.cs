@@ -241,6 +241,7 @@ public class SceneStarter : MonoBehaviour, IGameLoader
 		if (status == GameLoadingStatus.None && completedCount == totalCount)
 		{
 			GameLoader.Instance.LoadGame(99);
+			GameLoader.Instance.Connect();
 		}
 
 		switch (status)

@@ -75,8 +75,8 @@ public class VisualNovelTests
 	}
 
 	/// J18: a slot saved while the question is open keeps that moment: after another choice and a load of the slot
-	/// (GameLoader.LoadGame → VNSceneScreen → UILoad) the question, text and characters are back, the values are the
-	/// slot's, and the other choice leads the conditions its way.
+	/// (GameLoader.LoadGame → VNSceneScreen → UILoad, with no new server handshake) the question, text and characters
+	/// (at their places and sizes) are back, the values are the slot's, and the other choice leads the conditions its way.
 	[Fact]
 	public void ASavedSlotLoadsBackTheMomentItWasSaved()
 	{
@@ -86,7 +86,8 @@ public class VisualNovelTests
 			+ "frames 2\ndump SaveLoadPanel(Clone)\n" + panel + "LoadGame\nframes 30\ndump\n" + Lilian + "position\n" + Lilian + "localScale\n" + string.Format(Choose, "#2") + "frames 2\n" + Skip + "frames 150\n").Replace("\r", "");
 		Assert.Contains("Slot1 : QuestionButton; Toggle off\n    Label : Text \"Saved File 1\"", output);
 		Assert.Contains("Slot0 : QuestionButton; Toggle off\n    Label : Text \"Empty Slot\"", output);
-		string loaded = output.Substring(output.IndexOf("> dump\n"));
+		string loaded = output.Substring(output.IndexOf("VNSaveLoadHandler.LoadGame\n"));
+		Assert.DoesNotContain("No connection", loaded);
 		Assert.Contains("Text : Text \"Rain taps on the window while they look at each other. \"", loaded);
 		Assert.Contains("textbox : Text \"Where should they look for the page?\"", loaded);
 		Assert.Contains("CharSprite(Clone)#2", loaded);

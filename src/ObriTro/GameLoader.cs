@@ -134,8 +134,8 @@ namespace ObriTro {
 
 		/// <summary>
 		/// Without configuration it reports GAME_LOADER_NOT_CONFIGURED through LoadingFailed.
-		/// Otherwise it loads the slot's player into the state manager, reports
-		/// Fetched_User_Data and asks the server's time.
+		/// Otherwise it loads the slot's player into the state manager and reports
+		/// Fetched_User_Data.
 		/// </summary>
 		public void LoadGame (int slotID) {
 			if (!m_isConfigured) {
@@ -154,9 +154,15 @@ namespace ObriTro {
 					m_loadingStatus = GameLoadingStatus.Fetched_User_Data;
 					m_gameLoader.CurrentProgress(m_loadingStatus);
 					InternalLoadingProgress(1, 1);
-					m_loadingStatus = GameLoadingStatus.GetTime;
-					Service.Get<ServerService> ().GetTime (0, GetTimeCompleted);
 			}
+		}
+
+		/// <summary>
+		/// Starts the server handshake (time, then login or session); the start-up calls it once.
+		/// </summary>
+		public void Connect () {
+			m_loadingStatus = GameLoadingStatus.GetTime;
+			Service.Get<ServerService> ().GetTime (0, GetTimeCompleted);
 		}
 
 		/// <summary>
