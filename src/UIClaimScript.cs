@@ -182,7 +182,7 @@ public class UIClaimScript : MonoBehaviour
 
     public bool isFileExisting(List<string> urlList)
     {
-        return true;
+        return urlList.All(url => string.IsNullOrEmpty(url) || System.IO.File.Exists(Application.persistentDataPath + "/" + GetFilename(url)));
     }
 
     public void HomeClicked()

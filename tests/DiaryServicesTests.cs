@@ -100,15 +100,25 @@ public class DiaryServicesTests
 	}
 
 	/// J12: the content download: CheckForUpdate finds the server's newer database, which is saved and opened in place
-	/// of the bundled one, and the pictures that only its new entry names are downloaded into persistentDataPath.
+	/// of the bundled one, and the pictures that only its new entry names are downloaded into persistentDataPath. Then,
+	/// one picture gone, opening that entry (season 2's, marked open in the save) downloads that one first, not the other.
 	[Fact]
 	public void ContentUpdateDownloadsTheDatabaseAndItsPictures()
 	{
-		string data = HostRun.NewDataPath();
-		string run = HostRun.WithServer(server => HostRun.Run("start", data, "frames 200\ncall Canvas/DiaryMenu UIDiaryStart.DLCClicked\nframes 150\ndump", server.BaseUrl));
+		string data = HostRun.NewDataPath(), e1 = Path.Combine(data, "e1.png"), e2 = Path.Combine(data, "e2.png");
+		string run = HostRun.WithServer(server =>
+		{
+			HostRun.Run("start", data, "frames 200", server.BaseUrl);
+			EditSave(data, json => Regex.Replace(json, "\"UnlockedDID\":\\{[^}]*\\}", "\"UnlockedDID\":{\"2\":[\"8\"]}"));
+			return HostRun.Run("start", data, DiaryTests.Menu + "call Canvas/DiaryMenu UIDiaryStart.DLCClicked\nframes 150\ndump\npause\n" + DiaryTests.Seasons.Substring(DiaryTests.Menu.Length)
+				+ "call Canvas/SelectSeason/Season2 UISeasonButton.OnClick\ncall Canvas/SelectSeason UISelectSeason.DoAction\ncall Canvas/StoryList NormalizeIsTransitioning.OnStateEnter\n"
+				+ "call " + DiaryTests.Row + " UIStoryValues.ShowStory\nframes 60\ndump", server.BaseUrl, () => { File.Delete(e1); File.SetLastWriteTime(e2, new DateTime(2000, 1, 1)); });
+		});
 		Assert.Contains("m_DLCtext : Text \"2 of 2\"", run);
 		Assert.DoesNotContain("Network Error", run);
-		Assert.True(File.Exists(Path.Combine(data, "e1.png")) && File.Exists(Path.Combine(data, "e2.png")));
+		Assert.Contains("m_subjText : Text \"A page sent later\"", run);
+		Assert.True(File.Exists(e1) && File.Exists(e2));
+		Assert.Equal(new DateTime(2000, 1, 1), File.GetLastWriteTime(e2));
 	}
 
 	/// J13: the footer's profile button: the story list animates out, its end state shows season 1's profile page;
