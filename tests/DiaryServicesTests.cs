@@ -83,19 +83,21 @@ public class DiaryServicesTests
 		Assert.Contains("m_numKeysText : InputField \"1\"", run);
 	}
 
-	/// J11: the settings popup's language switch reads the labels again from localized_texts and marks the flag; the
-	/// next start keeps the language.
+	/// J11: the settings popup's language switch reads the labels again from localized_texts and marks the flag, and
+	/// the story screen's labels come in that language; the next start keeps the language.
 	[Fact]
 	public void LanguageChangeRefreshesTheLabels()
 	{
 		string data = HostRun.NewDataPath();
 		const string Settings = "call Canvas/DiaryMenu UIDiaryStart.SettingsClicked\nframes 2\ndump SettingsPopup(Clone)\n";
-		string run = HostRun.Run("start", data, DiaryTests.Menu + Settings + "call SettingsPopup(Clone) UISettingsScript.LanguageChange 1\ndump SettingsPopup(Clone)\n");
+		string run = HostRun.Run("start", data, DiaryTests.Menu + Settings + "call SettingsPopup(Clone) UISettingsScript.LanguageChange 1\ndump SettingsPopup(Clone)\n"
+			+ DiaryTests.UnlockFirst.Substring(DiaryTests.Menu.Length) + DiaryTests.Read() + "dump Canvas/WholeStory\n");
 		Assert.Contains("TitleText : Text \"Settings\"", Reply(run, "dump SettingsPopup", 1));
 		string spanish = Reply(run, "dump SettingsPopup", 2);
 		Assert.Contains("TitleText : Text \"Ajustes\"", spanish);
 		Assert.Contains("FlagES : Image <flag_ES_on>", spanish);
 		Assert.Contains("FlagEN : Image <flag_EN>", spanish);
+		Assert.Contains("previousTabText : Text \"Anterior\"\n  nextButtonText : Text \"Siguiente\"\n  confirmButtonText : Text \"Confirmar\"", run.Replace("\r", ""));
 		Assert.Contains("TitleText : Text \"Ajustes\"", HostRun.Run("start", data, DiaryTests.Menu + Settings));
 	}
 

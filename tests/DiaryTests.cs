@@ -14,7 +14,7 @@ public class DiaryTests
 	public const string UnlockFirst = Season1 + "call " + Row + " UIStoryValues.ShowStory\nframes 250\n";
 	const string Story = "Canvas/WholeStory", Choice = Story + "/m_messagePanel/m_choicesPanel(Clone)/m_questionTemplate(Clone)/m_QuestionPlateTransform/m_toggleTemplate(Clone)";
 
-	static string Read(string row = Row)
+	public static string Read(string row = Row)
 	{
 		return "call " + row + " UIStoryValues.ShowStory\ncall Canvas/StoryList Storylist_AnimationEnd.OnStateEnter\ncall " + Story + " NormalizeIsTransitioning.OnStateEnter\nframes 1\n";
 	}
@@ -35,13 +35,14 @@ public class DiaryTests
 		Assert.Contains("m_audioToggleImage : Image <m_audioOff>", HostRun.Run("start", data, "frames 100\ndump Canvas/DiaryMenu"));
 	}
 
-	/// J5: a locked season says why in its popup; season 1 lists its first entry locked, with a key to open it.
+	/// J5: a locked season says why in its message popup; season 1 lists its first entry locked, with a key to open it.
 	[Fact]
 	public void ALockedSeasonSaysWhyAndSeasonOneListsItsFirstEntryLocked()
 	{
-		string run = HostRun.Run("start", HostRun.NewDataPath(), Seasons + "call Canvas/SelectSeason/Season2 UISeasonButton.OnClick\ndump UISeasonInfoPopup(Clone)\n"
+		string run = HostRun.Run("start", HostRun.NewDataPath(), Seasons + "call Canvas/SelectSeason/Season2 UISeasonButton.OnClick\nframes 1\ndump UISeasonInfoPopup(Clone)\n"
 			+ "call UISeasonInfoPopup(Clone) KeysPopup_AnimationEnd.OnStateEnter\n" + Season1.Substring(Seasons.Length) + "dump Canvas/StoryList\ndump Canvas/Footer/m_keysText");
 		Assert.Contains("m_MessageText : Text \"Finish season 1 to open season 2.\"", run);
+		Assert.Contains("m_TitleText : Text \"Message\"; loc_messagepopup", run);
 		Assert.Matches("m_button\\(Clone\\) : UIStoryValues\\n *m_lockedMarker\\(Clone\\) :\\n *m_subjText : Text \"A new house\"", run);
 		Assert.DoesNotContain("m_button(Clone)#2", run);
 		Assert.Contains("m_keysText : Text \"1\"", run);
@@ -80,8 +81,9 @@ public class DiaryTests
 		Assert.DoesNotContain("Child0 :", next);
 	}
 
-	/// J8: with no key the next entry stays locked and the buy-keys popup opens; a free key from the server then
-	/// unlocks it through the lock animation, the count falls, and previous/next move between the open entries free.
+	/// J8: with no key the next entry stays locked and the buy-keys popup opens (its title in English); a free key from
+	/// the server then unlocks it through the lock animation, the count falls, and previous/next move between the open
+	/// entries free.
 	[Fact]
 	public void NextEntryTakesAKeyAndWithoutOneStaysLocked()
 	{
@@ -99,6 +101,7 @@ public class DiaryTests
 			Assert.Contains("m_keysText : Text \"0\"", parts[0]);
 			Assert.Contains("m_subject : Text \"A new house\"", parts[1]);
 			Assert.Matches("UIBuyKeysPopup\\(Clone\\) : .*UIBuyKeysScript", parts[1]);
+			Assert.Contains("titleText : Text \"Buy keys\"", parts[1]);
 			Assert.Contains("m_numKeysText : InputField \"1\"", parts[1]);
 			Assert.Contains("m_subject : Text \"The old letter\"", parts[2]);
 			Assert.Contains("m_keysText : Text \"0\"", parts[2]);
