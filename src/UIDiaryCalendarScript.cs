@@ -15,7 +15,7 @@ public class UIDiaryCalendarScript : MonoBehaviour
     [SerializeField] private Button m_nextButton;
     [SerializeField] private Text m_monthText;
 
-    private int m_seasonNumber;
+    private int m_seasonNumber = 1;
 
     public void Init()
     {
@@ -43,7 +43,11 @@ public class UIDiaryCalendarScript : MonoBehaviour
 
     public void InstantiateButtons()
     {
-
+        // One button, for the season shown, named as the season picker's are.
+        GameObject obj = (GameObject)Instantiate(m_seasonButton);
+        obj.transform.SetParent(m_seasonPanel.transform, false);
+        obj.SetActive(true);
+        m_monthText.text = "Season " + m_seasonNumber.ToString();
     }
 
     public void PreviousButton()

@@ -36,11 +36,21 @@ public class DiaryTests
 	}
 
 	/// J5: a locked season says why in its message popup; season 1 lists its first entry locked, with a key to open it.
+	/// The footer's calendar opens on season 1 and lists it; its next page lists season 2 (nothing open there yet).
 	[Fact]
 	public void ALockedSeasonSaysWhyAndSeasonOneListsItsFirstEntryLocked()
 	{
+		string Calendar(string step) => "call Canvas/Footer UIFooterScript.CalendarClicked\n" + step + "frames 1\ndump Canvas/Calendar\n"
+			+ "call Canvas/Calendar UIDiaryCalendarScript.OpenDiaryData\nframes 1\ndump Canvas/StoryList/m_scrollRect\n";
 		string run = HostRun.Run("start", HostRun.NewDataPath(), Seasons + "call Canvas/SelectSeason/Season2 UISeasonButton.OnClick\nframes 1\ndump UISeasonInfoPopup(Clone)\n"
-			+ "call UISeasonInfoPopup(Clone) KeysPopup_AnimationEnd.OnStateEnter\n" + Season1.Substring(Seasons.Length) + "dump Canvas/StoryList\ndump Canvas/Footer/m_keysText");
+			+ "call UISeasonInfoPopup(Clone) KeysPopup_AnimationEnd.OnStateEnter\n" + Season1.Substring(Seasons.Length) + "dump Canvas/StoryList\ndump Canvas/Footer/m_keysText\n"
+			+ Calendar("") + Calendar("call Canvas/Calendar UIDiaryCalendarScript.NextButton\n"));
+		string[] pages = run.Split("> dump Canvas/Calendar");
+		Assert.Contains("m_previousButton - : Button", pages[1]);
+		Assert.Contains("m_monthText : Text \"Season 1\"", pages[1]);
+		Assert.Contains("m_subjText : Text \"A new house\"", pages[1]);
+		Assert.Contains("m_monthText : Text \"Season 2\"", pages[2]);
+		Assert.DoesNotContain("m_button(Clone)", pages[2]);
 		Assert.Contains("m_MessageText : Text \"Finish season 1 to open season 2.\"", run);
 		Assert.Contains("m_TitleText : Text \"Message\"; loc_messagepopup", run);
 		Assert.Matches("m_button\\(Clone\\) : UIStoryValues\\n *m_lockedMarker\\(Clone\\) :\\n *m_subjText : Text \"A new house\"", run);
