@@ -21,13 +21,15 @@ public class DiaryTests
 
 	const string Answer = "click " + Choice + "\ncall " + Story + " UIWholeStory.OnClickConfirm\n";
 
-	/// J4: the sound switch is kept in PlayerPrefs across starts; the banner closes and the diary opens on the seasons,
-	/// the first open and the later ones locked.
+	/// J4: the sound switch is kept in PlayerPrefs across starts; the banner links to the store page, closes, and the
+	/// diary opens on the seasons, the first open and the later ones locked.
 	[Fact]
 	public void StartMenuSwitchesSoundAndOpensTheSeasons()
 	{
 		string data = HostRun.NewDataPath();
-		string run = HostRun.Run("start", data, Menu + "call Canvas/DiaryMenu UIDiaryStart.SoundButtonClicked\n" + Seasons.Substring(Menu.Length) + "dump Canvas");
+		string run = HostRun.Run("start", data, "frames 100\ncall Canvas/PromotionalBanner UIPromotionalBanner.OpenURL\n" + Menu
+			+ "call Canvas/DiaryMenu UIDiaryStart.SoundButtonClicked\n" + Seasons.Substring(Menu.Length) + "dump Canvas");
+		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", run);
 		Assert.Contains("PromotionalBanner - :", run);
 		Assert.Contains("DiaryMenu - :", run);
 		Assert.Matches("Season1 :[^\\n]*\\n *m_ButtonImage : Image <m_UnlockedSprite>", run);
