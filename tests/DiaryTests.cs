@@ -73,14 +73,16 @@ public class DiaryTests
 		Assert.Contains("m_choiceText : Text \"Captain\"", run);
 	}
 
-	/// J7: confirming a choice shows its follow-up and the next button and locks the next entry; after a restart (the
-	/// player is saved once a second) the entry opens with that choice made and no confirm button.
+	/// J7: ticking one choice then another leaves only the second on; confirming it shows its follow-up and the next
+	/// button and locks the next entry; after a restart (the player is saved once a second) the entry opens with that
+	/// choice made and no confirm button.
 	[Fact]
 	public void AnAnswerShowsItsFollowUpAndIsKeptAfterARestart()
 	{
 		string data = HostRun.NewDataPath();
-		string run = HostRun.Run("start", data, UnlockFirst + Read() + Answer + "frames 30\ndump " + Story + "/m_messagePanel");
-		Assert.Contains("Pepper it is. She purred when I said it.\"", run);
+		string run = HostRun.Run("start", data, UnlockFirst + Read() + "click " + Choice + "\nclick " + Choice + "#2\ncall " + Story + " UIWholeStory.OnClickConfirm\nframes 30\ndump " + Story + "/m_messagePanel");
+		Assert.Contains("Captain it is. He looked at me as if he had always known.\"", run);
+		Assert.DoesNotContain("Pepper it is.", run);
 		Assert.Contains("m_nextButton(Clone)", run);
 		Assert.Contains("Child0 - :", run);
 
@@ -88,8 +90,9 @@ public class DiaryTests
 		string next = HostRun.Run("start", data, Season1 + "dump Canvas/StoryList/m_scrollRect\n" + Read(Row + "#2") + "dump " + Story + "/m_messagePanel");
 		Assert.Matches("m_lockedMarker\\(Clone\\) :\\n *m_subjText : Text \"The old letter\"", next);
 		Assert.Matches("m_currMarker\\(Clone\\) :\\n *m_subjText : Text \"A new house\"", next);
-		Assert.Contains("Toggle on; DiaryChoiceScript", next);
-		Assert.Contains("Pepper it is.", next);
+		Assert.Matches("Toggle off; DiaryChoiceScript\\n *m_choiceText : Text \"Pepper\"", next);
+		Assert.Matches("Toggle on; DiaryChoiceScript\\n *m_choiceText : Text \"Captain\"", next);
+		Assert.Contains("Captain it is.", next);
 		Assert.DoesNotContain("Child0 :", next);
 	}
 
