@@ -14,20 +14,22 @@ public class DiaryTests
 	public const string UnlockFirst = Season1 + "call " + Row + " UIStoryValues.ShowStory\nframes 250\n";
 	const string Story = "Canvas/WholeStory", Choice = Story + "/m_messagePanel/m_choicesPanel(Clone)/m_questionTemplate(Clone)/m_QuestionPlateTransform/m_toggleTemplate(Clone)";
 
-	static string Read(string row = Row)
+	public static string Read(string row = Row)
 	{
 		return "call " + row + " UIStoryValues.ShowStory\ncall Canvas/StoryList Storylist_AnimationEnd.OnStateEnter\ncall " + Story + " NormalizeIsTransitioning.OnStateEnter\nframes 1\n";
 	}
 
 	const string Answer = "click " + Choice + "\ncall " + Story + " UIWholeStory.OnClickConfirm\n";
 
-	/// J4: the sound switch is kept in PlayerPrefs across starts; the banner closes and the diary opens on the seasons,
-	/// the first open and the later ones locked.
+	/// J4: the sound switch is kept in PlayerPrefs across starts; the banner links to the store page, closes, and the
+	/// diary opens on the seasons, the first open and the later ones locked.
 	[Fact]
 	public void StartMenuSwitchesSoundAndOpensTheSeasons()
 	{
 		string data = HostRun.NewDataPath();
-		string run = HostRun.Run("start", data, Menu + "call Canvas/DiaryMenu UIDiaryStart.SoundButtonClicked\n" + Seasons.Substring(Menu.Length) + "dump Canvas");
+		string run = HostRun.Run("start", data, "frames 100\ncall Canvas/PromotionalBanner UIPromotionalBanner.OpenURL\n" + Menu
+			+ "call Canvas/DiaryMenu UIDiaryStart.SoundButtonClicked\n" + Seasons.Substring(Menu.Length) + "dump Canvas");
+		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", run);
 		Assert.Contains("PromotionalBanner - :", run);
 		Assert.Contains("DiaryMenu - :", run);
 		Assert.Matches("Season1 :[^\\n]*\\n *m_ButtonImage : Image <m_UnlockedSprite>", run);
@@ -35,13 +37,24 @@ public class DiaryTests
 		Assert.Contains("m_audioToggleImage : Image <m_audioOff>", HostRun.Run("start", data, "frames 100\ndump Canvas/DiaryMenu"));
 	}
 
-	/// J5: a locked season says why in its popup; season 1 lists its first entry locked, with a key to open it.
+	/// J5: a locked season says why in its message popup; season 1 lists its first entry locked, with a key to open it.
+	/// The footer's calendar opens on season 1 and lists it; its next page lists season 2 (nothing open there yet).
 	[Fact]
 	public void ALockedSeasonSaysWhyAndSeasonOneListsItsFirstEntryLocked()
 	{
-		string run = HostRun.Run("start", HostRun.NewDataPath(), Seasons + "call Canvas/SelectSeason/Season2 UISeasonButton.OnClick\ndump UISeasonInfoPopup(Clone)\n"
-			+ "call UISeasonInfoPopup(Clone) KeysPopup_AnimationEnd.OnStateEnter\n" + Season1.Substring(Seasons.Length) + "dump Canvas/StoryList\ndump Canvas/Footer/m_keysText");
+		string Calendar(string step) => "call Canvas/Footer UIFooterScript.CalendarClicked\n" + step + "frames 1\ndump Canvas/Calendar\n"
+			+ "call Canvas/Calendar UIDiaryCalendarScript.OpenDiaryData\nframes 1\ndump Canvas/StoryList/m_scrollRect\n";
+		string run = HostRun.Run("start", HostRun.NewDataPath(), Seasons + "call Canvas/SelectSeason/Season2 UISeasonButton.OnClick\nframes 1\ndump UISeasonInfoPopup(Clone)\n"
+			+ "call UISeasonInfoPopup(Clone) KeysPopup_AnimationEnd.OnStateEnter\n" + Season1.Substring(Seasons.Length) + "dump Canvas/StoryList\ndump Canvas/Footer/m_keysText\n"
+			+ Calendar("") + Calendar("call Canvas/Calendar UIDiaryCalendarScript.NextButton\n"));
+		string[] pages = run.Split("> dump Canvas/Calendar");
+		Assert.Contains("m_previousButton - : Button", pages[1]);
+		Assert.Contains("m_monthText : Text \"Season 1\"", pages[1]);
+		Assert.Contains("m_subjText : Text \"A new house\"", pages[1]);
+		Assert.Contains("m_monthText : Text \"Season 2\"", pages[2]);
+		Assert.DoesNotContain("m_button(Clone)", pages[2]);
 		Assert.Contains("m_MessageText : Text \"Finish season 1 to open season 2.\"", run);
+		Assert.Contains("m_TitleText : Text \"Message\"; loc_messagepopup", run);
 		Assert.Matches("m_button\\(Clone\\) : UIStoryValues\\n *m_lockedMarker\\(Clone\\) :\\n *m_subjText : Text \"A new house\"", run);
 		Assert.DoesNotContain("m_button(Clone)#2", run);
 		Assert.Contains("m_keysText : Text \"1\"", run);
@@ -60,14 +73,16 @@ public class DiaryTests
 		Assert.Contains("m_choiceText : Text \"Captain\"", run);
 	}
 
-	/// J7: confirming a choice shows its follow-up and the next button and locks the next entry; after a restart (the
-	/// player is saved once a second) the entry opens with that choice made and no confirm button.
+	/// J7: ticking one choice then another leaves only the second on; confirming it shows its follow-up and the next
+	/// button and locks the next entry; after a restart (the player is saved once a second) the entry opens with that
+	/// choice made and no confirm button.
 	[Fact]
 	public void AnAnswerShowsItsFollowUpAndIsKeptAfterARestart()
 	{
 		string data = HostRun.NewDataPath();
-		string run = HostRun.Run("start", data, UnlockFirst + Read() + Answer + "frames 30\ndump " + Story + "/m_messagePanel");
-		Assert.Contains("Pepper it is. She purred when I said it.\"", run);
+		string run = HostRun.Run("start", data, UnlockFirst + Read() + "click " + Choice + "\nclick " + Choice + "#2\ncall " + Story + " UIWholeStory.OnClickConfirm\nframes 30\ndump " + Story + "/m_messagePanel");
+		Assert.Contains("Captain it is. He looked at me as if he had always known.\"", run);
+		Assert.DoesNotContain("Pepper it is.", run);
 		Assert.Contains("m_nextButton(Clone)", run);
 		Assert.Contains("Child0 - :", run);
 
@@ -75,13 +90,15 @@ public class DiaryTests
 		string next = HostRun.Run("start", data, Season1 + "dump Canvas/StoryList/m_scrollRect\n" + Read(Row + "#2") + "dump " + Story + "/m_messagePanel");
 		Assert.Matches("m_lockedMarker\\(Clone\\) :\\n *m_subjText : Text \"The old letter\"", next);
 		Assert.Matches("m_currMarker\\(Clone\\) :\\n *m_subjText : Text \"A new house\"", next);
-		Assert.Contains("Toggle on; DiaryChoiceScript", next);
-		Assert.Contains("Pepper it is.", next);
+		Assert.Matches("Toggle off; DiaryChoiceScript\\n *m_choiceText : Text \"Pepper\"", next);
+		Assert.Matches("Toggle on; DiaryChoiceScript\\n *m_choiceText : Text \"Captain\"", next);
+		Assert.Contains("Captain it is.", next);
 		Assert.DoesNotContain("Child0 :", next);
 	}
 
-	/// J8: with no key the next entry stays locked and the buy-keys popup opens; a free key from the server then
-	/// unlocks it through the lock animation, the count falls, and previous/next move between the open entries free.
+	/// J8: with no key the next entry stays locked and the buy-keys popup opens (its title in English); a free key from
+	/// the server then unlocks it through the lock animation, the count falls, and previous/next move between the open
+	/// entries free.
 	[Fact]
 	public void NextEntryTakesAKeyAndWithoutOneStaysLocked()
 	{
@@ -99,6 +116,7 @@ public class DiaryTests
 			Assert.Contains("m_keysText : Text \"0\"", parts[0]);
 			Assert.Contains("m_subject : Text \"A new house\"", parts[1]);
 			Assert.Matches("UIBuyKeysPopup\\(Clone\\) : .*UIBuyKeysScript", parts[1]);
+			Assert.Contains("titleText : Text \"Buy keys\"", parts[1]);
 			Assert.Contains("m_numKeysText : InputField \"1\"", parts[1]);
 			Assert.Contains("m_subject : Text \"The old letter\"", parts[2]);
 			Assert.Contains("m_keysText : Text \"0\"", parts[2]);
