@@ -124,12 +124,11 @@ public class UIScrollTab : MonoBehaviour
         if (response.IsSuccess())
         {
             m_jsonDD = JsonReader.Deserialize<MThreadData>(response.GetDecodedResponse());
-            // The tid range is kept only when the refresh returned threads, but the panels are
-            // rebuilt either way.
+            // The first tid moves only when the refresh returned threads (the last stays: "more" goes on
+            // below the list), but the panels are rebuilt either way.
             if (m_jsonDD.thread_data.Count > 0)
             {
                 m_firstThreadTID = m_jsonDD.thread_data[0].tid;
-                m_lastThreadTID = m_jsonDD.thread_data[m_jsonDD.thread_data.Count - 1].tid;
             }
             SaveTimeToPlayerPrefs(m_id + "_cachetime");
             if (m_jsonDD.pinned_data == null || m_jsonDD.pinned_data.Count == 0)

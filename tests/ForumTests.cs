@@ -71,8 +71,8 @@ public class ForumTests
 
 	/// J21: the post screen wants a forum for a thread: the selector lists the forums and shows the pick; a photo comes
 	/// from the picker (its answer is LoadPNG's call); sending posts the thread with the photo, earns its credit and
-	/// empties the screen. 生活闲聊's list, loaded before, shows the thread on top after a pull, and the thread its text
-	/// and photo.
+	/// empties the screen. 生活闲聊's list, loaded before, shows the thread on top after a pull (a scroll up then brings
+	/// the old eleventh), and the thread its text and photo.
 	[Fact]
 	public void NewThreadWithPhotoShowsInItsForumAfterARefresh()
 	{
@@ -83,10 +83,10 @@ public class ForumTests
 			+ $"dump Canvas/Post/ForumSelector/m_text\ncall Canvas/Post/Gallery OpenGalleryforImage.OpenGallery\ncall Canvas/Post/Gallery OpenGalleryforImage.LoadPNG \"{photo}\"\n"
 			+ "frames 2\ndump Canvas/Post/Gallery/Photos\ncall Canvas/Post UIPostEditPopupScript.OnSendClicked\nframes 3\n" + Toast + Credit
 			+ $"dump Canvas/Post/Gallery/Photos\ndump Canvas/Post/Subject\nclick Canvas/Footer/Toggle1\ndrag {Tab(3)} 0 -1000\nframes 30\ndump {Row(3, 1)}\n"
-			+ OpenThread(Row(3, 1)) + $"dump {Popup}/m_postGroupPanel");
+			+ $"drag {Tab(3)} 0 700\nframes 5\ndump {Row(3, 12)}\n" + OpenThread(Row(3, 1)) + $"dump {Popup}/m_postGroupPanel");
 		HostRun.InOrder(run, "请选择版块!", "m_text : Text \"生活闲聊\"", "Photo(Clone) : LayoutElement", "thread/insert -> SUCCESS",
 			"发帖成功!", "发表帖子 贝壳 +5", "Photos :", "Subject : CustomizeInputField \"\"", "thread/update -> SUCCESS", "subjectText : Text \"新人报到\"",
-			"messageText : Text \"大家好, 我刚搬到宿务.\"", "m_userNameText : Text \"阿明\"", "Text \"大家好, 我刚搬到宿务.\\n",
+			"messageText : Text \"大家好, 我刚搬到宿务.\"", "thread/more -> SUCCESS", "subjectText : Text \"今天的马尼拉好热\"", "m_userNameText : Text \"阿明\"", "Text \"大家好, 我刚搬到宿务.\\n",
 			"a3.png>; UIPopupThreadImageScript(off)");
 		Assert.DoesNotContain("Photo(Clone)", run.Substring(run.IndexOf("发表帖子")));
 	}
