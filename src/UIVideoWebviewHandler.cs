@@ -2,7 +2,7 @@ using UnityEngine;
 using ObriTro;
 
 /// <summary>
-/// Video screen helper that currently ignores the url it receives.
+/// Video screen helper that opens the url it receives.
 /// </summary>
 public class UIVideoWebviewHandler : MonoBehaviour {
 
@@ -13,6 +13,6 @@ public class UIVideoWebviewHandler : MonoBehaviour {
 
 	public void ShowWebview(string url)
 	{
-		Service.Get<PopupService>().ShowPolling();
+		Application.OpenURL(url);
 	}
 }

@@ -140,7 +140,7 @@ public class SocialTests : IDisposable
 	}
 
 	/// J30: the first page (ten, newest first) and its cache time, a pull down refreshes, a scroll up loads the rest, a
-	/// video's info opens its thread and its picture asks for the player.
+	/// video's info opens its thread and its picture opens the video's address.
 	[Fact]
 	public void VideosPageRefreshAndOpenTheirThread()
 	{
@@ -158,7 +158,8 @@ public class SocialTests : IDisposable
 		Assert.Matches("m_videoText : Text \"小笼包\"[\\s\\S]*m_videoText : Text \"社区聚会\"[\\s\\S]*m_videoText : Text \"宿务海边\"", all);
 		Assert.Contains("m_AddVideoButton - :", all);
 		Assert.Contains("Text \"街上都是水.\"", Dumped(run, "UIThreadComments(Clone)"));
-		Assert.Contains("\nPolling(Clone) :", run);
+		Assert.Contains("OpenURL: https://video.example.com/v11.mp4", run);
+		Assert.DoesNotContain("\nPolling(Clone) :", run);
 	}
 
 	/// J31: the village lights (makes tappable) the buildings of the player's forums only; a lit building opens its
