@@ -176,8 +176,8 @@ public class SocialTests : IDisposable
 	}
 
 	/// J32: popups stack above the scene (normal ones from order 11, those above everything from 92); closing takes the top
-	/// one; the advert shows web images from the server and a file; a sliding canvas blocks input while it slides in;
-	/// polling and the fade show.
+	/// one; the advert shows web images from the server and a file, and its close button fades it out and closes it; a
+	/// sliding canvas blocks input while it slides in; polling and the fade show.
 	[Fact]
 	public void PopupsStackSortSlideAndDownloadImages()
 	{
@@ -186,7 +186,8 @@ public class SocialTests : IDisposable
 			+ "call Service PopupService.ShowAdvertPopup " + m_server.BaseUrl + "files/t1.png," + file + "," + m_server.BaseUrl + "files/none.png\n"
 			+ "call Service PopupService.FadeIn 0.5\ncall Service PopupService.ShowPolling\ncall Service PopupService.ShowReplyComment 1 hi\nframes 5\ndump\nframes 30\n"
 			+ "call UIReplyCommentCanvas(Clone) ReplyComment.ReplySubmitClicked\ncall Service PopupService.HidePolling\ncall UIReplyCommentCanvas(Clone) ScrollCanvasSlide.SlideOut\n"
-			+ "frames 30\ncall UIYesNoPopup(Clone) UIPopupYesNoScript.OnYesClicked\nframes 2\ndump");
+			+ "frames 30\nclick UIAdvertPageView(Clone)/HorizontalScrollSnapContent/Child0(Clone)#2/CloseButton\nframes 30\ndump UIAdvertPageView(Clone)\n"
+			+ "call UIYesNoPopup(Clone) UIPopupYesNoScript.OnYesClicked\nframes 2\ndump");
 		string open = run.Substring(0, run.LastIndexOf("> dump"));
 		Assert.Contains("UIInfoPopup(Clone) : Canvas order 92; UIPopupInfo\n  descText : Text \"你好\"", open);
 		Assert.Contains("UIYesNoPopup(Clone) : Canvas order 93", open);
@@ -204,7 +205,8 @@ public class SocialTests : IDisposable
 		Assert.Contains("Polling(Clone) - :", closed);
 		Assert.Contains("Fade(Clone) : TweenFade(off); CanvasGroup;", closed);
 		Assert.DoesNotContain("UIReplyCommentCanvas(Clone) :", closed);
-		Assert.DoesNotContain("UIAdvertPageView(Clone) :", closed);
-		Assert.Contains("UIYesNoPopup(Clone) : Canvas order 93", closed);
+		Assert.Contains("no object at UIAdvertPageView(Clone)", run);
+		Assert.DoesNotContain("UIYesNoPopup(Clone) :", closed);
+		Assert.Contains("UIInfoPopup(Clone) : Canvas order 92", closed);
 	}
 }

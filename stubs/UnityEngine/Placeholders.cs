@@ -138,6 +138,7 @@ namespace UnityEngine
 			result = v;
 			if (v == null || v is string || v.GetType().IsValueType) return true;
 			if (v is Object o) { if (map.TryGetValue(o, out Object m)) result = m; return true; }
+			if (v is Events.UnityEventBase ev) { result = ev.CopyFor(map); return true; }
 			if (v is Delegate || depth > 8) return false;
 			Type type = v.GetType();
 			if (v is Array a)
