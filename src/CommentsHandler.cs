@@ -236,8 +236,9 @@ public class CommentsHandler : MonoBehaviour
 		
 		m_LoadingPanel.SetActive (true);
 		m_RetryPanel.SetActive (false);
-        // Retry always refetches another user's board, even on the home board.
-        getComments();
+        // Retry refetches the board shown: another user's, or the home board (uid -1).
+        if(m_uid != -1) getComments();
+        else getHomeComments();
 	}
 
 	/// <summary>

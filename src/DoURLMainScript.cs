@@ -217,8 +217,9 @@ public class DoURLMainScript : MonoBehaviour
 	public void OnRetryClicked() {
 		m_LoadingPanel.SetActive (true);
 		m_RetryPanel.SetActive (false);
-		// Retry reloads by m_myUID, even for the player's own list.
-		getDo ();
+		// Retry reloads the list shown: by m_myUID, or the player's own (-1).
+		if(m_myUID != -1) getDo ();
+		else getMyDo ();
 	}
 
 	public void InputPressed() {

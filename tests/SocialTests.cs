@@ -16,7 +16,8 @@ public class SocialTests : IDisposable
 	public SocialTests() { m_server.Start(); }
 	public void Dispose() { m_server.Stop(); }
 
-	string Run(string commands) { return HostRun.Run("forum", HostRun.NewDataPath(), commands, m_server.BaseUrl); }
+	/// Runs the forum; a `pause` line stops the server, the next starts it again.
+	string Run(string commands) { return HostRun.Run("forum", HostRun.NewDataPath(), commands, m_server.BaseUrl, m_server.Stop, () => m_server.Start(m_server.Port)); }
 
 	/// Logs in through the login canvas that the profile's board button opens for a logged-out player.
 	static string Login(string user, string password)
@@ -52,17 +53,19 @@ public class SocialTests : IDisposable
 		Assert.Matches("\"11\"\\s+m_midSubText : Text \"帖子\"[\\s\\S]*\"11\"\\s+m_midSubText : Text \"收藏\"[\\s\\S]*\"2\"\\s+m_midSubText : Text \"跟帖\"[\\s\\S]*\"60\"\\s+m_midSubText : Text \"贝壳\"", after);
 	}
 
-	/// J25: on one's own board a one-letter comment is refused, a reply quotes the comment it answers, and the posted
-	/// comments show at the top at once; opened again, the board reads them back from the server, a page and then more.
+	/// J25: one's own board, opened while the server is gone, loads its comments on a tap of retry once it is back; a
+	/// one-letter comment is refused, a reply quotes the comment it answers, and the posted comments show at the top at
+	/// once; opened again, the board reads them back from the server, a page and then more.
 	[Fact]
 	public void OwnBoardPostsCommentsAndRepliesAndReadsThemBack()
 	{
 		string posts = string.Concat(Enumerable.Range(1, 11).Select(i => $"type UIComments(Clone)/m_inputfield 留言{i:00}\nclick UIComments(Clone)/m_submitButton\nframes 5\n"));
-		string run = Run(Start + Login("阿明", "aming123") + "click " + Menu + "\nframes 30\ntype UIComments(Clone)/m_inputfield 好\n"
-			+ "click UIComments(Clone)/m_submitButton\ndump UIToastPopup(Clone)\n"
+		string run = Run(Start + Login("阿明", "aming123") + "pause\nclick " + Menu + "\nframes 30\npause\nclick UIComments(Clone)/m_RetryPanel\nframes 30\n"
+			+ "type UIComments(Clone)/m_inputfield 好\nclick UIComments(Clone)/m_submitButton\ndump UIToastPopup(Clone)\n"
 			+ "call UIComments(Clone)/m_commentGroupPanel/m_CommentPanels(Clone)#2 CommentValuesHandler.OnReplyClicked\nframes 30\n"
 			+ "type UIReplyCommentCanvas(Clone)/m_replyInputField 谢谢欢迎\ncall UIReplyCommentCanvas(Clone) ReplyComment.ReplySubmitClicked\nframes 30\n"
 			+ posts + "dump UIComments(Clone)\nclick " + Menu + "\nframes 60\ndump UIComments(Clone)#2");
+		Assert.Contains("comment/get -> CONNECTION_PROBLEM", run);
 		Assert.Contains("m_Text : Text \"留言至少需要两个字。\"", run);
 		Assert.Matches("CommentText : Text \"留言11\"[\\s\\S]*CommentText : Text \"留言01\"[\\s\\S]*\"记得阅读版规哦.\"", Dumped(run, "UIComments(Clone)"));
 		string again = Dumped(run, "UIComments(Clone)#2");
@@ -70,14 +73,17 @@ public class SocialTests : IDisposable
 		Assert.Matches("\"留言11\"[\\s\\S]*\"留言01\"[\\s\\S]*\"阿明\"\\s+m_dateTimeText : Text \"刚刚\"\\s+CommentText : Text \"\"欢迎你来社区!\"\\\\n\\\\n谢谢欢迎\"[\\s\\S]*\"欢迎你来社区!\"", again);
 	}
 
-	/// J26: one's own mood wall refuses a one-letter mood and shows a posted one at the top; opened again it reads the
-	/// moods back from the server, newest first, a page and then more.
+	/// J26: one's own mood wall, opened while the server is gone, loads its moods on a tap of retry once it is back; it
+	/// refuses a one-letter mood and shows a posted one at the top; opened again it reads the moods back from the server,
+	/// newest first, a page and then more.
 	[Fact]
 	public void OwnMoodWallPostsMoodsAndReadsThemBack()
 	{
 		string moods = string.Concat(Enumerable.Range(1, 10).Select(i => $"type UIDoURL(Clone)/m_inputField 心情{i:00}\ncall UIDoURL(Clone) DoURLMainScript.SubmitDo\nframes 5\n"));
-		string run = Run(Start + Login("阿明", "aming123") + "click " + Menu + "#2\nframes 30\ntype UIDoURL(Clone)/m_inputField 好\n"
+		string run = Run(Start + Login("阿明", "aming123") + "pause\nclick " + Menu + "#2\nframes 30\npause\nclick UIDoURL(Clone)/m_RetryPanel\nframes 30\n"
+			+ "type UIDoURL(Clone)/m_inputField 好\n"
 			+ "call UIDoURL(Clone) DoURLMainScript.SubmitDo\ndump UIToastPopup(Clone)\n" + moods + "dump UIDoURL(Clone)\nclick " + Menu + "#2\nframes 60\ndump UIDoURL(Clone)#2");
+		Assert.Contains("do/get -> CONNECTION_PROBLEM", run);
 		Assert.Contains("m_Text : Text \"心情至少需要两个字。\"", run);
 		Assert.Matches("m_messageText : Text \"心情10\"\\s+m_dateText : Text \"刚刚\"[\\s\\S]*\"今天心情不错\"", Dumped(run, "UIDoURL(Clone)"));
 		string again = Dumped(run, "UIDoURL(Clone)#2");
