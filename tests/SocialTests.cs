@@ -92,7 +92,8 @@ public class SocialTests : IDisposable
 	}
 
 	/// J27: a reply to the rules thread completes mission 101: the mission and credit toasts show, credits go up by both
-	/// (28 + 2 + 20), the rank change is toasted and becomes the title, and the missions screen marks 101 done.
+	/// (28 + 2 + 20), the rank change is toasted and becomes the title, and the missions screen marks 101 done; the
+	/// toasts then fade out and hide.
 	[Fact]
 	public void MissionCreditsRankAndToastsFollowARepliedMission()
 	{
@@ -104,7 +105,10 @@ public class SocialTests : IDisposable
 		Assert.Matches("m_Text : Text \"贝壳 \\+20\"\\s+m_Icon : Image <101>\\s+m_Title : Text \"入乡知俗！\"", run);
 		Assert.Contains("m_Text : Text \"回复帖子 贝壳 +2\"", run);
 		Assert.Contains("m_Text : Text \"初级会员\"", Dumped(run, "UIToastPopup(Clone)"));
-		Assert.DoesNotContain("UIMissionToastPopup(Clone) :", run.Substring(run.LastIndexOf("> dump")));
+		string end = run.Substring(run.LastIndexOf("> dump"));
+		Assert.DoesNotContain("UIMissionToastPopup(Clone) :", end);
+		Assert.Contains("\nUIToastPopup(Clone) - : CanvasGroup alpha 0", end);
+		Assert.Contains("\nUICreditToastPopup(Clone) - : CanvasGroup alpha 0", end);
 		Assert.Matches("\"50\"\\s+m_midSubText : Text \"贝壳\"", Dumped(run, "Home"));
 		Assert.Contains("m_topGroupTitle : Text \"初级会员\"", Dumped(run, "Home"));
 		Assert.Matches("\"崭露头脸！\"[\\s\\S]*\"入乡知俗！ （已完成）\"[\\s\\S]*\"闯荡社区！\"", Dumped(run, "UIMissionsCanvas(Clone)#2"));
