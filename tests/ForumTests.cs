@@ -26,9 +26,9 @@ public class ForumTests
 
 	static string Run(string commands) => HostRun.WithServer(server => HostRun.Run("forum", HostRun.NewDataPath(), commands, server.BaseUrl));
 
-	/// J19: the tab row and one tab per forum; the first tab shows its pinned post and its thread. 生活闲聊's button
-	/// loads its ten newest threads; a scroll up brings the more button in (the eleventh); a pull down at the top
-	/// refreshes and shows the time of the fetch. The footer's toggles switch the screens; a swipe goes to the next tab.
+	/// J19: the tab row (the first tab marked) and one tab per forum; the first tab shows its pinned post and its thread.
+	/// 生活闲聊's button loads its ten newest threads; a scroll up brings the more button in (the eleventh); a pull down at
+	/// the top refreshes and shows the time of the fetch. The footer's toggles switch the screens; a swipe goes to the next tab.
 	[Fact]
 	public void TabsListThreadsPageOnScrollAndRefreshOnPull()
 	{
@@ -37,7 +37,7 @@ public class ForumTests
 			+ $"drag {Tab(3)} 0 700\nframes 5\ndump {Row(3, 11)}\ndrag {Tab(3)} 0 -1600\ndump {threads}/m_refreshText\nframes 30\n"
 			+ $"dump {threads}/m_refreshText\ndump {threads}/m_timeText\nclick Canvas/Footer/Toggle2\ndump Canvas/Footer\ndump Canvas/MainTabsHeader\n"
 			+ "click Canvas/Footer/Toggle1\ndump Canvas/MainTabsHeader\ndrag Canvas/MainTabs/Snap -500 0\nframes 5\ndump Canvas/MainTabsHeader/ForumList/Forum(Clone)#4");
-		HostRun.InOrder(run, "Name : Text \"城门公告栏\"", "Name : Text \"生活闲聊\"", "Name : Text \"视频分享\"",
+		HostRun.InOrder(run, "Name : Text \"城门公告栏\"\n    Selected :", "Name : Text \"生活闲聊\"\n    Selected - :", "Name : Text \"视频分享\"",
 			"m_subjectText : Text \"[用户必读] 社区总版规\"", "subjectText : Text \"社区活动公告\"", "messageText : Text \"本周六社区聚会: 欢迎大家参加.\"",
 			"subjectText : Text \"哪里有好吃的小笼包?\"", "thread/more -> SUCCESS", "subjectText : Text \"今天的马尼拉好热\"",
 			"thread/update -> SUCCESS", "m_refreshText : Text \"刷新完成\"", "m_refreshText : Text \"下拉刷新\"", "m_timeText : Text \"刚刚\"",

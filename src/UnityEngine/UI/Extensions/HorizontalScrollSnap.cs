@@ -7,6 +7,7 @@
  * follow; in forum-tab mode (Init(true)) its UIScrollTab loads and the forum button of the same
  * index is selected.
  */
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -44,6 +45,20 @@ namespace UnityEngine.UI.Extensions
 				scroll_rect = GetComponent<ScrollRect>();
 			}
 			MoveTo(m_currentPage, true, false);
+			if (isForumTabs)
+			{
+				StartCoroutine(EnterCurrentPage());
+			}
+		}
+
+		/// <summary>
+		/// Forum-tab mode: the current page is entered a frame later, once the forum buttons made with the
+		/// tabs have started (a button ignores clicks before), so its button is marked.
+		/// </summary>
+		IEnumerator EnterCurrentPage()
+		{
+			yield return null;
+			MoveTo(m_currentPage, true, true);
 		}
 
 		public void GoToPageOne()
