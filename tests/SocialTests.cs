@@ -16,7 +16,8 @@ public class SocialTests : IDisposable
 	public SocialTests() { m_server.Start(); }
 	public void Dispose() { m_server.Stop(); }
 
-	string Run(string commands) { return HostRun.Run("forum", HostRun.NewDataPath(), commands, m_server.BaseUrl); }
+	/// Runs the forum; a `pause` line stops the server, the next starts it again.
+	string Run(string commands) { return HostRun.Run("forum", HostRun.NewDataPath(), commands, m_server.BaseUrl, m_server.Stop, () => m_server.Start(m_server.Port)); }
 
 	/// Logs in through the login canvas that the profile's board button opens for a logged-out player.
 	static string Login(string user, string password)
@@ -52,17 +53,19 @@ public class SocialTests : IDisposable
 		Assert.Matches("\"11\"\\s+m_midSubText : Text \"帖子\"[\\s\\S]*\"11\"\\s+m_midSubText : Text \"收藏\"[\\s\\S]*\"2\"\\s+m_midSubText : Text \"跟帖\"[\\s\\S]*\"60\"\\s+m_midSubText : Text \"贝壳\"", after);
 	}
 
-	/// J25: on one's own board a one-letter comment is refused, a reply quotes the comment it answers, and the posted
-	/// comments show at the top at once; opened again, the board reads them back from the server, a page and then more.
+	/// J25: one's own board, opened while the server is gone, loads its comments on a tap of retry once it is back; a
+	/// one-letter comment is refused, a reply quotes the comment it answers, and the posted comments show at the top at
+	/// once; opened again, the board reads them back from the server, a page and then more.
 	[Fact]
 	public void OwnBoardPostsCommentsAndRepliesAndReadsThemBack()
 	{
 		string posts = string.Concat(Enumerable.Range(1, 11).Select(i => $"type UIComments(Clone)/m_inputfield 留言{i:00}\nclick UIComments(Clone)/m_submitButton\nframes 5\n"));
-		string run = Run(Start + Login("阿明", "aming123") + "click " + Menu + "\nframes 30\ntype UIComments(Clone)/m_inputfield 好\n"
-			+ "click UIComments(Clone)/m_submitButton\ndump UIToastPopup(Clone)\n"
+		string run = Run(Start + Login("阿明", "aming123") + "pause\nclick " + Menu + "\nframes 30\npause\nclick UIComments(Clone)/m_RetryPanel\nframes 30\n"
+			+ "type UIComments(Clone)/m_inputfield 好\nclick UIComments(Clone)/m_submitButton\ndump UIToastPopup(Clone)\n"
 			+ "call UIComments(Clone)/m_commentGroupPanel/m_CommentPanels(Clone)#2 CommentValuesHandler.OnReplyClicked\nframes 30\n"
 			+ "type UIReplyCommentCanvas(Clone)/m_replyInputField 谢谢欢迎\ncall UIReplyCommentCanvas(Clone) ReplyComment.ReplySubmitClicked\nframes 30\n"
 			+ posts + "dump UIComments(Clone)\nclick " + Menu + "\nframes 60\ndump UIComments(Clone)#2");
+		Assert.Contains("comment/get -> CONNECTION_PROBLEM", run);
 		Assert.Contains("m_Text : Text \"留言至少需要两个字。\"", run);
 		Assert.Matches("CommentText : Text \"留言11\"[\\s\\S]*CommentText : Text \"留言01\"[\\s\\S]*\"记得阅读版规哦.\"", Dumped(run, "UIComments(Clone)"));
 		string again = Dumped(run, "UIComments(Clone)#2");
@@ -70,14 +73,17 @@ public class SocialTests : IDisposable
 		Assert.Matches("\"留言11\"[\\s\\S]*\"留言01\"[\\s\\S]*\"阿明\"\\s+m_dateTimeText : Text \"刚刚\"\\s+CommentText : Text \"\"欢迎你来社区!\"\\\\n\\\\n谢谢欢迎\"[\\s\\S]*\"欢迎你来社区!\"", again);
 	}
 
-	/// J26: one's own mood wall refuses a one-letter mood and shows a posted one at the top; opened again it reads the
-	/// moods back from the server, newest first, a page and then more.
+	/// J26: one's own mood wall, opened while the server is gone, loads its moods on a tap of retry once it is back; it
+	/// refuses a one-letter mood and shows a posted one at the top; opened again it reads the moods back from the server,
+	/// newest first, a page and then more.
 	[Fact]
 	public void OwnMoodWallPostsMoodsAndReadsThemBack()
 	{
 		string moods = string.Concat(Enumerable.Range(1, 10).Select(i => $"type UIDoURL(Clone)/m_inputField 心情{i:00}\ncall UIDoURL(Clone) DoURLMainScript.SubmitDo\nframes 5\n"));
-		string run = Run(Start + Login("阿明", "aming123") + "click " + Menu + "#2\nframes 30\ntype UIDoURL(Clone)/m_inputField 好\n"
+		string run = Run(Start + Login("阿明", "aming123") + "pause\nclick " + Menu + "#2\nframes 30\npause\nclick UIDoURL(Clone)/m_RetryPanel\nframes 30\n"
+			+ "type UIDoURL(Clone)/m_inputField 好\n"
 			+ "call UIDoURL(Clone) DoURLMainScript.SubmitDo\ndump UIToastPopup(Clone)\n" + moods + "dump UIDoURL(Clone)\nclick " + Menu + "#2\nframes 60\ndump UIDoURL(Clone)#2");
+		Assert.Contains("do/get -> CONNECTION_PROBLEM", run);
 		Assert.Contains("m_Text : Text \"心情至少需要两个字。\"", run);
 		Assert.Matches("m_messageText : Text \"心情10\"\\s+m_dateText : Text \"刚刚\"[\\s\\S]*\"今天心情不错\"", Dumped(run, "UIDoURL(Clone)"));
 		string again = Dumped(run, "UIDoURL(Clone)#2");
@@ -86,7 +92,8 @@ public class SocialTests : IDisposable
 	}
 
 	/// J27: a reply to the rules thread completes mission 101: the mission and credit toasts show, credits go up by both
-	/// (28 + 2 + 20), the rank change is toasted and becomes the title, and the missions screen marks 101 done.
+	/// (28 + 2 + 20), the rank change is toasted and becomes the title, and the missions screen marks 101 done; the
+	/// toasts then fade out and hide.
 	[Fact]
 	public void MissionCreditsRankAndToastsFollowARepliedMission()
 	{
@@ -98,7 +105,10 @@ public class SocialTests : IDisposable
 		Assert.Matches("m_Text : Text \"贝壳 \\+20\"\\s+m_Icon : Image <101>\\s+m_Title : Text \"入乡知俗！\"", run);
 		Assert.Contains("m_Text : Text \"回复帖子 贝壳 +2\"", run);
 		Assert.Contains("m_Text : Text \"初级会员\"", Dumped(run, "UIToastPopup(Clone)"));
-		Assert.DoesNotContain("UIMissionToastPopup(Clone) :", run.Substring(run.LastIndexOf("> dump")));
+		string end = run.Substring(run.LastIndexOf("> dump"));
+		Assert.DoesNotContain("UIMissionToastPopup(Clone) :", end);
+		Assert.Contains("\nUIToastPopup(Clone) - : CanvasGroup alpha 0", end);
+		Assert.Contains("\nUICreditToastPopup(Clone) - : CanvasGroup alpha 0", end);
 		Assert.Matches("\"50\"\\s+m_midSubText : Text \"贝壳\"", Dumped(run, "Home"));
 		Assert.Contains("m_topGroupTitle : Text \"初级会员\"", Dumped(run, "Home"));
 		Assert.Matches("\"崭露头脸！\"[\\s\\S]*\"入乡知俗！ （已完成）\"[\\s\\S]*\"闯荡社区！\"", Dumped(run, "UIMissionsCanvas(Clone)#2"));
@@ -140,7 +150,7 @@ public class SocialTests : IDisposable
 	}
 
 	/// J30: the first page (ten, newest first) and its cache time, a pull down refreshes, a scroll up loads the rest, a
-	/// video's info opens its thread and its picture asks for the player.
+	/// video's info opens its thread and its picture opens the video's address.
 	[Fact]
 	public void VideosPageRefreshAndOpenTheirThread()
 	{
@@ -158,7 +168,8 @@ public class SocialTests : IDisposable
 		Assert.Matches("m_videoText : Text \"小笼包\"[\\s\\S]*m_videoText : Text \"社区聚会\"[\\s\\S]*m_videoText : Text \"宿务海边\"", all);
 		Assert.Contains("m_AddVideoButton - :", all);
 		Assert.Contains("Text \"街上都是水.\"", Dumped(run, "UIThreadComments(Clone)"));
-		Assert.Contains("\nPolling(Clone) :", run);
+		Assert.Contains("OpenURL: https://video.example.com/v11.mp4", run);
+		Assert.DoesNotContain("\nPolling(Clone) :", run);
 	}
 
 	/// J31: the village lights (makes tappable) the buildings of the player's forums only; a lit building opens its
@@ -175,8 +186,8 @@ public class SocialTests : IDisposable
 	}
 
 	/// J32: popups stack above the scene (normal ones from order 11, those above everything from 92); closing takes the top
-	/// one; the advert shows web images from the server and a file; a sliding canvas blocks input while it slides in;
-	/// polling and the fade show.
+	/// one; the advert shows web images from the server and a file, and its close button fades it out and closes it; a
+	/// sliding canvas blocks input while it slides in; polling and the fade show.
 	[Fact]
 	public void PopupsStackSortSlideAndDownloadImages()
 	{
@@ -185,7 +196,8 @@ public class SocialTests : IDisposable
 			+ "call Service PopupService.ShowAdvertPopup " + m_server.BaseUrl + "files/t1.png," + file + "," + m_server.BaseUrl + "files/none.png\n"
 			+ "call Service PopupService.FadeIn 0.5\ncall Service PopupService.ShowPolling\ncall Service PopupService.ShowReplyComment 1 hi\nframes 5\ndump\nframes 30\n"
 			+ "call UIReplyCommentCanvas(Clone) ReplyComment.ReplySubmitClicked\ncall Service PopupService.HidePolling\ncall UIReplyCommentCanvas(Clone) ScrollCanvasSlide.SlideOut\n"
-			+ "frames 30\ncall UIYesNoPopup(Clone) UIPopupYesNoScript.OnYesClicked\nframes 2\ndump");
+			+ "frames 30\nclick UIAdvertPageView(Clone)/HorizontalScrollSnapContent/Child0(Clone)#2/CloseButton\nframes 30\ndump UIAdvertPageView(Clone)\n"
+			+ "call UIYesNoPopup(Clone) UIPopupYesNoScript.OnYesClicked\nframes 2\ndump");
 		string open = run.Substring(0, run.LastIndexOf("> dump"));
 		Assert.Contains("UIInfoPopup(Clone) : Canvas order 92; UIPopupInfo\n  descText : Text \"你好\"", open);
 		Assert.Contains("UIYesNoPopup(Clone) : Canvas order 93", open);
@@ -203,7 +215,8 @@ public class SocialTests : IDisposable
 		Assert.Contains("Polling(Clone) - :", closed);
 		Assert.Contains("Fade(Clone) : TweenFade(off); CanvasGroup;", closed);
 		Assert.DoesNotContain("UIReplyCommentCanvas(Clone) :", closed);
-		Assert.DoesNotContain("UIAdvertPageView(Clone) :", closed);
-		Assert.Contains("UIYesNoPopup(Clone) : Canvas order 93", closed);
+		Assert.Contains("no object at UIAdvertPageView(Clone)", run);
+		Assert.DoesNotContain("UIYesNoPopup(Clone) :", closed);
+		Assert.Contains("UIInfoPopup(Clone) : Canvas order 92", closed);
 	}
 }
