@@ -57,15 +57,3 @@ namespace UnityEditor.Events
 		public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) { unityEvent.m_persistent.Add(call); }
 	}
 }
-
-namespace UnityEditor.Events
-{
-	using UnityEngine.Events;
-
-	/// The editor's way to set a listener in a scene or prefab (what the host's scene builders do).
-	public static class UnityEventTools
-	{
-		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { unityEvent.m_persistent.Add(call); }
-		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { unityEvent.m_persistent.Add(call); }
-	}
-}
