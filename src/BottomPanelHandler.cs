@@ -85,6 +85,7 @@ public class BottomPanelHandler : MonoBehaviour {
 				ObriTro.Service.Get<PopupService> ().LoginPopup ();
 			} else {
 				m_settingsCanvas.SetActive (true);
+				m_settingsCanvas.GetComponent<ScrollCanvasSlide> ().SlideIn ();
 			}
 			break;
 

@@ -47,7 +47,8 @@ public class AccountTests
 
 	/// J3: a register with an empty e-mail is refused, a new name registers and the same name again is refused (the
 	/// register canvas's back button closes it); logging in shows the user on the profile and is saved, so the next
-	/// start is logged in; the profile's settings item shows the settings panel, whose logout clears it for good.
+	/// start is logged in; the profile's settings item slides in the settings panel, whose logout clears it for good, and
+	/// after logging in again it slides in once more and logs out again.
 	[Fact]
 	public void RegisterLogInAndLogOut()
 	{
@@ -62,10 +63,12 @@ public class AccountTests
 			HostRun.InOrder(run, "电子邮件不符合标准", "注册成功!", "用户名已被别人使用了", "用户名或密码错误", "成功登入!", "m_topEmail : Text \"newbie\"",
 				"no object at UILoginCanvas(Clone)");
 
-			string next = HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail\nclick Canvas/Footer/Toggle5\nframes 2\n"
-				+ "click Canvas/Home/m_bottomPanel/m_bottomButton(Clone)#4\nframes 30\nclick Canvas/Settings/m_logoutButton\nframes 2\n"
-				+ Toast + "dump Canvas/Home/m_topEmail\nframes 40", url);
-			HostRun.InOrder(next, "m_topEmail : Text \"newbie\"", "成功登出!", "m_topEmail : Text \"立即登入\"");
+			const string LogOut = "click Canvas/Home/m_bottomPanel/m_bottomButton(Clone)#4\nframes 30\ncall Canvas/Settings/m_panel Transform.get_position\n"
+				+ "click Canvas/Settings/m_logoutButton\nframes 2\n" + Toast + "dump Canvas/Home/m_topEmail\nframes 40\n";
+			string next = HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail\nclick Canvas/Footer/Toggle5\nframes 2\n" + LogOut
+				+ "click Canvas/Home/m_topProfileImage\nframes 2\n" + Login("newbie", "secret1") + "frames 40\n" + LogOut, url);
+			HostRun.InOrder(next, "m_topEmail : Text \"newbie\"", "= (0.0, 0.0, 0.0)", "成功登出!", "m_topEmail : Text \"立即登入\"", "成功登入!",
+				"= (0.0, 0.0, 0.0)", "成功登出!", "m_topEmail : Text \"立即登入\"");
 			Assert.Contains("m_topEmail : Text \"立即登入\"", HostRun.Run("forum", data, "frames 30\ndump Canvas/Home/m_topEmail", url));
 		});
 	}
