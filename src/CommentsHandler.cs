@@ -209,6 +209,9 @@ public class CommentsHandler : MonoBehaviour
             else {
                 m_AddCommentsButton.SetActive(false);
             }
+        } else {
+            m_loadImage.enabled = false;
+            m_RetryPanel.SetActive (true);
         }
 	}
 
@@ -234,10 +237,12 @@ public class CommentsHandler : MonoBehaviour
 	// retry button onCLick-ed
 	public void OnRetryClicked() {
 		
-		m_LoadingPanel.SetActive (true);
+		m_LoadingPanel.SetActive (m_cid == 0);
 		m_RetryPanel.SetActive (false);
-        // Retry refetches the board shown: another user's, or the home board (uid -1).
-        if(m_uid != -1) getComments();
+        // Retry refetches what failed: the next page once a page is shown, else the board shown: another user's, or
+        // the home board (uid -1).
+        if(m_cid != 0) MoreComments();
+        else if(m_uid != -1) getComments();
         else getHomeComments();
 	}
 

@@ -204,6 +204,9 @@ public class DoURLMainScript : MonoBehaviour
                 m_lastDoid = m_jsonDoData.do_data[m_jsonDoData.do_data.Count - 1].doid;
                 InstantiateDo (false, m_jsonDoData);
             }
+        } else {
+            m_loadImage.enabled = false;
+            m_RetryPanel.SetActive (true);
         }
     }
 
@@ -215,10 +218,12 @@ public class DoURLMainScript : MonoBehaviour
 	}
 
 	public void OnRetryClicked() {
-		m_LoadingPanel.SetActive (true);
+		m_LoadingPanel.SetActive (m_lastDoid == -1);
 		m_RetryPanel.SetActive (false);
-		// Retry reloads the list shown: by m_myUID, or the player's own (-1).
-		if(m_myUID != -1) getDo ();
+		// Retry asks again for what failed: the next page once a page is shown, else the list shown: by m_myUID, or
+		// the player's own (-1).
+		if(m_lastDoid != -1) MoreVideos ();
+		else if(m_myUID != -1) getDo ();
 		else getMyDo ();
 	}
 

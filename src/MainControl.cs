@@ -24,6 +24,8 @@ public class MainControl : MonoBehaviour {
 	[SerializeField] GameObject m_bottomPanel;
 	[SerializeField] GameObject m_bottomButton;
 
+	// The avatar sprite (and its texture) made from the saved file, released when a refresh replaces it.
+	Sprite m_avatar;
 
 	public static MainControl Instance;
 	void Awake()
@@ -126,7 +128,9 @@ public class MainControl : MonoBehaviour {
 			// rect below uses the loaded width and height.
 			Texture2D texture = new Texture2D(128, 128);
 			texture.LoadImage(bytes);
-			m_topProfileImage.GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0f, 0f));
+			if(m_avatar != null) { Destroy(m_avatar.texture); Destroy(m_avatar); }
+			m_avatar = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0f, 0f));
+			m_topProfileImage.GetComponent<Image>().sprite = m_avatar;
 		}
 		else
 		{

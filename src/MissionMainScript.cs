@@ -117,13 +117,9 @@ public class MissionMainScript : MonoBehaviour
 			newMyThread.transform.SetParent (m_myMissionPanel.transform, false);
 			newMyThread.SetActive (true);
 
-			// Completion is matched by position: server entry i counts only if its taskid equals
-			// the i-th local ID. A shorter server list leaves the later missions unmarked.
-			if (currentData.mytask_data.Count > i ) {
-
-				if (currentData.mytask_data [i].taskid == m_taskid [i]) {
-					subject += " （已完成）";
-				}
+			// Completion is matched by id: the mission is done when any server entry has its taskid.
+			if (currentData.mytask_data.Exists (task => task.taskid == m_taskid [i])) {
+				subject += " （已完成）";
 			}
 				// Every mission is worth a flat 20 credits, and i doubles as the icon index into
 				// MissionHandler's sprite list.

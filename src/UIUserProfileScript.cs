@@ -72,7 +72,7 @@ public class UIUserProfileScript:MonoBehaviour
 		Service.Get<ServerService>().GetUser(0, m_uid, new BELRENEXAction(GetUserCallback));
 	}
 	/// <summary>
-	/// Only a successful response is handled; a failed request leaves the loading panel showing.
+	/// A failed request swaps the loading panel for the retry panel.
 	/// </summary>
 	public void GetUserCallback(object[] param)
 	{
@@ -96,6 +96,9 @@ public class UIUserProfileScript:MonoBehaviour
 				m_loadImage.gameObject.SetActive (false);
 			}
 
+		} else {
+			m_LoadingPanel.SetActive (false);
+			m_RetryPanel.SetActive (true);
 		}
 
 	}

@@ -189,7 +189,10 @@ public class VideoMainScript : MonoBehaviour {
 				m_lastVid = m_jsonVideoDD.videocache_data[m_jsonVideoDD.videocache_data.Count-1].vid;
 				InstantiateVideos(false,m_jsonVideoDD);
 			}
-		} else { }
+		} else {
+			m_loadImage.enabled = false;
+			m_RetryPanel.SetActive(true);
+		}
 
 	}
 	private void getUpdateVideo(object[] param){
@@ -200,7 +203,6 @@ public class VideoMainScript : MonoBehaviour {
 			m_loadImage.enabled = false;
 			m_jsonVideoDD = JsonFx.Json.JsonReader.Deserialize<MVideoData>(res.GetDecodedResponse());
 			if(m_jsonVideoDD.videocache_data.Count > 0){
-				m_refreshingVideos = false;
 				TopScaledObject.GetComponent<InfiniteRotation> ().enabled = false;
 				m_firstVid = m_jsonVideoDD.videocache_data[0].vid;
 			}
@@ -208,7 +210,11 @@ public class VideoMainScript : MonoBehaviour {
 			// shown.
 			InstantiateVideos(true,m_jsonVideoDD);
 			SaveTimeToPlayerPrefs ("videos_cachetime");
-		} else { }
+		} else {
+			// The gauge stops, so its return to scale 1 arms the next pull.
+			m_refreshingVideos = false;
+			TopScaledObject.GetComponent<InfiniteRotation> ().enabled = false;
+		}
 	}
 
 	private void Update() {
@@ -223,10 +229,12 @@ public class VideoMainScript : MonoBehaviour {
 	public void OnRetryClicked() 
 	{
 		
-		m_LoadingPanel.SetActive (true);
+		m_LoadingPanel.SetActive (m_lastVid == -1);
 		m_RetryPanel.SetActive (false);
-		// Retry reuses the paging request with the current last vid, -1 if nothing loaded yet.
-		Service.Get<ServerService> ().MoreVideoCacheURL (0,m_lastVid,getVideoCache);
+		// Retry reuses the paging request with the current last vid: as the next page once a page is shown, else (-1)
+		// as the first load.
+		if (m_lastVid != -1) MoreVideos ();
+		else Service.Get<ServerService> ().MoreVideoCacheURL (0,m_lastVid,getVideoCache);
 	}
 	public void OnVideoClicked(string url) 
 	{

@@ -16,8 +16,12 @@ public class SocialTests : IDisposable
 	public SocialTests() { m_server.Start(); }
 	public void Dispose() { m_server.Stop(); }
 
-	/// Runs the forum; a `pause` line stops the server, the next starts it again.
-	string Run(string commands) { return HostRun.Run("forum", HostRun.NewDataPath(), commands, m_server.BaseUrl, m_server.Stop, () => m_server.Start(m_server.Port)); }
+	/// Runs the forum; a `pause` line stops the server, the next starts it again (twice at most).
+	string Run(string commands)
+	{
+		Action start = () => m_server.Start(m_server.Port);
+		return HostRun.Run("forum", HostRun.NewDataPath(), commands, m_server.BaseUrl, m_server.Stop, start, m_server.Stop, start);
+	}
 
 	/// Logs in through the login canvas that the profile's board button opens for a logged-out player.
 	static string Login(string user, string password)
@@ -75,18 +79,25 @@ public class SocialTests : IDisposable
 
 	/// J26: one's own mood wall, opened while the server is gone, loads its moods on a tap of retry once it is back; it
 	/// refuses a one-letter mood and shows a posted one at the top; opened again it reads the moods back from the server,
-	/// newest first, a page and then more.
+	/// newest first, a page and then more, the more on a tap of retry when the server was gone at first.
 	[Fact]
 	public void OwnMoodWallPostsMoodsAndReadsThemBack()
 	{
 		string moods = string.Concat(Enumerable.Range(1, 10).Select(i => $"type UIDoURL(Clone)/m_inputField 心情{i:00}\ncall UIDoURL(Clone) DoURLMainScript.SubmitDo\nframes 5\n"));
 		string run = Run(Start + Login("阿明", "aming123") + "pause\nclick " + Menu + "#2\nframes 30\npause\nclick UIDoURL(Clone)/m_RetryPanel\nframes 30\n"
 			+ "type UIDoURL(Clone)/m_inputField 好\n"
-			+ "call UIDoURL(Clone) DoURLMainScript.SubmitDo\ndump UIToastPopup(Clone)\n" + moods + "dump UIDoURL(Clone)\nclick " + Menu + "#2\nframes 60\ndump UIDoURL(Clone)#2");
+			+ "call UIDoURL(Clone) DoURLMainScript.SubmitDo\ndump UIToastPopup(Clone)\n" + moods + "dump UIDoURL(Clone)\nclick " + Menu + "#2\nframes 18\n"
+			+ "pause\nframes 30\ndump UIDoURL(Clone)#2\npause\nclick UIDoURL(Clone)#2/m_RetryPanel\nframes 30\ndump UIDoURL(Clone)#2");
 		Assert.Contains("do/get -> CONNECTION_PROBLEM", run);
 		Assert.Contains("m_Text : Text \"心情至少需要两个字。\"", run);
 		Assert.Matches("m_messageText : Text \"心情10\"\\s+m_dateText : Text \"刚刚\"[\\s\\S]*\"今天心情不错\"", Dumped(run, "UIDoURL(Clone)"));
+		string failed = Dumped(run.Substring(0, run.LastIndexOf("> click")), "UIDoURL(Clone)#2");
+		Assert.Contains("do/more -> CONNECTION_PROBLEM", run);
+		Assert.Equal(10, Regex.Matches(failed, "DoUrlHandler").Count);
+		Assert.Contains("\n  m_loadImage : InfiniteRotation(off)", failed);
+		Assert.Contains("\n  m_RetryPanel : ", failed);
 		string again = Dumped(run, "UIDoURL(Clone)#2");
+		Assert.Contains("\n  m_RetryPanel - :", again);
 		Assert.Equal(11, Regex.Matches(again, "DoUrlHandler").Count);
 		Assert.Matches("m_userText : Text \"阿明\"\\s+m_messageText : Text \"心情10\"[\\s\\S]*\"心情01\"[\\s\\S]*\"今天心情不错\"", again);
 	}
@@ -114,16 +125,22 @@ public class SocialTests : IDisposable
 		Assert.Matches("\"崭露头脸！\"[\\s\\S]*\"入乡知俗！ （已完成）\"[\\s\\S]*\"闯荡社区！\"", Dumped(run, "UIMissionsCanvas(Clone)#2"));
 	}
 
-	/// J28 (and J25/J26 on another user): a comment's author opens that user's profile (name, rank, picture), whose
-	/// buttons open that user's board, where a comment is posted and read back, and mood wall, without its editor.
+	/// J28 (and J25/J26 on another user): a comment's author opens that user's profile (name, rank, picture), on a tap of
+	/// retry when the server was gone at first, whose buttons open that user's board, where a comment is posted and read
+	/// back, and mood wall, without its editor.
 	[Fact]
 	public void AnotherUsersProfileOpensTheirBoardAndMoodWall()
 	{
-		string run = Run(Start + Login("阿明", "aming123") + "click " + Menu + "\nframes 30\n"
+		string run = Run(Start + Login("阿明", "aming123") + "click " + Menu + "\nframes 30\npause\n"
 			+ "call UIComments(Clone)/m_commentGroupPanel/m_CommentPanels(Clone) CommentValuesHandler.ClickedAuthor\nframes 30\ndump UIUserProfile(Clone)\n"
+			+ "pause\nclick UIUserProfile(Clone)/m_RetryPanel\nframes 30\ndump UIUserProfile(Clone)\n"
 			+ "click UIUserProfile(Clone)/m_bottomPanel/m_bottomButton(Clone)\nframes 30\ntype UIComments(Clone)#2/m_inputfield 小编你好\n"
 			+ "click UIComments(Clone)#2/m_submitButton\nframes 10\nclick UIUserProfile(Clone)/m_bottomPanel/m_bottomButton(Clone)#2\nframes 30\n"
 			+ "click UIUserProfile(Clone)/m_bottomPanel/m_bottomButton(Clone)\nframes 30\ndump");
+		string failed = Dumped(run.Substring(0, run.IndexOf("> click UIUserProfile(Clone)/m_RetryPanel")), "UIUserProfile(Clone)");
+		Assert.Contains("user/get -> CONNECTION_PROBLEM", run);
+		Assert.Contains("\n  m_LoadingPanel - :", failed);
+		Assert.Contains("\n  m_RetryPanel : ", failed);
 		string profile = Dumped(run, "UIUserProfile(Clone)");
 		Assert.Matches("m_topEmail : Text \"小编\"\\s+m_topGroupTitle : Text \"高级会员\"\\s+m_profileImage : SelfDownloadingImage\\(off\\); Image <" + Regex.Escape(m_server.BaseUrl) + "files/u1.png>", profile);
 		Assert.Contains("m_RetryPanel - :", profile);
@@ -149,21 +166,31 @@ public class SocialTests : IDisposable
 		Assert.Contains("m_LoadingPanelText : Text \"没有跟您有缘的用户\"", Dumped(run, "UIMatchResult(Clone)#2"));
 	}
 
-	/// J30: the first page (ten, newest first) and its cache time, a pull down refreshes, a scroll up loads the rest, a
-	/// video's info opens its thread and its picture opens the video's address.
+	/// J30: the first page (ten, newest first) and its cache time; while the server is gone a pull down and a scroll up
+	/// fail, and once it is back a pull down refreshes and a tap of retry loads the rest; a video's info opens its thread
+	/// and its picture opens the video's address.
 	[Fact]
 	public void VideosPageRefreshAndOpenTheirThread()
 	{
 		const string list = "Canvas/Videos/m_scrollView/m_VideoGroupPanel";
-		string run = Run("frames 100\nclick Canvas/Footer/Toggle2\nframes 30\ndump Canvas/Videos\ndrag Canvas/Videos/m_scrollView 0 -800\n"
-			+ "dump Canvas/Videos/m_refreshText\nframes 60\ndrag Canvas/Videos/m_scrollView 0 600\nframes 30\ndump Canvas/Videos\n"
+		string run = Run("frames 100\nclick Canvas/Footer/Toggle2\nframes 30\ndump Canvas/Videos\npause\ndrag Canvas/Videos/m_scrollView 0 -800\n"
+			+ "frames 60\ndrag Canvas/Videos/m_scrollView 0 600\nframes 30\ndump Canvas/Videos\npause\ndrag Canvas/Videos/m_scrollView 0 -1400\n"
+			+ "dump Canvas/Videos/m_refreshText\nframes 60\nclick Canvas/Videos/m_RetryPanel\nframes 30\ndump Canvas/Videos\n"
 			+ "call " + list + "/m_VideoPanels(Clone) VideoValueHandler.InfoClicked\ncall " + list + "/m_VideoPanels(Clone)#2 VideoValueHandler.OnVidClicked\nframes 30\ndump");
 		string first = Dumped(run.Substring(0, run.IndexOf("> drag")), "Videos");
 		Assert.Equal(10, Regex.Matches(first, "VideoValueHandler").Count);
 		Assert.Matches("m_videoText : Text \"大雨\"[\\s\\S]*m_videoText : Text \"小笼包\"", first);
 		Assert.Contains("m_timeText : Text \"刚刚\"", first);
+		string failed = Dumped(run.Substring(0, run.IndexOf("> drag Canvas/Videos/m_scrollView 0 -1400")), "Videos");
+		Assert.Contains("video/update -> CONNECTION_PROBLEM", run);
+		Assert.Contains("video/more -> CONNECTION_PROBLEM", run);
+		Assert.Equal(10, Regex.Matches(failed, "VideoValueHandler").Count);
+		Assert.Contains("\n  m_loadImage : InfiniteRotation(off)", failed);
+		Assert.Contains("\n  m_RetryPanel : ", failed);
+		Assert.Contains("\n  TopScaledObject : InfiniteRotation(off)", failed);
 		Assert.Contains("m_refreshText : Text \"刷新完成\"", run);
 		string all = Dumped(run, "Videos");
+		Assert.Contains("\n  m_RetryPanel - :", all);
 		Assert.Equal(12, Regex.Matches(all, "VideoValueHandler").Count);
 		Assert.Matches("m_videoText : Text \"小笼包\"[\\s\\S]*m_videoText : Text \"社区聚会\"[\\s\\S]*m_videoText : Text \"宿务海边\"", all);
 		Assert.Contains("m_AddVideoButton - :", all);

@@ -22,7 +22,6 @@ public class GameServer
     const int Page = 10, Day = 86400;
     const int BAD_PARAMETER = 10, BAD_INPUT = 11, INVALID_GAME_USER = 100, USER_PASSWORD_MISMATCH = 510,
         USERNAME_ALREADY_EXISTS = 511, ALREADY_LIKED_POST = 512;
-    static readonly int[] s_missions = { 100, 101, 102 };
     static readonly JsonSerializerOptions s_json = new() { IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip,
         Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
@@ -137,7 +136,7 @@ public class GameServer
             ["/video/update"] = r => Videos(v => v.vid > r.I("vid")),
             ["/user/get"] = r => new { user_data = m_s.users.Where(u => u.uid == r.I("uid")).Select(PlayerJson).ToList() },
             ["/matchmaking"] = MatchMaking,
-            ["/task/status"] = r => new { mytask_data = s_missions.Select(id => new { taskid = r.User.tasks.Contains(id) ? id : 0 }).ToList() },
+            ["/task/status"] = r => new { mytask_data = r.User.tasks.Select(id => new { taskid = id }).ToList() },
             ["/key/check"] = r => Claim(r, false),
             ["/key/claim"] = r => Claim(r, true),
             ["/checkforupdate"] = r => new
