@@ -32,7 +32,7 @@ public class MyPostHandler : MonoBehaviour
 	/// m_dealingText collects plain text until an image breaks it. A pending block is flushed
 	/// before each image, so order is kept.
 	/// </summary>
-	string m_dealingText;
+	string m_dealingText = string.Empty;
 	float m_startSize;
 
 	GameObject m_text;

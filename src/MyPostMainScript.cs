@@ -179,6 +179,9 @@ public class MyPostMainScript : MonoBehaviour
 		m_LoadingPanel.SetActive (true);
 		m_RetryPanel.SetActive (false);
 
-		GetMyPost ();
+		if (m_pid == 0)
+			GetMyPost ();
+		else
+			CallMoreMyPost ();
 	}
 }

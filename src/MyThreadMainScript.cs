@@ -154,6 +154,9 @@ public class MyThreadMainScript : MonoBehaviour {
 	{
 		m_LoadingPanel.SetActive(true);
 		m_RetryPanel.SetActive(false);
-		Service.Get<ServerService>().GetMyThread(0, new BELRENEXAction(getRequestedMyThread));   
+		if(m_lastThreadTid == 0)
+			Service.Get<ServerService>().GetMyThread(0, new BELRENEXAction(getRequestedMyThread));
+		else
+			CallMoreMyThreadService();
 	}
 }

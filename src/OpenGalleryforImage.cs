@@ -105,7 +105,7 @@ public class OpenGalleryforImage : MonoBehaviour {
 			// deactivated again below.
 			m_imageUI.SetActive(true);
 			tex = new Texture2D(128, 128, TextureFormat.ASTC_RGBA_12x12, false);
-			tex = www.texture;
+			www.LoadImageIntoTexture(tex);
 			m_panelUI.transform.SetParent(transform.parent);
 			GameObject tempObject = Instantiate(m_imageUI);
 			m_images.Add(tempObject);
@@ -155,6 +155,7 @@ public class OpenGalleryforImage : MonoBehaviour {
             // button.
             ControlAddButton();
 		}
+		www.Dispose();
 	}
 
 	public void GetImageIOS(string temp)
@@ -209,6 +210,7 @@ public class OpenGalleryforImage : MonoBehaviour {
         tempImage.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         m_imageUI.SetActive(false);
         m_numImages++;
+        ControlAddButton();
 	}
 
 	public void GetMessage(string message)

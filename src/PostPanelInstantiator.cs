@@ -139,6 +139,8 @@ public class PostPanelInstantiator : MonoBehaviour {
     private void getThreadComments(object[] param)
     {
         HttpResponse httpResponse = param[0] as HttpResponse;
+        if (this == null)
+            return;
 
         if (httpResponse.IsSuccess())
         {
@@ -185,6 +187,12 @@ public class PostPanelInstantiator : MonoBehaviour {
             }
 
             InstantiateComments(m_jsonCommentsDD);
+            enableThreads();
+        }
+        else
+        {
+            m_RetryPanel.SetActive(true);
+            m_LoadingPanel.SetActive(false);
         }
     }
 
@@ -218,7 +226,10 @@ public class PostPanelInstantiator : MonoBehaviour {
         m_LoadingPanel.SetActive(true);
         m_RetryPanel.SetActive(false);
 
-        Service.Get<ServerService>().ThreadComments(0, m_tid,
+        if (m_pid != 0)
+            UpdateComments();
+        else
+            Service.Get<ServerService>().ThreadComments(0, m_tid,
                                              new BELRENEXAction(getThreadComments));
     }
 }

@@ -21,7 +21,7 @@ public class PostValuesHandler : MonoBehaviour
     [SerializeField] private RectTransform m_infoPanel;
 
     private List<JsonAttachmentData> m_myAttachment_data;
-    private string m_dealingText;
+    private string m_dealingText = string.Empty;
     private float m_startSize;
     private GameObject m_text;
 

@@ -154,8 +154,8 @@ public class RegisterInputHandler : MonoBehaviour
     public void CheckEmail()
     {
         m_emailInfo.gameObject.SetActive(true);
-        // An empty email leaves both the marker colour and m_emailCorrect as they were, so a
-        // previously valid flag stays true after the field is cleared.
+        // An empty email leaves the marker colour as it was, and is not correct.
+        m_emailCorrect = false;
         if (m_email.text != string.Empty) //! This checks validity based on emailRegex
         {
             if (Regex.IsMatch(m_email.text, m_emailRegex))

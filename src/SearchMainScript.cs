@@ -172,8 +172,6 @@ public class SearchMainScript : MonoBehaviour {
         if (httpResponse.IsSuccess())
         {
             m_loadImage.enabled = false;
-            // On failure nothing here resets m_isGetting or the spinner, so the next page is not
-            // requested again on its own.
             m_jsonThreadData = JsonReader.Deserialize<MThreadData>(httpResponse.GetDecodedResponse());
             if(m_jsonThreadData.thread_data.Count > 0)
             {
@@ -181,6 +179,12 @@ public class SearchMainScript : MonoBehaviour {
             }
             
             InstantiateSearch(m_jsonThreadData);
+            enableThreads();
+        }
+        else
+        {
+            m_RetryPanel.SetActive(true);
+            m_LoadingPanel.SetActive(false);
         }
     }
 
@@ -199,7 +203,10 @@ public class SearchMainScript : MonoBehaviour {
     {
         m_LoadingPanel.SetActive(true);
         m_RetryPanel.SetActive(false);
-        getSearch(m_searchQuery);
+        if (m_SearchThreads.Count == 0)
+            getSearch(m_searchQuery);
+        else
+            MoreSearch(m_searchQuery);
     }
     //! This is the private function that checks the search field
     private bool CheckSearchField()

@@ -175,8 +175,8 @@ public class ThreadPanelInstantiator : MonoBehaviour
     }
     public void RefreshThreads(MThreadData currentData)
     {
-        // Panels are created from m_lastPanelUsed onward and are not added to AddedThreadPanels,
-        // so ClearThreads does not remove them.
+        // Panels are created from m_lastPanelUsed onward and added to AddedThreadPanels, so
+        // ClearThreads removes them.
         int numberPanels = currentData.thread_data.Count + m_lastPanelUsed;
 
 
@@ -185,11 +185,13 @@ public class ThreadPanelInstantiator : MonoBehaviour
             GameObject currentThreadPanel = Instantiate(ThreadPanel, new Vector2(m_xPos, m_startPos), Quaternion.identity) as GameObject;
 
             currentThreadPanel.transform.SetParent(this.transform, false);
+            currentThreadPanel.SetActive(true);
 
             JsonThreadDataDecoder currentThreadData = currentData.thread_data[i - m_lastPanelUsed];
             currentThreadPanel.GetComponent<ThreadButtonHandler>().Init(currentThreadData.tid, currentThreadData.image, currentThreadData.subject, currentThreadData.message, currentThreadData.views.ToString());
 
             m_AddThreadsButton.transform.SetSiblingIndex(1);
+            AddedThreadPanels.Add(currentThreadPanel);
         }
         m_lastPanelUsed = numberPanels;
         if (EnterScreen.m_isGettingThreads)

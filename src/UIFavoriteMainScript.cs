@@ -144,6 +144,9 @@ public class UIFavoriteMainScript : MonoBehaviour
 		
 		m_LoadingPanel.SetActive (true);
 		m_RetryPanel.SetActive (false);
-        CallGetFavoriteService();
+		if (m_lastFaveTid == 0)
+			CallGetFavoriteService();
+		else
+			CallMoreMyThreadService();
 	}
 }

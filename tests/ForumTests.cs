@@ -24,7 +24,14 @@ public class ForumTests
 	static readonly string Replies = string.Concat(Enumerable.Range(1, 9).Select(i =>
 		OpenThread(Row(3, i)) + $"call {Quick} ThreadCommentScript.OnQuickSendClicked\ntype {Quick}/m_quickInputField 马尼拉的第{i}天\nframes 3\n" + Close));
 
-	static string Run(string commands) => HostRun.WithServer(server => HostRun.Run("forum", HostRun.NewDataPath(), commands, server.BaseUrl));
+	/// Runs the forum; a `pause` line stops the server, the next starts it again, and so on.
+	static string Run(string commands, string dataPath = null) => HostRun.WithServer(server => HostRun.Run("forum", dataPath ?? HostRun.NewDataPath(), commands,
+		server.BaseUrl, Enumerable.Range(0, 6).Select(i => i % 2 == 0 ? (Action)server.Stop : () => server.Start(server.Port)).ToArray()));
+
+	/// Opens a list, lets its first page in (frames), stops the server so that the next page fails and dumps the retry
+	/// panel, starts it again, taps retry and dumps the list.
+	static string FailNextPage(string open, string frames, string list, string retry, string dump) =>
+		$"{open}\nframes {frames}\npause\nframes 10\ndump {list}/m_RetryPanel\npause\ncall {list} {retry}\nframes 30\ndump {dump}\n";
 
 	/// J19: the tab row (the first tab marked) and one tab per forum; the first tab shows its pinned post and its thread.
 	/// 生活闲聊's button loads its ten newest threads; a scroll up brings the more button in (the eleventh); a pull down at
@@ -48,7 +55,8 @@ public class ForumTests
 	/// J20: a thread row opens the thread (ShowThreadPopup hands the tid and subject on): its posts, with their BBCode
 	/// text and [img] picture; logged out, a like and a reply ask to log in. Logged in, in the pinned rules thread: a like
 	/// counts and a second is refused, a quick reply earns its credit, the reply editor carries the
-	/// thread's subject and closes once its reply is in, and the thread then shows both replies.
+	/// thread's subject and closes once its reply is in, and the thread then shows both replies. With seven replies more,
+	/// a second page that fails shows the retry panel, and retry loads that page.
 	[Fact]
 	public void ThreadShowsItsPostsAndTakesLikesAndReplies()
 	{
@@ -60,7 +68,14 @@ public class ForumTests
 			+ $"call {Quick} ThreadCommentScript.OnQuickSendClicked\ntype {Quick}/m_quickInputField 已阅读版规\nframes 3\n" + Toast + Credit
 			+ $"call {Quick} ThreadCommentScript.OnMakePostClicked\nframes 2\ndump UIPostEditPopup(Clone)/m_subjectInput\ntype UIPostEditPopup(Clone)/m_messageInput 谢谢小编\n"
 			+ "call UIPostEditPopup(Clone) UIPostEditPopupScript.OnSendClicked\nframes 3\ndump UIPostEditPopup(Clone)\n" + Close
-			+ $"call {pinned} UITabPinnedPostObject.OnClick\nframes 15\ndump {Popup}/m_postGroupPanel");
+			+ $"call {pinned} UITabPinnedPostObject.OnClick\nframes 15\ndump {Popup}/m_postGroupPanel\n" + Close + string.Concat(Enumerable.Range(1, 7).Select(i =>
+				$"call {pinned} UITabPinnedPostObject.OnClick\nframes 15\ncall {Quick} ThreadCommentScript.OnQuickSendClicked\ntype {Quick}/m_quickInputField 第{i}次回复\nframes 3\n" + Close))
+			+ FailNextPage($"call {pinned} UITabPinnedPostObject.OnClick", "8", Popup, "PostPanelInstantiator.OnRetryClicked", Popup));
+		string[] steps = run.Split("> pause");
+		HostRun.InOrder(steps[1], "post/more -> CONNECTION_PROBLEM", "m_RetryPanel :");
+		Assert.DoesNotContain("post/get ->", steps[2]);
+		Assert.Equal(11, steps[2].Split("PostValuesHandler;").Length - 1);
+		Assert.Contains("m_LoadingPanel - :", steps[2]);
 		HostRun.InOrder(run, "post/get -> SUCCESS", "m_userNameText : Text \"小编\"", "m_textTemplate(Clone) : Text \"本周六社区聚会:",
 			"t1.png>; UIPopupThreadImageScript(off)", "Text \"\\n欢迎大家参加.\"", "请先登入才能点赞!", "请先登入才能发帖!",
 			"成功登入!", "m_likesText : Text \"1\"", "ALREADY_LIKED_POST", "您已给此帖子加过赞了!", "post/insert -> SUCCESS", "回帖成功!",
@@ -72,20 +87,23 @@ public class ForumTests
 	/// J21: the post screen wants a forum for a thread: the selector lists the forums and shows the pick; a photo comes
 	/// from the picker (its answer is LoadPNG's call); sending posts the thread with the photo, earns its credit and
 	/// empties the screen. 生活闲聊's list, loaded before, shows the thread on top after a pull (a scroll up then brings
-	/// the old eleventh), and the thread its text and photo.
+	/// the old eleventh), and the thread its text and photo. Five photos from the iOS picker (its answer is GetImageIOS's
+	/// call, reading temp.png) hide the add button.
 	[Fact]
 	public void NewThreadWithPhotoShowsInItsForumAfterARefresh()
 	{
-		string photo = Path.Combine(AppContext.BaseDirectory, "files", "t1.png");
+		string photo = Path.Combine(AppContext.BaseDirectory, "files", "t1.png"), data = HostRun.NewDataPath();
+		File.Copy(photo, Path.Combine(data, "temp.png"));
 		string run = Run("frames 30\n" + Login + OpenTab(3) + "click Canvas/Footer/Toggle3\nframes 2\ntype Canvas/Post/Subject 新人报到\n"
 			+ "type Canvas/Post/m_messageInput 大家好, 我刚搬到宿务.\ncall Canvas/Post UIPostEditPopupScript.OnSendClicked\n" + Toast
 			+ "call Canvas/Post UIPostEditPopupScript.OnForumSelectorClicked\nframes 2\nclick Canvas/Post/ForumSelector/buttonContainer/m_ButtonTemplate(Clone)#3\n"
 			+ $"dump Canvas/Post/ForumSelector/m_text\ncall Canvas/Post/Gallery OpenGalleryforImage.OpenGallery\ncall Canvas/Post/Gallery OpenGalleryforImage.LoadPNG \"{photo}\"\n"
 			+ "frames 2\ndump Canvas/Post/Gallery/Photos\ncall Canvas/Post UIPostEditPopupScript.OnSendClicked\nframes 3\n" + Toast + Credit
-			+ $"dump Canvas/Post/Gallery/Photos\ndump Canvas/Post/Subject\nclick Canvas/Footer/Toggle1\ndrag {Tab(3)} 0 -1000\nframes 30\ndump {Row(3, 1)}\n"
-			+ $"drag {Tab(3)} 0 700\nframes 5\ndump {Row(3, 12)}\n" + OpenThread(Row(3, 1)) + $"dump {Popup}/m_postGroupPanel");
+			+ $"dump Canvas/Post/Gallery/Photos\ndump Canvas/Post/Subject\n" + string.Concat(Enumerable.Repeat("call Canvas/Post/Gallery OpenGalleryforImage.GetImageIOS x\n", 5))
+			+ $"dump Canvas/Post/Gallery/m_buttonUI\nclick Canvas/Footer/Toggle1\ndrag {Tab(3)} 0 -1000\nframes 30\ndump {Row(3, 1)}\n"
+			+ $"drag {Tab(3)} 0 700\nframes 5\ndump {Row(3, 12)}\n" + OpenThread(Row(3, 1)) + $"dump {Popup}/m_postGroupPanel", data);
 		HostRun.InOrder(run, "请选择版块!", "m_text : Text \"生活闲聊\"", "Photo(Clone) : LayoutElement", "thread/insert -> SUCCESS",
-			"发帖成功!", "发表帖子 贝壳 +5", "Photos :", "Subject : CustomizeInputField \"\"", "thread/update -> SUCCESS", "subjectText : Text \"新人报到\"",
+			"发帖成功!", "发表帖子 贝壳 +5", "Photos :", "Subject : CustomizeInputField \"\"", "m_buttonUI - :", "thread/update -> SUCCESS", "subjectText : Text \"新人报到\"",
 			"messageText : Text \"大家好, 我刚搬到宿务.\"", "thread/more -> SUCCESS", "subjectText : Text \"今天的马尼拉好热\"", "m_userNameText : Text \"阿明\"", "Text \"大家好, 我刚搬到宿务.\\n",
 			"a3.png>; UIPopupThreadImageScript(off)");
 		Assert.DoesNotContain("Photo(Clone)", run.Substring(run.IndexOf("发表帖子")));
@@ -93,7 +111,8 @@ public class ForumTests
 
 	/// J22: the search popup refuses a query under two characters. 阿明's replies make eleven threads speak of 马尼拉: the
 	/// first page shows ten, newest first, and earns the day's search credit; the more button brings the eleventh; a
-	/// result opens its thread with the reply.
+	/// result opens its thread with the reply. The search again, its more failing, shows the retry panel, and retry brings
+	/// the eleventh.
 	[Fact]
 	public void SearchRefusesShortQueriesFindsRepliesAndPages()
 	{
@@ -101,7 +120,13 @@ public class ForumTests
 		string run = Run("frames 30\n" + Login + OpenTab(3) + Replies + "click Canvas/MainTabsHeader/Search\nframes 2\ntype UISearch(Clone)/m_SearchInput 热\n"
 			+ "call UISearch(Clone) SearchMainScript.SearchButtonClicked\n" + Toast + "type UISearch(Clone)/m_SearchInput 马尼拉\n"
 			+ "call UISearch(Clone) SearchMainScript.SearchButtonClicked\nframes 20\n" + Credit + $"dump {results}\n"
-			+ OpenThread(results + "/m_SearchPanels(Clone)") + $"dump {Popup}/m_postGroupPanel");
+			+ OpenThread(results + "/m_SearchPanels(Clone)") + $"dump {Popup}/m_postGroupPanel\n" + Close
+			+ FailNextPage("call UISearch(Clone) SearchMainScript.SearchButtonClicked", "2", "UISearch(Clone)", "SearchMainScript.OnRetryClicked", "UISearch(Clone)"));
+		string[] steps = run.Split("> pause");
+		HostRun.InOrder(steps[1], "search/more -> CONNECTION_PROBLEM", "m_RetryPanel :");
+		Assert.DoesNotContain("/search ->", steps[2]);
+		Assert.Contains("m_SearchPanels(Clone)#11 : ThreadButtonHandler", steps[2]);
+		Assert.Contains("m_LoadingPanel - :", steps[2]);
 		HostRun.InOrder(run, "搜索需要至少两个字。", "/search -> SUCCESS", "search/more -> SUCCESS", "搜索 贝壳 +1", "subjectText : Text \"今天下大雨了\"",
 			"subjectText : Text \"周末去哪里玩\"", "subjectText : Text \"今天的马尼拉好热\"", "subjectText : Text \"大家好, 我是阿明\"",
 			"Text \"街上都是水.\"", "Text \"马尼拉的第1天\"");
@@ -111,7 +136,8 @@ public class ForumTests
 
 	/// J24: logged out, a tile of the profile asks to log in. Logged in, after 阿明's nine replies: my posts shows the ten
 	/// newest with their text and pages to the other twelve, and a like there counts; my threads and favourites list his
-	/// eleven each over two pages.
+	/// eleven each over two pages. Opened again, each one whose second page fails shows its retry panel, and retry loads
+	/// that page.
 	[Fact]
 	public void MyPostsThreadsAndFavouritesPageForTheLoggedInPlayer()
 	{
@@ -119,12 +145,19 @@ public class ForumTests
 		string run = Run("frames 30\nclick Canvas/Footer/Toggle5\nframes 2\n" + tile + "1\nframes 2\ndump UILoginCanvas(Clone)/m_username\n" + Close + Login + OpenTab(3)
 			+ Replies + "click Canvas/Footer/Toggle5\nframes 2\n" + tile + "3\nframes 30\n" + $"call {posts}/m_myPostPanel(Clone) MyPostHandler.LikeClicked\nframes 3\n"
 			+ $"dump {posts}\n" + Close + tile + "1\nframes 10\ndump UIMyThreadCanvas(Clone)/m_myThreadPanel\n" + Close + tile + "2\nframes 40\n"
-			+ "dump UIFavoriteCanvas(Clone)/m_myFavePanel");
+			+ "dump UIFavoriteCanvas(Clone)/m_myFavePanel\n" + Close + FailNextPage(tile + "3", "8", "UIMyPostCanvas(Clone)", "MyPostMainScript.OnRetryClicked", posts) + Close
+			+ FailNextPage(tile + "1", "1", "UIMyThreadCanvas(Clone)", "MyThreadMainScript.OnRetryClicked", "UIMyThreadCanvas(Clone)/m_myThreadPanel") + Close
+			+ FailNextPage(tile + "2", "31", "UIFavoriteCanvas(Clone)", "UIFavoriteMainScript.OnRetryClicked", "UIFavoriteCanvas(Clone)/m_myFavePanel"));
+		string[] steps = run.Split("> pause");
 		HostRun.InOrder(run, "m_username : InputField \"\"", "成功登入!", "/post/mine -> SUCCESS", "post/mine/more -> SUCCESS", "post/like -> SUCCESS",
 			"m_userNameText : Text \"阿明\"", "m_likesText : Text \"1\"", "m_textTemplate(Clone) : Text \"马尼拉的第9天\"", "Text \"马尼拉的第1天\"",
 			"Text \"收到, 谢谢小编!\"", "thread/mine -> SUCCESS", "thread/mine/more -> SUCCESS", "subjectText : Text \"签到第五天\"", "subjectText : Text \"大家好, 我是阿明\"",
 			"favorite/get -> SUCCESS", "favorite/more -> SUCCESS", "subjectText : Text \"[用户必读] 社区总版规\"", "subjectText : Text \"二手自行车转让\"");
-		Assert.Equal(22, run.Split("MyPostHandler; LayoutElement").Length - 1);
+		Assert.Equal(22, steps[0].Split("MyPostHandler; LayoutElement").Length - 1);
+		foreach (int i in new[] { 1, 3, 5 }) HostRun.InOrder(steps[i], "more -> CONNECTION_PROBLEM", "m_RetryPanel :");
+		Assert.Equal(22, steps[2].Split("MyPostHandler; LayoutElement").Length - 1);
+		Assert.Equal(11, steps[4].Split("m_myThread(Clone)").Length - 1);
+		Assert.Equal(11, steps[6].Split("m_FaveThread(Clone)").Length - 1);
 	}
 	/// The lists' retry: with the server gone, 生活闲聊's tab, a thread, the search and the logged-in player's threads,
 	/// posts and favourites show their retry panels; with it back, each one's retry loads its list.

@@ -116,6 +116,8 @@ namespace UnityEngine
 		{
 			get { var t = new Texture2D(2, 2); if (Ready()) t.LoadImage(m_task.Result.bytes); return t; }
 		}
+		/// Loads the body into an existing texture, as LoadImage does.
+		public void LoadImageIntoTexture(Texture2D tex) { if (Ready()) tex.LoadImage(m_task.Result.bytes); }
 		/// Bundles are built by the engine's editor and none can be read here: as for any data that is not a bundle, null.
 		public AssetBundle assetBundle
 		{
