@@ -21,7 +21,7 @@ public class DiaryServicesTests
 	}
 
 	/// Rewrites the player's save in the game's own format (JSON, gzip, Base64, encrypted).
-	static void EditSave(string data, Func<string, string> edit)
+	internal static void EditSave(string data, Func<string, string> edit)
 	{
 		string path = Path.Combine(data, "State", "game_state99");
 		string json = GZipStream.UncompressString(ObriTroUtilities.DecodeBase64String(File.ReadAllText(path).Decrypt()));

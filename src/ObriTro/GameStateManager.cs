@@ -3,8 +3,8 @@
  * to local disk. Setting GamePlayer starts a coroutine that calls PersistData about once a second
  * while autosave is on. PersistData serializes the player's dictionary to JSON, gzips it,
  * Base64-encodes it, encrypts that text and writes its UTF-8 bytes to the game state path with the
- * slot id appended. is_writing is raised before the asynchronous write and lowered in its
- * callback, and the loop reads it to hold back the dirty-check save.
+ * slot id appended. is_writing is raised before the write and lowered once OnWriteBytesComplete has
+ * ended it, and the loop reads it to hold back the dirty-check save.
  */
 using System;
 using System.Collections;
@@ -143,7 +143,8 @@ public class GameStateManager : CSingleton {
 				writeStream.SetLength (data2.Length);
 				writeStream.Flush ();
 				is_writing = true;
-				writeStream.BeginWrite (data2, 0, data2.Length, OnWriteBytesComplete, writeStream);
+				// The write is ended before the finally closes the stream, so the save is written whole.
+				OnWriteBytesComplete (writeStream.BeginWrite (data2, 0, data2.Length, null, writeStream));
 				
 			} catch (SystemException exce) {
 				Debug.Log ("Exception occoured while writing" + exce.Message);
