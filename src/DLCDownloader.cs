@@ -211,7 +211,14 @@ public class DLCDownloader : MonoBehaviour
 
     private void RetryDLC(object[] param)
     {
-        m_callback.InvokeEvent();
-        Destroy(gameObject);
+        // A failed download is fetched again from the file it stopped at; a failed update check is asked again.
+        if (m_filenames.Count > 0)
+        {
+            StartCoroutine(StartDLCDownload());
+        }
+        else
+        {
+            CheckForUpdate();
+        }
     }
 }

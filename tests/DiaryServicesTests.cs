@@ -121,6 +121,14 @@ public class DiaryServicesTests
 		Assert.Contains("m_subjText : Text \"A page sent later\"", run);
 		Assert.True(File.Exists(e1) && File.Exists(e2));
 		Assert.Equal(new DateTime(2000, 1, 1), File.GetLastWriteTime(e2));
+
+		// The server gone at the tap: the error popup's button asks again once it is back, and the update comes whole.
+		string offline = HostRun.NewDataPath();
+		string retried = HostRun.WithServer(server => HostRun.Run("start", offline, DiaryTests.Menu + "pause\ncall Canvas/DiaryMenu UIDiaryStart.DLCClicked\nframes 30\n"
+			+ "dump UIRetryNetPopup(Clone)\npause\nclick UIRetryNetPopup(Clone)/buttonText\nframes 150\ndump Canvas/DiaryMenu", server.BaseUrl, server.Stop, () => server.Start(server.Port)));
+		Assert.Contains("subjectText : Text \"Network Error\"", Reply(retried, "dump UIRetryNetPopup"));
+		Assert.Contains("m_DLCtext : Text \"2 of 2\"", Reply(retried, "dump Canvas/DiaryMenu"));
+		Assert.True(File.Exists(Path.Combine(offline, "e1.png")) && File.Exists(Path.Combine(offline, "e2.png")));
 	}
 
 	/// J13: the footer's profile button: the story list animates out, its end state shows season 1's profile page;
