@@ -308,9 +308,11 @@ public class TreeTask : Task{
 	//branches.
 	private void pauseAllBranches(TreeNodeTask currentTrunk){
 		// Walks from the given node up through parent links and acts on each parent's branch. The
-		// node's own branch is not touched, and a chain without parents does nothing.
+		// node's own branch is not touched, and a chain without parents does nothing; a parent
+		// without a branch (as setParent(Task) makes) is passed over.
 		for(TreeNodeTask t=currentTrunk;t.parent != null;t=t.parent){
-			t.parent.nextBranches.Pause();
+			if(t.parent.nextBranches != null)
+				t.parent.nextBranches.Pause();
 		}	
 	}
 	
@@ -323,6 +325,8 @@ public class TreeTask : Task{
 	private bool unPauseAllBranches(TreeNodeTask currentTrunk){
 		bool isRunning = false;
 		for(TreeNodeTask t=currentTrunk;t.parent != null;t=t.parent){
+			if(t.parent.nextBranches == null)
+				continue;
 			t.parent.nextBranches.UnPause();
 			// Running is read right after UnPause, so a branch that has already finished reports
 			// false and does not keep the tree alive.
@@ -335,15 +339,16 @@ public class TreeTask : Task{
 	
 	private void killAllBranches(TreeNodeTask currentTrunk){
 		for(TreeNodeTask t=currentTrunk;t.parent != null;t=t.parent){
-			t.parent.nextBranches.Kill();
+			if(t.parent.nextBranches != null)
+				t.parent.nextBranches.Kill();
 		}	
 	}
 
 	//Node is currently a child which means it has a parent.
 	private bool isSiblinRunning(TreeNodeTask node){
 		// Reports whether the current node's parent branch is running, and false when the current
-		// node has no parent.
-		if(m_currentTrunk.parent != null)
+		// node has no parent or its parent no branch.
+		if(m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null)
 			return m_currentTrunk.parent.nextBranches.Running;
 		else
 			return false;
@@ -398,10 +403,13 @@ public class TreeTask : Task{
 						// may still be running.
 						m_currentTrunk = m_currentTrunk.startNextTree();
 					} else {
-						// At the last node the loop keeps going while any parent branch runs. If
+						// At the last node its own branch starts once, as startNextTree starts the
+						// others, and the loop keeps going while it or any parent branch runs. If
 						// the last node's parent branch needs 30 more frames, m_isTrunkRunning
 						// clears at once but m_running stays true for those frames.
-						m_running = branchStillRunning;
+						if(m_isTrunkRunning)
+							m_currentTrunk.startNextTree();
+						m_running = branchStillRunning || (m_currentTrunk.nextBranches != null && m_currentTrunk.nextBranches.Running);
 						m_isTrunkRunning = false;
 					}
 				}
@@ -440,11 +448,11 @@ public class TreeTask : Task{
 			if(m_currentTrunk.Running || isSiblinRunning(m_currentTrunk)){
 				if(m_paused){
 					m_currentTrunk.Pause();
-					if(m_currentTrunk.parent != null)
+					if(m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null)
 						m_currentTrunk.parent.nextBranches.Pause();
 				} else {
 					m_currentTrunk.UnPause();
-					if(m_currentTrunk.parent != null)
+					if(m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null)
 						m_currentTrunk.parent.nextBranches.UnPause();
 				}
 
@@ -458,8 +466,11 @@ public class TreeTask : Task{
 					if(m_currentTrunk.nextTrunk != null){
 						m_currentTrunk = m_currentTrunk.startNextTree();
 					} else {
-						// The last node and its branches are done: the tree ends.
-						m_running = false;
+						// The last node is done: its own branch starts once, as startNextTree
+						// starts the others, and the tree ends when that branch is done.
+						if(m_isTrunkRunning)
+							m_currentTrunk.startNextTree();
+						m_running = m_currentTrunk.nextBranches != null && m_currentTrunk.nextBranches.Running;
 						m_isTrunkRunning = false;
 					}
 				}
@@ -471,7 +482,7 @@ public class TreeTask : Task{
 		//Somebody told me to stop!
 		if(m_wasKilled){
 			m_currentTrunk.Kill();
-			if(m_currentTrunk.parent != null)
+			if(m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null)
 				m_currentTrunk.parent.nextBranches.Kill();
 			m_isTrunkRunning = false;
 			yield return null;
@@ -537,7 +548,7 @@ public class TreeTask : Task{
 		// The other tree's nodes are linked in rather than copied, so both trees then share them.
 		// Appending [D,E] to [A,B,C] sets C.nextTrunk to D and the tip to E. The link starts at
 		// the other tree's current node, which is its head only if that tree has not advanced.
-		if(tree == null)
+		if(tree == null || tree.isEmpty)
 			return;
 
 		if(isEmpty){

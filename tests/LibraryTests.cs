@@ -174,7 +174,8 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 		RunUntil(() => !audio.Running);
 		Assert.InRange(Time.time - resumed, 0.4f, 0.7f);
 
-		// TreeTask: a → b → c, with x a branch of a (started when the tree moves past a); b and c have a as parent.
+		// TreeTask: a → b → d → c, with x a branch of a (started when the tree moves past a); b and c have a as parent,
+		// d a parent task with no branch; an empty tree appended adds nothing; the last node's branch z starts after it.
 		string Tree(bool waitForBranches)
 		{
 			m_log.Clear();
@@ -184,8 +185,12 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 			a.addNextBranch(Work("x", 10));
 			tree.addNode(Work("b", 2));
 			tree.tipTrunk.setParent(a);
+			tree.addTree(new TreeTask(m_host));
+			tree.addNode(Work("d", 1));
+			tree.tipTrunk.setParent(new Task(m_host));
 			var c = new TreeNodeTask(m_host, Work("c", 2));
 			c.setParent(a);
+			c.addNextBranch(Work("z", 1));
 			tree.addNode(c);
 			Assert.Empty(m_log);
 			tree.Start();
@@ -195,9 +200,9 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 			return string.Join(" ", m_log);
 		}
 		// Moving on needs only the trunk node to be done; the tree ends once the branch is done too.
-		Assert.Equal("a+ a- x+ b+ b- c+ c- trunk x-", Tree(false));
+		Assert.Equal("a+ a- x+ b+ b- d+ d- c+ c- z+ trunk z- x-", Tree(false));
 		// Moving on waits for the branch as well.
-		Assert.Equal("a+ a- x+ b+ b- x- c+ c- trunk", Tree(true));
+		Assert.Equal("a+ a- x+ b+ b- x- d+ d- c+ c- z+ trunk z-", Tree(true));
 	}
 
 	class Listener : IMultiDownloader
