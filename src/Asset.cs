@@ -51,7 +51,7 @@ public sealed class Asset{
 				#region check file extension.
 				string url = string.Empty;
 				if(fromStreamingAsset){
-						url = "GameUtility.StreamingAssetPath()/" + filePath;
+						url = GameUtility.StreamingAssetPath() + "/" + filePath;
 				}else{
 						url = CacheFolder + filePath;
 				}			

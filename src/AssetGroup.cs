@@ -30,7 +30,7 @@ public sealed class AssetGroup{
 				string url = string.Empty;
 				// initialAsset picks the streaming-assets prefix and false picks the cache folder.
 				if(initialAsset){
-						url = "GameUtility.StreamingAssetPath()/" + filePath;
+						url = GameUtility.StreamingAssetPath() + "/" + filePath;
 				}else{
 						url = CacheFolder + filePath;
 				}	
@@ -125,7 +125,8 @@ public sealed class AssetGroup{
 								// Empties the caller's own list after loading, so callers pass a
 								// copy when the list must survive.
 								keys.Clear();
-						}catch(System.Exception){
+						}catch(System.Exception e){
+								D.Error("Load asset failed from " + url + "!" + e.Message);
 								m_assetsMap = null;
 								m_www.Dispose();
 								m_www = null;

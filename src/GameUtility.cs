@@ -28,6 +28,17 @@ public class GameUtility{
 		return GameLoader.Instance.GameStateManager;
 	}
 
+	/// <summary>
+	/// The streaming assets folder as a URL for WWW; on Android the engine's path already is one (jar:file://).
+	/// </summary>
+	public static string StreamingAssetPath(){
+#if UNITY_ANDROID && !UNITY_EDITOR
+		return Application.streamingAssetsPath;
+#else
+		return "file://" + Application.streamingAssetsPath;
+#endif
+	}
+
 /*=========================================================================
 * Parsing Expression.
 */

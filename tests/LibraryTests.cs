@@ -264,8 +264,8 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 		Assert.StartsWith("progress 2/", two.calls.FindLast(c => c.StartsWith("progress")));
 	}
 
-	/// J34: AssetService loads from Resources with or without the folder's slash; GameStatus writes its two
-	/// versions encrypted and reads them back, and drops a file that does not decrypt.
+	/// J34: AssetService loads from Resources with or without the folder's slash, and bundles from the streaming assets;
+	/// GameStatus writes its two versions encrypted and reads them back, and drops a file that does not decrypt.
 	[Fact]
 	public void AssetsAndVersionFile()
 	{
@@ -274,6 +274,18 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 		Assert.Contains("\"bones\"", json.text);
 		Assert.Same(json, assets.LoadFromResource("Spine/", "m_lockAnimation"));
 		Assert.Same(json, assets.LoadFromResource("", "Spine/m_lockAnimation"));
+
+		// A bundle asked from the streaming assets, alone or as a group, is looked for in that folder.
+		Asset single = assets.LoadFromBundle("Theme", "Theme_0", true);
+		var group = new AssetGroup(new AssetKey("Theme", "Theme_1"), new List<string> { "logo" });
+		bool loaded = false;
+		IEnumerator Load() { yield return single.UntilDone; yield return group.UntilDone; loaded = true; }
+		m_host.StartCoroutine(Load());
+		RunUntil(() => loaded);
+		D.SaveLog();
+		string log = File.ReadAllText(LocalPath.LogPath + "log.txt");
+		foreach (string name in new[] { "Theme_0", "Theme_1" })
+			Assert.Contains("Couldn't open file " + Path.Combine(Application.streamingAssetsPath, "Theme", name + ".assetbundle"), log);
 
 		string file = LocalPath.DataPath + ObriTroConstants.VersionInfoFileName;
 		try

@@ -181,6 +181,7 @@ namespace ObriTro
                     pTask.Start(); //Start ParallelTask's coroutine method
                     yield return pTask.UntilDone; //Wait till there complete method returns true
                 }
+                m_idle = true;
                 // In this mode, no progress call is made here. Progress comes only from
                 // DownloadSuccess, so a failed download does not trigger a progress report by
                 // itself.

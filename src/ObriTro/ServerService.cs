@@ -896,17 +896,13 @@ namespace ObriTro
         #endregion
 
         #region FREE DIAMONDS
-        /// <summary>
-        /// The tag argument is accepted, but 0 is sent in its place. Callers that match replies by
-        /// tag cannot use their own tag here.
-        /// </summary>
         public HttpTask GetFreeDiamonds(int tag, uint diamondAmount, BELRENEXAction callback = null)
         {
             string urlString = ObriTroDomain.GameServerBaseUrl + ObriTroDomain.GetFreeDiamondUrl;
             var _dict = new Dictionary<string, object>();
             _dict.Add("add_amount", diamondAmount);
             string postData = ObriTroUtilities.GetPostData(_dict);
-            HttpTask task = Service.Get<HttpService>().POST(urlString, postData, 0, ServerType.ObriTro, callback, false, false);
+            HttpTask task = Service.Get<HttpService>().POST(urlString, postData, tag, ServerType.ObriTro, callback, false, false);
             return task;
         }
         #endregion
