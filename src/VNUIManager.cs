@@ -228,9 +228,10 @@ public class VNUIManager : MonoBehaviour
 			tFadeObj.toAlpha = 0;
 			float delayTime = tFadeObj.fadeTime;
 			tFadeObj.enabled = true;
-			// Destruction waits for the fade to finish, but the key stays in the dictionary, so a
-			// later InstantiateSprite with the same key throws.
+			// Destruction waits for the fade to finish; the key is freed now, so InstantiateSprite
+			// can add the same character again.
 			Destroy (m_CharDictionary [Key], delayTime);
+			m_CharDictionary.Remove (Key);
 		} else {
 			Debug.Log("Attempting to destroy character that is not existing");
 			return;
@@ -326,8 +327,6 @@ public class VNUIManager : MonoBehaviour
 	{
 		// Same 0..100 to 0..2 mapping as InstantiateSprite, e.g. size 75 gives scale 1.5.
 		float dsetScale = Mathf.Clamp (size, 0, 100) * 0.02f;
-		// The null check also catches a character destroyed by DestroySprite whose key is still
-		// present.
 		if (m_CharDictionary.ContainsKey(Key) && m_CharDictionary[Key] != null)
 		{
 			TweenScale tscaleObj = m_CharDictionary [Key].GetComponent<TweenScale> ();

@@ -14,14 +14,15 @@ public class VisualNovelTests
 
 	/// J15: taps play chapter 1 (the typewriter finished by a tap, names and portraits, characters, sounds, a wait,
 	/// the question), its gotochapter fades into chapter 2 (a fadein, a new background, a fadeout), whose last line runs past
-	/// the end: NextChapter 0 ends the story.
+	/// the end: NextChapter 0 ends the story. A character its chardel removed can be added again under the same key.
 	[Fact]
 	public void TapsPlayChapterOneIntoChapterTwoToTheEnd()
 	{
 		string output = HostRun.Run("vn", HostRun.NewDataPath(), Start + Tap + "frames 20\ndump VNCanvas/TextBox\n" + Tap + "dump VNCanvas/TextBox\n"
 			+ Tap + "frames 100\n" + Tap + "frames 130\n" + Tap + "frames 5\ndump QuestionCanvas(Clone)\ncall CharSprite(Clone)#2 Transform.get_localScale\n" + string.Format(Choose, "")
 			+ "frames 90\n" + Tap + "frames 90\n" + Tap + "frames 90\n" + Tap + "frames 45\n" + Tap + "frames 100\ndump VNCanvas/TextBox\n"
-			+ Tap + "frames 90\n" + Tap + "frames 20\ncall Fade(Clone) TweenFade.get_alpha\nframes 120\ndump VNCanvas/TextBox\n" + Tap + "frames 40\n");
+			+ Tap + "frames 90\n" + Tap + "frames 20\ncall Fade(Clone) TweenFade.get_alpha\nframes 120\ndump VNCanvas/TextBox\n"
+			+ "call VNCanvas VNUIManager.InstantiateSprite 0 50 Lilian\n" + Tap + "frames 40\n");
 		string[] texts = Texts(output);
 		const string first = "Morning! Did you write in the diary last night? ";
 		Assert.True(texts[0].Length > 0 && first.StartsWith(texts[0]) && texts[0] != first, texts[0]);
@@ -38,6 +39,7 @@ public class VisualNovelTests
 		Assert.Contains("TweenFade.get_alpha\n= 1\n", output.Replace("\r", ""));
 		Assert.Equal("The page was never found, and the diary kept its secret. ", texts[3]);
 		Assert.Contains("The End", output);
+		Assert.DoesNotContain("[Exception]", output);
 	}
 
 	/// J16: the question's choice sets the player's values (library=1/0, trust+2/-1); the later conditions, in chapter 1
