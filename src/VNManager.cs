@@ -668,6 +668,8 @@ public class VNManager : MonoBehaviour
 					questionDict.Add(pair.Key, temp);
 				}
 				Service.Get<PopupService>().QuestionPopup(questionDict, (string)QD["Question"]);
+				m_questionCache.questionOptions(questionDict);
+				m_questionCache.questionPosted(new VNItem { id = (int)VNActions.question, Value = (string)QD["Question"] });
 			} else {
 				Destroy (GameObject.Find ("QuestionCanvas(Clone)"));
 			}

@@ -78,14 +78,16 @@ public class VisualNovelTests
 
 	/// J18: a slot saved while the question is open keeps that moment: after another choice and a load of the slot
 	/// (GameLoader.LoadGame → VNSceneScreen → UILoad, with no new server handshake) the question, text and characters
-	/// (at their places and sizes) are back, the values are the slot's, and the other choice leads the conditions its way.
+	/// (at their places and sizes) are back, the loaded question saves again, the values are the slot's, and the other
+	/// choice leads the conditions its way.
 	[Fact]
 	public void ASavedSlotLoadsBackTheMomentItWasSaved()
 	{
 		const string panel = "frames 2\nclick SaveLoadPanel(Clone)/Slot1\ncall SaveLoadPanel(Clone) VNSaveLoadHandler.", Lilian = "call CharSprite(Clone)#2 Transform.get_";
 		string output = HostRun.Run("vn", HostRun.NewDataPath(), Start + Skip + "frames 60\nclick VNCanvas/m_VNSaveButton\n" + panel + "SaveGame\n"
 			+ "call SaveLoadPanel(Clone) VNSaveLoadHandler.ClosePanel\n" + string.Format(Choose, "") + "frames 60\nclick VNCanvas/m_VNLoadButton\n"
-			+ "frames 2\ndump SaveLoadPanel(Clone)\n" + panel + "LoadGame\nframes 30\ndump\n" + Lilian + "position\n" + Lilian + "localScale\n" + string.Format(Choose, "#2") + "frames 2\n" + Skip + "frames 150\n").Replace("\r", "");
+			+ "frames 2\ndump SaveLoadPanel(Clone)\n" + panel + "LoadGame\nframes 30\ndump\n" + Lilian + "position\n" + Lilian + "localScale\n"
+			+ "click VNCanvas/m_VNSaveButton\n" + panel + "SaveGame\ncall SaveLoadPanel(Clone) VNSaveLoadHandler.ClosePanel\n" + string.Format(Choose, "#2") + "frames 2\n" + Skip + "frames 150\n").Replace("\r", "");
 		Assert.Contains("Slot1 : QuestionButton; Toggle off\n    Label : Text \"Saved File 1\"", output);
 		Assert.Contains("Slot0 : QuestionButton; Toggle off\n    Label : Text \"Empty Slot\"", output);
 		string loaded = output.Substring(output.IndexOf("VNSaveLoadHandler.LoadGame\n"));
@@ -97,5 +99,6 @@ public class VisualNovelTests
 		Assert.Contains("Value: " + Gym, loaded);
 		Assert.Contains("Value: " + Alone, loaded);
 		Assert.DoesNotContain("Value: " + Trusted, loaded);
+		Assert.DoesNotContain("[Exception]", output);
 	}
 }
