@@ -678,6 +678,7 @@ public class VNManager : MonoBehaviour
 			m_currentState = (VNManagerState)state;
 			Dictionary <string, object> BLD = new Dictionary<string, object>();
 			BLD = info.Get<Dictionary<string, object>>("Backlog");
+			m_dialogDict.Clear ();
 			foreach (KeyValuePair<string,object> pair in BLD) {
 				m_dialogDict.Add (pair.Key, (string)pair.Value);
 			}
