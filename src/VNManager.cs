@@ -450,8 +450,7 @@ public class VNManager : MonoBehaviour
 		m_currentStageIndex++;
 		while (true) {
 
-			// Stops one short of the last item, so a choice in the final position is never read.
-			if (m_currentStageIndex >= m_currentStageData.items.Length - 1)
+			if (m_currentStageIndex >= m_currentStageData.items.Length)
 				break;
 
 			//if our next command is not a choice, we just finished parsing our question choices.
@@ -527,7 +526,7 @@ public class VNManager : MonoBehaviour
 			m_currentStageIndex++;
 			Debug.Log (m_currentStageIndex);
 			//if we reach the end of our command list, we're done.
-			if (m_currentStageIndex >= m_currentStageData.items.Length - 1)
+			if (m_currentStageIndex >= m_currentStageData.items.Length)
 				return;
 
 			VNItem nextItem = m_currentStageData.items [m_currentStageIndex];
