@@ -171,7 +171,7 @@ public class SoundService : CSingleton<SoundService>
 
             SoundOpt soundOpt = SoundOpt.Loop;
 
-            m_effectSoundVolume = PlayerPrefs.GetFloat("SoundVolume");
+            m_effectSoundVolume = PlayerPrefs.GetFloat("SoundVolume", m_effectSoundVolume);
 
             volume *= m_effectSoundVolume;
 
@@ -222,7 +222,7 @@ public class SoundService : CSingleton<SoundService>
             }
 
             SoundOpt soundOpt = SoundOpt.Loop | SoundOpt.FadeOut;
-            m_bgmSoundVolume = PlayerPrefs.GetFloat("BGMVolume");
+            m_bgmSoundVolume = PlayerPrefs.GetFloat("BGMVolume", m_bgmSoundVolume);
 
             volume *= m_bgmSoundVolume;
 
@@ -524,7 +524,7 @@ public class SoundService : CSingleton<SoundService>
             // all ui sound is checked against their live time
             if ((soundOpt & SoundOpt.FadeOut) != 0)
             {
-                StartCoroutine(fadeOutFlow(audioSource));
+                StartCoroutine(fadeOutFlow(audioSource, true));
             }
             else
             {
@@ -547,10 +547,13 @@ public class SoundService : CSingleton<SoundService>
             yield break;
         }
 
-        while (audioSource.isPlaying)
+        while (audioSource != null && audioSource.isPlaying)
         {
             yield return null;
         }
+
+        // the source was destroyed by clear() while playing
+        if (audioSource == null) yield break;
 
         // done playing, remove it from the record
         string clipName = audioSource.clip.name;
@@ -580,11 +583,11 @@ public class SoundService : CSingleton<SoundService>
 
         float length = audioSource.clip.length;
         float time = 0f;
+        float startVolume = audioSource.volume;
 
         while (time < length)
         {
             float volume = 0;
-            float startVolume = 1f;
 
             time += Time.deltaTime;
 
@@ -598,6 +601,9 @@ public class SoundService : CSingleton<SoundService>
 
             yield return null;
         }
+
+        // the source was destroyed by clear() while fading
+        if (audioSource == null) yield break;
 
         // remove it from the record
         string clipName = audioSource.clip.name;
@@ -620,9 +626,9 @@ public class SoundService : CSingleton<SoundService>
 
     public void OnMusicVolumeChanged(float param)
     {
+        m_bgmSoundVolume = param;
         if (null != m_BGMSource)
         {
-            m_bgmSoundVolume = param;
             m_BGMSource.volume = m_bgmSoundVolume;
         }
     }

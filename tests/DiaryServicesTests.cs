@@ -152,10 +152,14 @@ public class DiaryServicesTests
 	{
 		const string Tap = "call Canvas/DiaryMenu UIDiaryStart.SoundButtonClicked\ndump Service\nframes 1\n";
 		string run = HostRun.Run("start", HostRun.NewDataPath(), "frames 200\n" + Tap + Tap
-			+ "call Service SoundService.playBGM BGM_SPLASH 1 1 128\ncall Service SoundService.OnMusicVolumeChanged 0.5\nframes 5\ndump Service");
+			+ "call Service SoundService.playBGM BGM_SPLASH 1 1 128\ndump Service\ncall Service SoundService.OnMusicVolumeChanged 0.5\nframes 5\ndump Service\n"
+			+ "call Service SoundService.playLoopingSound snd_soundbutton 1 1 128\ndump Service");
 		Assert.Contains("AudioSource <snd_soundbutton> volume 1", Reply(run, "dump Service", 1));
 		Assert.Contains("AudioSource <snd_soundbutton> volume 0", Reply(run, "dump Service", 2));
-		Assert.Contains("AudioSource <BGM_SPLASH> volume 0.5 loop", Reply(run, "dump Service", 3));
-		Assert.DoesNotContain("snd_soundbutton", Reply(run, "dump Service", 3));
+		// No volume saved yet: the music and the looping sound play at the service's volume.
+		Assert.Contains("AudioSource <BGM_SPLASH> volume 1 loop", Reply(run, "dump Service", 3));
+		Assert.Contains("AudioSource <BGM_SPLASH> volume 0.5 loop", Reply(run, "dump Service", 4));
+		Assert.DoesNotContain("snd_soundbutton", Reply(run, "dump Service", 4));
+		Assert.Contains("AudioSource <snd_soundbutton> volume 1 loop", Reply(run, "dump Service", 5));
 	}
 }
