@@ -444,14 +444,14 @@ public class PopupService : ObriTro.CSingleton {
 
 	public void HidePolling() {
 		// The count is clamped at zero so extra hides cannot push it negative. The overlay is
-		// hidden on every call, even while the count is still above zero.
+		// hidden once the count is back at zero.
 		this.ShowPollingCount--;
 
 		if (ShowPollingCount <= 0) {
 			this.ShowPollingCount = 0;
 		}
 
-		if (this.m_pollingObject != null && this.m_pollingObject.activeSelf) {
+		if (ShowPollingCount == 0 && this.m_pollingObject != null && this.m_pollingObject.activeSelf) {
 			this.m_pollingObject.SetActive (false);
 		}
 	}

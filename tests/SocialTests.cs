@@ -214,15 +214,15 @@ public class SocialTests : IDisposable
 
 	/// J32: popups stack above the scene (normal ones from order 11, those above everything from 92); closing takes the top
 	/// one; the advert shows web images from the server and a file, and its close button fades it out and closes it; a
-	/// sliding canvas blocks input while it slides in; polling and the fade show.
+	/// sliding canvas blocks input while it slides in; polling (until each request hides it) and the fade show.
 	[Fact]
 	public void PopupsStackSortSlideAndDownloadImages()
 	{
 		string file = new Uri(Path.Combine(AppContext.BaseDirectory, "files", "u2.png")).AbsoluteUri;
 		string run = Run("frames 100\ncall Service PopupService.ShowInfoPopup 你好\ncall Service PopupService.ShowGeneralYesNoPopup 提示 确定吗 是 否 null null\n"
 			+ "call Service PopupService.ShowAdvertPopup " + m_server.BaseUrl + "files/t1.png," + file + "," + m_server.BaseUrl + "files/none.png\n"
-			+ "call Service PopupService.FadeIn 0.5\ncall Service PopupService.ShowPolling\ncall Service PopupService.ShowReplyComment 1 hi\nframes 5\ndump\nframes 30\n"
-			+ "call UIReplyCommentCanvas(Clone) ReplyComment.ReplySubmitClicked\ncall Service PopupService.HidePolling\ncall UIReplyCommentCanvas(Clone) ScrollCanvasSlide.SlideOut\n"
+			+ "call Service PopupService.FadeIn 0.5\ncall Service PopupService.ShowPolling\ncall Service PopupService.ShowPolling\ncall Service PopupService.ShowReplyComment 1 hi\nframes 5\ndump\nframes 30\n"
+			+ "call Service PopupService.HidePolling\ndump Polling(Clone)\ncall UIReplyCommentCanvas(Clone) ReplyComment.ReplySubmitClicked\ncall Service PopupService.HidePolling\ncall UIReplyCommentCanvas(Clone) ScrollCanvasSlide.SlideOut\n"
 			+ "frames 30\nclick UIAdvertPageView(Clone)/HorizontalScrollSnapContent/Child0(Clone)#2/CloseButton\nframes 30\ndump UIAdvertPageView(Clone)\n"
 			+ "call UIYesNoPopup(Clone) UIPopupYesNoScript.OnYesClicked\nframes 2\ndump");
 		string open = run.Substring(0, run.LastIndexOf("> dump"));
@@ -236,6 +236,7 @@ public class SocialTests : IDisposable
 		Assert.Matches("Fade\\(Clone\\) : TweenFade; CanvasGroup alpha 0\\.", open);
 		Assert.Contains("\nBlocking(Clone) :", open);
 		Assert.Contains("\nPolling(Clone) :", open);
+		Assert.Contains("> dump Polling(Clone)\nPolling(Clone) :", open.Replace("\r", ""));
 		string closed = run.Substring(run.LastIndexOf("> dump"));
 		Assert.Contains("m_Text : Text \"回复至少需要有一个字。\"", closed);
 		Assert.Contains("Blocking(Clone) - :", closed);
