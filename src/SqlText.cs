@@ -510,6 +510,8 @@ public class SqlText : CSingleton
 	private void ChangeLanguage(int selectedLanguage)
 	{
 		s_languageID = selectedLanguage;
+		// Text cached in the previous language is dropped.
+		s_currentText.Clear();
 		if(selectedLanguage == 0 || selectedLanguage == 4){
 			s_langEnum = "EN";
 		}

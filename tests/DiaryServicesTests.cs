@@ -90,7 +90,7 @@ public class DiaryServicesTests
 	{
 		string data = HostRun.NewDataPath();
 		const string Settings = "call Canvas/DiaryMenu UIDiaryStart.SettingsClicked\nframes 2\ndump SettingsPopup(Clone)\n";
-		string run = HostRun.Run("start", data, DiaryTests.Menu + Settings + "call SettingsPopup(Clone) UISettingsScript.LanguageChange 1\ndump SettingsPopup(Clone)\n"
+		string run = HostRun.Run("start", data, DiaryTests.Menu + Settings + "call SettingsPopup(Clone) loc_settings.RefreshTexts\ncall SettingsPopup(Clone) UISettingsScript.LanguageChange 1\ndump SettingsPopup(Clone)\n"
 			+ DiaryTests.UnlockFirst.Substring(DiaryTests.Menu.Length) + DiaryTests.Read() + "dump Canvas/WholeStory\n");
 		Assert.Contains("TitleText : Text \"Settings\"", Reply(run, "dump SettingsPopup", 1));
 		string spanish = Reply(run, "dump SettingsPopup", 2);
