@@ -168,7 +168,8 @@ public class TweenFade : MonoBehaviour {
 		
 		// Stopping all coroutines first keeps only one fade running on this object.
 		StopAllCoroutines();
-		StartCoroutine("FadeSequence", newFadeTime);
+		fadeTime = newFadeTime;
+		StartCoroutine("FadeSequence");
 	}
 
 	public void StopFading()
@@ -182,6 +183,8 @@ public class TweenFade : MonoBehaviour {
 		toAlpha = 1f;
 		fadeTime = defaultFadeTime;
 		Init();
+		// Enabling a disabled component has started a fade in OnEnable; only the one below runs.
+		StopCoroutine("FadeSequence");
 
 		yield return this.StartTask(FadeSequence()).UntilDone;
 	}
@@ -192,6 +195,7 @@ public class TweenFade : MonoBehaviour {
 		toAlpha = 0f;
 		fadeTime = defaultFadeTime;
 		Init();
+		StopCoroutine("FadeSequence");
 		yield return this.StartTask(FadeSequence()).UntilDone;
 	}
 }
