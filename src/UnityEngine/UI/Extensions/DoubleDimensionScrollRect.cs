@@ -38,8 +38,8 @@ namespace UnityEngine.UI.Extensions
 		public override void OnDrag( PointerEventData eventData ){
 			switch(m_currentState){
 				case( ScrollRectResolverState.RESOLVING ):
-					// Both axes are tested on the same event and the vertical test runs second, so
-					// a move past both limits at once leaves the state vertical.
+					// A move past both limits at once takes the horizontal axis, which has had its
+					// begin event, so its end event follows.
 					if(Mathf.Abs(m_beginData.pressPosition.x - eventData.position.x) > Screen.width* m_threshould){
 						m_horizontalRect.scroll_rect.OnBeginDrag( m_beginData );
 						m_horizontalRect.OnBeginDrag( m_beginData );
@@ -47,7 +47,7 @@ namespace UnityEngine.UI.Extensions
 						
 					}
 					// The vertical distance is also measured against Screen.width.
-					if(Mathf.Abs(m_beginData.pressPosition.y - eventData.position.y) > Screen.width* m_threshould){
+					else if(Mathf.Abs(m_beginData.pressPosition.y - eventData.position.y) > Screen.width* m_threshould){
 						base.OnBeginDrag( m_beginData );
 						m_currentState = ScrollRectResolverState.SCROLLING_VERTICAL;
 					}
