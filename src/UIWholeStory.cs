@@ -51,7 +51,7 @@ public class UIWholeStory : MonoBehaviour
 
     [SerializeField] Image m_confirmButton;
 
-    string m_dealingText;
+    string m_dealingText = string.Empty;
     string m_groupid;
     List<string> m_images;
     List<string> m_choices;
@@ -146,13 +146,12 @@ public class UIWholeStory : MonoBehaviour
         if (tempUnlockedDID.ContainsKey(m_groupid))
         {
             List<string> tempArray = (tempUnlockedDID [m_groupid] as IEnumerable<string>).Cast<string> ().ToList();
-            // If this entry is missing from the list, IndexOf returns -1. That is not 0, so the
-            // previous button shows and index -2 is read.
+            // If this entry is missing from the list, IndexOf returns -1 and no previous entry is set.
             int tempIndex = tempArray.IndexOf(m_did.ToString());
 
             // For the first unlocked entry of the group (index 0), the previous button stays
             // hidden.
-            if (tempIndex != 0)
+            if (tempIndex > 0)
             {
                 m_previousButton.gameObject.SetActive(true);
                 m_previousDID = Int32.Parse(tempArray[tempIndex - 1]);
@@ -227,9 +226,9 @@ public class UIWholeStory : MonoBehaviour
                 AddText(m_dealingText);
                 m_dealingText = string.Empty;
             }
-            // float.Parse follows the current culture, so "2.5" may fail on devices that use a
-            // comma as the decimal separator. It throws on bad input.
-            framePerSeconds = float.Parse(obj.content);
+            // Parsed in the invariant culture, so "2.5" reads the same on every device. It throws on
+            // bad input.
+            framePerSeconds = float.Parse(obj.content, System.Globalization.CultureInfo.InvariantCulture);
         }
         else if (obj.tag == "animated")
         {
