@@ -77,12 +77,12 @@ public class UIStoryValues : MonoBehaviour {
 			}
 		}
 		Debug.LogError (m_messText);
-		// Cuts the trailing space and appends "...". If that still overflows, it falls back one
-		// more word. A first word that overflows on its own leaves an empty string, and Remove(-1)
-		// throws.
-		_storyText = (_MessageRemoveLast.Remove(_MessageRemoveLast.Length - 1) + "...");
-		if (generator.GetPreferredWidth(_storyText, settings) > m_maxwidth)
-			_storyText = (_MessageRemoveSecLast.Remove(_MessageRemoveSecLast.Length - 1) + "...");
+		// A text that fits is shown whole. Otherwise it cuts the trailing space and appends "...";
+		// if that still overflows, it falls back one more word.
+		bool _fits = generator.GetPreferredWidth(_storyText, settings) <= m_maxwidth;
+		_storyText = _fits ? _storyText.TrimEnd(' ') : (_MessageRemoveLast.TrimEnd(' ') + "...");
+		if (!_fits && generator.GetPreferredWidth(_storyText, settings) > m_maxwidth)
+			_storyText = (_MessageRemoveSecLast.TrimEnd(' ') + "...");
 		m_messText.text = _storyText;
 
 		// An image means a locked entry, which shows the image and a lock marker in place of the
