@@ -32,6 +32,7 @@ public class KeyClaimerScript : MonoBehaviour {
 
         m_GoToPosition = false;
         m_KeyObject.gameObject.SetActive(true);
+        m_KeyObject.localScale = Vector3.one;
         m_KeyObject.position = m_ClaimButtonTransform.position;
         m_WhereToGo = _WhereToGo.position;
         // The landing point is the target's position moved 0.6 right and 0.1 down, in world units.
