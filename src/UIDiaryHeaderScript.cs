@@ -120,9 +120,8 @@ public class UIDiaryHeaderScript : MonoBehaviour
     void BackTo(CanvasName canvas)
     {
         Debug.Log("check");
-        // The season canvas is not hidden here, so it stays in whatever state it had unless a case
-        // turns it on.
         m_diaryStartCanvas.SetActive(false);
+        m_diarySeasonCanvas.SetActive(false);
         m_diaryStoryListCanvas.SetActive(false);
         m_diaryWholeStoryCanvas.SetActive(false);
 
@@ -192,8 +191,9 @@ public class UIDiaryHeaderScript : MonoBehaviour
             MClaimKeyData serverClaimKey = JsonReader.Deserialize<MClaimKeyData>(_response.GetDecodedResponse());
 
             // A new video is allowed only once the server time is at least 24 hours past the
-            // stored AdsUnlockTime; a stored 0 lets the first one through.
-            if(System.DateTime.Compare(Utilities.EpochTimeToDateTime(serverClaimKey.claim_data[0].current_timestamp), Utilities.EpochTimeToDateTime(PlayerPrefs.GetInt("AdsUnlockTime")).AddHours(24)) >= 0)
+            // stored AdsUnlockTime; a stored 0 lets the first one through. An empty claim list
+            // allows none.
+            if(serverClaimKey.claim_data.Count != 0 && System.DateTime.Compare(Utilities.EpochTimeToDateTime(serverClaimKey.claim_data[0].current_timestamp), Utilities.EpochTimeToDateTime(PlayerPrefs.GetInt("AdsUnlockTime")).AddHours(24)) >= 0)
             {
                 // Server time is stored, not device time, so changing the phone clock does not
                 // reset the 24-hour window.
@@ -228,7 +228,7 @@ public class UIDiaryHeaderScript : MonoBehaviour
                     }
                     else
                     {
-                        m_Keys = m_Keys + 1;
+                        m_Keys = GameUtility.GetGamePlayer().numofKeys + 1;
                     }
 
                     // The player record is updated before the label, and the label reads back from
@@ -365,6 +365,7 @@ public class UIDiaryHeaderScript : MonoBehaviour
         Service.Get<PopupService>().ShowErrorPopup(string.Empty, "Video Finished", "Close", null);
         // Each finished video adds one key to the stored count and bumps the UnityAdsInt tally.
         GameUtility.GetGamePlayer().num_Keys(GameUtility.GetGamePlayer().numofKeys + 1);
+        m_Keys = GameUtility.GetGamePlayer().numofKeys;
         PlayerPrefs.SetInt("UnityAdsInt", PlayerPrefs.GetInt("UnityAdsInt") + 1);
         m_numKeysText.text = GameUtility.GetGamePlayer().numofKeys.ToString();
     }

@@ -50,13 +50,12 @@ public class UIFooterScript : MonoBehaviour {
 			string _message = Service.Get<LocalizationService>().GetLocalizedText("SUCCESS_DESC",null);
 			string _close = Service.Get<LocalizationService>().GetLocalizedText("OK_TEXT",null);
 			Service.Get<PopupService>().ShowErrorPopup(_title, _message, _close, null);
-			// Init runs before the timer flags are cleared and the time is reset, so the countdown
-			// it starts uses the old next date.
-			Init ();
 			GameUtility.GetGamePlayer().m_TimeStamped = false;
 			m_TimeInitiated = false;
 			m_canClaimKey = false;
 			UniversalTimeController.m_TimeController.ForceResetTime();
+			// Init runs once the time is reset, so the countdown it starts uses the new next date.
+			Init ();
 		} else {
 			Service.Get<SoundService>().PlayOneShot("snd_choiceselected");
 			Service.Get<PopupService>().BuyKeyPopup(null);
