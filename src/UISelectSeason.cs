@@ -75,12 +75,11 @@ public class UISelectSeason : MonoBehaviour
      */
     public void OpenSeason(int seasonID)
     {
-        // The id is stored even if the click is ignored during a transition.
-        selectedSeasonID = seasonID;
         // Clicks during a running transition are ignored, so only one pending action is ever
         // queued.
         if(UniversalController.m_UniversalGameController.m_isTransitioning == false)
         {
+            selectedSeasonID = seasonID;
             m_ToDoNext = SelectSeasonToDo.OpenSeason;
             //Setting the bools for animation to do its thing
             UniversalController.m_UniversalGameController.SelectSeasonAnimationBoolSet(true);
