@@ -29,7 +29,8 @@ public class DiaryServicesTests
 	}
 
 	/// J9: the footer's free key comes 24 hours (device clock) after the last one, counted down in game time, and only
-	/// to a player with no key; a tap before then opens the buy-keys popup and gives none.
+	/// to a player with no key; a tap before then opens the buy-keys popup and gives none. A claim starts the next day's
+	/// countdown.
 	[Fact]
 	public void FooterGivesAKeyOnlyWhenTheDayIsOverAndNoneIsLeft()
 	{
@@ -38,7 +39,7 @@ public class DiaryServicesTests
 		string due = DateTime.Now.AddHours(-24).AddSeconds(60).ToString();
 		EditSave(data, json => Regex.Replace(json, "\"TimeToCheck\":\"[^\"]*\"", "\"TimeToCheck\":\"" + due + "\""));
 		const string Tap = "click Canvas/Footer/m_claimkeyButton\ndump Canvas/Footer\n";
-		string run = HostRun.Run("start", data, DiaryTests.Season1 + "frames 45\n" + Tap + "dump UIBuyKeysPopup(Clone)\nframes 1900\n" + Tap + Tap + "dump");
+		string run = HostRun.Run("start", data, DiaryTests.Season1 + "frames 45\n" + Tap + "dump UIBuyKeysPopup(Clone)\nframes 1900\n" + Tap + "frames 90\n" + Tap + "dump");
 		string early = Reply(run, "dump Canvas/Footer", 1), claimed = Reply(run, "dump Canvas/Footer", 2);
 		Assert.Contains("m_keysText : Text \"0\"", early);
 		Assert.Matches("m_countdownText : Text \"00:00:[0-5]", early);
@@ -46,6 +47,7 @@ public class DiaryServicesTests
 		Assert.Contains("m_keysText : Text \"1\"", claimed);
 		Assert.Contains("descText : Text \"You got a free key!\"", run);
 		Assert.Contains("m_keysText : Text \"1\"", Reply(run, "dump Canvas/Footer", 3));
+		Assert.Matches("m_countdownText[ -]*: Text \"23:59:[0-5]", Reply(run, "dump Canvas/Footer", 3));
 	}
 
 	/// J9: the server's free key (the header's CheckClaimKey/ClaimKey): the check shows the claim button, the first

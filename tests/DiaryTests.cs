@@ -38,14 +38,14 @@ public class DiaryTests
 	}
 
 	/// J5: a locked season says why in its message popup; season 1 lists its first entry locked, with a key to open it.
-	/// The footer's calendar opens on season 1 and lists it; its next page lists season 2 (nothing open there yet).
+	/// A second season chosen while season 1 opens is passed over. The footer's calendar opens on season 1 and lists it; its next page lists season 2 (nothing open there yet).
 	[Fact]
 	public void ALockedSeasonSaysWhyAndSeasonOneListsItsFirstEntryLocked()
 	{
 		string Calendar(string step) => "call Canvas/Footer UIFooterScript.CalendarClicked\n" + step + "frames 1\ndump Canvas/Calendar\n"
 			+ "call Canvas/Calendar UIDiaryCalendarScript.OpenDiaryData\nframes 1\ndump Canvas/StoryList/m_scrollRect\n";
 		string run = HostRun.Run("start", HostRun.NewDataPath(), Seasons + "call Canvas/SelectSeason/Season2 UISeasonButton.OnClick\nframes 1\ndump UISeasonInfoPopup(Clone)\n"
-			+ "call UISeasonInfoPopup(Clone) KeysPopup_AnimationEnd.OnStateEnter\n" + Season1.Substring(Seasons.Length) + "dump Canvas/StoryList\ndump Canvas/Footer/m_keysText\n"
+			+ "call UISeasonInfoPopup(Clone) KeysPopup_AnimationEnd.OnStateEnter\n" + Season1.Substring(Seasons.Length).Replace("OnClick\n", "OnClick\ncall Canvas/SelectSeason UISelectSeason.OpenSeason 2\n") + "dump Canvas/StoryList\ndump Canvas/Footer/m_keysText\n"
 			+ Calendar("") + Calendar("call Canvas/Calendar UIDiaryCalendarScript.NextButton\n"));
 		string[] pages = run.Split("> dump Canvas/Calendar");
 		Assert.Contains("m_previousButton - : Button", pages[1]);
@@ -61,16 +61,20 @@ public class DiaryTests
 	}
 
 	/// J6: the entry's BBCode becomes text blocks, its picture (from ImagesGetterScript), its link and its question
-	/// with the choices, in the order written.
+	/// with the choices, in the order written; an entry missing from its group's unlocked list opens too.
 	[Fact]
 	public void ReadingTheFirstEntryShowsItsTextPictureLinkAndQuestion()
 	{
-		string run = HostRun.Run("start", HostRun.NewDataPath(), UnlockFirst + Read() + "dump " + Story + "/m_messagePanel");
+		string run = HostRun.Run("start", HostRun.NewDataPath(), UnlockFirst + Read() + "dump " + Story + "/m_messagePanel\ncall " + Story + " UIWholeStory.Init 2 0\ndump " + Story);
 		Assert.Matches("Text \"Dear diary, we moved [^\"]*\"\\n *m_imageTemplate\\(Clone\\) : Image <img_0>[^\\n]*\\n(.*\\n)*"
 			+ " *m_textTemplate\\(Clone\\)#2 : Text \"[^\"]*Mum says[^\"]*\"\\n *m_linkTemplate\\(Clone\\) : UIUrlLinkScript\\n *m_TextScript : Text \"https://example.com/old-town-map\"", run);
 		Assert.Contains("m_questionText : Text \"What should I call the cat?\"", run);
 		Assert.Matches("m_toggleTemplate\\(Clone\\) : Toggle off; DiaryChoiceScript\\n *m_choiceText : Text \"Pepper\"", run);
 		Assert.Contains("m_choiceText : Text \"Captain\"", run);
+		// An entry not in its group's unlocked list opens whole, with no previous entry.
+		string other = run.Substring(run.IndexOf("UIWholeStory.Init 2 0"));
+		Assert.Contains("m_questionText : Text \"Should I tell Mum?\"", other);
+		Assert.Contains("m_previousButton - : Button", other);
 	}
 
 	/// J7: ticking one choice then another leaves only the second on; confirming it shows its follow-up and the next
