@@ -51,7 +51,8 @@ public class DiaryServicesTests
 	}
 
 	/// J9: the server's free key (the header's CheckClaimKey/ClaimKey): the check shows the claim button, the first
-	/// claim gives the key, a second the same day gives none, and the next start counts down to the next one.
+	/// claim gives the key, a second the same day gives none, and the next start counts down to the next one. Back from
+	/// the seasons shows the start screen alone.
 	[Fact]
 	public void ServerGivesOneFreeKeyADay()
 	{
@@ -60,7 +61,8 @@ public class DiaryServicesTests
 		string next = HostRun.WithServer(server =>
 		{
 			first = HostRun.Run("start", data, "frames 200\n" + Check + "dump Canvas/Header\n" + Claim + Claim, server.BaseUrl);
-			return HostRun.Run("start", data, "frames 200\n" + Check + "frames 60\ndump Canvas/Header", server.BaseUrl);
+			return HostRun.Run("start", data, "frames 200\n" + Check + "frames 60\ndump Canvas/Header\ncall Canvas/Header UIDiaryHeaderScript.BackTo DiarySeason\n"
+				+ "call Canvas/Header UIDiaryHeaderScript.BackTo DiaryStart\ndump Canvas/Header", server.BaseUrl);
 		});
 		Assert.Contains("m_claimkeyButton : Button", Reply(first, "dump Canvas/Header", 1));
 		Assert.Contains("m_claimkeyButton - : Button", Reply(first, "dump Canvas/Header", 2));
@@ -68,6 +70,8 @@ public class DiaryServicesTests
 		Assert.Contains("m_numKeysText : InputField \"1\"", Reply(first, "dump Canvas/Header", 3));
 		Assert.Matches("m_countdownText : Text \"23:59:[0-5]", next);
 		Assert.Contains("m_claimkeyButton - : Button", next);
+		Assert.Contains("m_diaryStartCanvas :", Reply(next, "dump Canvas/Header", 2));
+		Assert.Contains("m_diarySeasonCanvas - :", Reply(next, "dump Canvas/Header", 2));
 	}
 
 	/// J10: buying 20 keys, unlimited keys and restoring with the billing stand-in all fail, each says so, and the
