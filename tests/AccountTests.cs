@@ -18,7 +18,7 @@ public class AccountTests
 		$"type UILoginCanvas(Clone)/m_username {name}\ntype UILoginCanvas(Clone)/m_password {password}\n" +
 		"click UILoginCanvas(Clone)/m_loginButton\nframes 2\n" + Toast;
 
-	/// J2: the start's GetTime → Login → Session fills the player's key and forum_data (the forum's tab row shows the
+	/// The start's GetTime → Login → Session fills the player's key and forum_data (the forum's tab row shows the
 	/// server's forums); the next start goes straight to the session with the saved key. With no server the forum's start
 	/// ends in the retry popup, whose button asks the time again; with the server back, it enters the forum.
 	[Fact]
@@ -45,7 +45,7 @@ public class AccountTests
 		});
 	}
 
-	/// J3: a register with an empty e-mail is refused, a new name registers and the same name again is refused (the
+	/// A register with an empty e-mail is refused, a new name registers and the same name again is refused (the
 	/// register canvas's back button closes it); logging in shows the user on the profile and is saved, so the next
 	/// start is logged in; the profile's settings item slides in the settings panel, whose logout clears it for good, and
 	/// after logging in again it slides in once more and logs out again.

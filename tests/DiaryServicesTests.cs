@@ -1,4 +1,4 @@
-// J9-J14: free keys, buying keys, language, content update, profile page and screen transitions, sound (scene start),
+// Free keys, buying keys, language, content update, profile page and screen transitions, sound (scene start),
 // run by the host with the calls that the scene's buttons and animation states make.
 using System;
 using System.IO;
@@ -28,7 +28,7 @@ public class DiaryServicesTests
 		File.WriteAllText(path, ObriTroUtilities.EncodeBytesToBase64(GZipStream.CompressString(edit(json))).Encrypt());
 	}
 
-	/// J9: the footer's free key comes 24 hours (device clock) after the last one, counted down in game time, and only
+	/// The footer's free key comes 24 hours (device clock) after the last one, counted down in game time, and only
 	/// to a player with no key; a tap before then opens the buy-keys popup and gives none. A claim starts the next day's
 	/// countdown.
 	[Fact]
@@ -50,7 +50,7 @@ public class DiaryServicesTests
 		Assert.Matches("m_countdownText[ -]*: Text \"23:59:[0-5]", Reply(run, "dump Canvas/Footer", 3));
 	}
 
-	/// J9: the server's free key (the header's CheckClaimKey/ClaimKey): the check shows the claim button, the first
+	/// The server's free key (the header's CheckClaimKey/ClaimKey): the check shows the claim button, the first
 	/// claim gives the key, a second the same day gives none, and the next start counts down to the next one. Back from
 	/// the seasons shows the start screen alone.
 	[Fact]
@@ -74,7 +74,7 @@ public class DiaryServicesTests
 		Assert.Contains("m_diarySeasonCanvas - :", Reply(next, "dump Canvas/Header", 2));
 	}
 
-	/// J10: buying 20 keys, unlimited keys and restoring with the billing stand-in all fail, each says so, and the
+	/// Buying 20 keys, unlimited keys and restoring with the billing stand-in all fail, each says so, and the
 	/// player's keys stay as they were.
 	[Fact]
 	public void BuyingKeysFailsAndGivesNone()
@@ -89,7 +89,7 @@ public class DiaryServicesTests
 		Assert.Contains("m_numKeysText : InputField \"1\"", run);
 	}
 
-	/// J11: the settings popup's language switch reads the labels again from localized_texts and marks the flag, and
+	/// The settings popup's language switch reads the labels again from localized_texts and marks the flag, and
 	/// the story screen's labels come in that language; the next start keeps the language.
 	[Fact]
 	public void LanguageChangeRefreshesTheLabels()
@@ -107,7 +107,7 @@ public class DiaryServicesTests
 		Assert.Contains("TitleText : Text \"Ajustes\"", HostRun.Run("start", data, DiaryTests.Menu + Settings));
 	}
 
-	/// J12: the content download: CheckForUpdate finds the server's newer database, which is saved and opened in place
+	/// The content download: CheckForUpdate finds the server's newer database, which is saved and opened in place
 	/// of the bundled one, and the pictures that only its new entry names are downloaded into persistentDataPath. Then,
 	/// one picture gone, opening that entry (season 2's, marked open in the save) downloads that one first, not the other.
 	[Fact]
@@ -137,7 +137,7 @@ public class DiaryServicesTests
 		Assert.True(File.Exists(Path.Combine(offline, "e1.png")) && File.Exists(Path.Combine(offline, "e2.png")));
 	}
 
-	/// J13: the footer's profile button: the story list animates out, its end state shows season 1's profile page;
+	/// The footer's profile button: the story list animates out, its end state shows season 1's profile page;
 	/// closing it animates the page out and its end state brings the story list back.
 	[Fact]
 	public void ProfilePageOpensAndClosesThroughTheAnimationStates()
@@ -152,7 +152,7 @@ public class DiaryServicesTests
 		Assert.Contains("StoryList :", closed);
 	}
 
-	/// J14: a one-shot plays at the sound switch's volume (muted: 0); BGM keeps playing at the music volume.
+	/// A one-shot plays at the sound switch's volume (muted: 0); BGM keeps playing at the music volume.
 	[Fact]
 	public void SoundFollowsTheMuteSwitchAndTheMusicVolume()
 	{

@@ -1,4 +1,4 @@
-// J4-J8: the diary in the start scene, run by the host with the calls that the scene's buttons and animation
+// The diary in the start scene, run by the host with the calls that the scene's buttons and animation
 // states make. A new player holds one key and season 1 opens on its first entry, locked.
 using Xunit;
 
@@ -21,7 +21,7 @@ public class DiaryTests
 
 	const string Answer = "click " + Choice + "\ncall " + Story + " UIWholeStory.OnClickConfirm\n";
 
-	/// J4: the sound switch is kept in PlayerPrefs across starts; the banner links to the store page, closes, and the
+	/// The sound switch is kept in PlayerPrefs across starts; the banner links to the store page, closes, and the
 	/// diary opens on the seasons, the first open and the later ones locked.
 	[Fact]
 	public void StartMenuSwitchesSoundAndOpensTheSeasons()
@@ -37,7 +37,7 @@ public class DiaryTests
 		Assert.Contains("m_audioToggleImage : Image <m_audioOff>", HostRun.Run("start", data, "frames 100\ndump Canvas/DiaryMenu"));
 	}
 
-	/// J5: a locked season says why in its message popup; season 1 lists its first entry locked, with a key to open it.
+	/// A locked season says why in its message popup; season 1 lists its first entry locked, with a key to open it.
 	/// A second season chosen while season 1 opens is passed over. The footer's calendar opens on season 1 and lists it; its next page lists season 2 (nothing open there yet).
 	[Fact]
 	public void ALockedSeasonSaysWhyAndSeasonOneListsItsFirstEntryLocked()
@@ -60,7 +60,7 @@ public class DiaryTests
 		Assert.Contains("m_keysText : Text \"1\"", run);
 	}
 
-	/// J6: the entry's BBCode becomes text blocks, its picture (from ImagesGetterScript), its link and its question
+	/// The entry's BBCode becomes text blocks, its picture (from ImagesGetterScript), its link and its question
 	/// with the choices, in the order written; an entry missing from its group's unlocked list opens too.
 	[Fact]
 	public void ReadingTheFirstEntryShowsItsTextPictureLinkAndQuestion()
@@ -77,7 +77,7 @@ public class DiaryTests
 		Assert.Contains("m_previousButton - : Button", other);
 	}
 
-	/// J7: ticking one choice then another leaves only the second on; confirming it shows its follow-up and the next
+	/// Ticking one choice then another leaves only the second on; confirming it shows its follow-up and the next
 	/// button and locks the next entry; after a restart (the player is saved once a second) the entry opens with that
 	/// choice made and no confirm button.
 	[Fact]
@@ -100,7 +100,7 @@ public class DiaryTests
 		Assert.DoesNotContain("Child0 :", next);
 	}
 
-	/// J8: with no key the next entry stays locked and the buy-keys popup opens (its title in English); a free key from
+	/// With no key the next entry stays locked and the buy-keys popup opens (its title in English); a free key from
 	/// the server then unlocks it through the lock animation, the count falls, and previous/next move between the open
 	/// entries free.
 	[Fact]

@@ -33,7 +33,7 @@ public class ForumTests
 	static string FailNextPage(string open, string frames, string list, string retry, string dump) =>
 		$"{open}\nframes {frames}\npause\nframes 10\ndump {list}/m_RetryPanel\npause\ncall {list} {retry}\nframes 30\ndump {dump}\n";
 
-	/// J19: the tab row (the first tab marked) and one tab per forum; the first tab shows its pinned post and its thread.
+	/// The tab row (the first tab marked) and one tab per forum; the first tab shows its pinned post and its thread.
 	/// 生活闲聊's button loads its ten newest threads; a scroll up brings the more button in (the eleventh); a pull down at
 	/// the top refreshes and shows the time of the fetch. The footer's toggles switch the screens; a swipe goes to the next tab.
 	[Fact]
@@ -52,7 +52,7 @@ public class ForumTests
 			"Name : Text \"视频分享\"\n  Selected :");
 	}
 
-	/// J20: a thread row opens the thread (ShowThreadPopup hands the tid and subject on): its posts, with their BBCode
+	/// A thread row opens the thread (ShowThreadPopup hands the tid and subject on): its posts, with their BBCode
 	/// text and [img] picture; logged out, a like and a reply ask to log in. Logged in, in the pinned rules thread: a like
 	/// counts and a second is refused, a quick reply earns its credit, the reply editor carries the
 	/// thread's subject and closes once its reply is in, and the thread then shows both replies. With seven replies more,
@@ -84,7 +84,7 @@ public class ForumTests
 			"Text \"已阅读版规\"", "Text \"谢谢小编\"");
 	}
 
-	/// J21: the post screen wants a forum for a thread: the selector lists the forums and shows the pick; a photo comes
+	/// The post screen wants a forum for a thread: the selector lists the forums and shows the pick; a photo comes
 	/// from the picker (its answer is LoadPNG's call); sending posts the thread with the photo, earns its credit and
 	/// empties the screen. 生活闲聊's list, loaded before, shows the thread on top after a pull (a scroll up then brings
 	/// the old eleventh), and the thread its text and photo. Five photos from the iOS picker (its answer is GetImageIOS's
@@ -109,7 +109,7 @@ public class ForumTests
 		Assert.DoesNotContain("Photo(Clone)", run.Substring(run.IndexOf("发表帖子")));
 	}
 
-	/// J22: the search popup refuses a query under two characters. 阿明's replies make eleven threads speak of 马尼拉: the
+	/// The search popup refuses a query under two characters. 阿明's replies make eleven threads speak of 马尼拉: the
 	/// first page shows ten, newest first, and earns the day's search credit; the more button brings the eleventh; a
 	/// result opens its thread with the reply. The search again, its more failing, shows the retry panel, and retry brings
 	/// the eleventh.
@@ -134,7 +134,7 @@ public class ForumTests
 		Assert.DoesNotContain("m_SearchPanels(Clone)#12", run);
 	}
 
-	/// J24: logged out, a tile of the profile asks to log in. Logged in, after 阿明's nine replies: my posts shows the ten
+	/// Logged out, a tile of the profile asks to log in. Logged in, after 阿明's nine replies: my posts shows the ten
 	/// newest with their text and pages to the other twelve, and a like there counts; my threads and favourites list his
 	/// eleven each over two pages. Opened again, each one whose second page fails shows its retry panel, and retry loads
 	/// that page.

@@ -1,4 +1,4 @@
-// J33/J34: library parts that nothing in the game reaches yet, run in-process on the engine stand-in's frame loop.
+// Library parts that nothing in the game reaches yet, run in-process on the engine stand-in's frame loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +54,7 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 		m_log.Add(name + "-");
 	}
 
-	/// J33: before the first key nothing changes, between keys the segment's curve is blended by alpha (rotation
+	/// Before the first key nothing changes, between keys the segment's curve is blended by alpha (rotation
 	/// the short way round), after the last key the last value; keyed scale multiplies the setup scale.
 	[Fact]
 	public void SpineTimelines()
@@ -96,7 +96,7 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 		Assert.Equal((1f, 0.5f), (bone.scaleX, bone.scaleY));
 	}
 
-	/// J34: GameUtility's batches of ParallelTasks, a Task's pause and kill, TaskWrapper's timed steps, TaskMonitor,
+	/// GameUtility's batches of ParallelTasks, a Task's pause and kill, TaskWrapper's timed steps, TaskMonitor,
 	/// AudioTask and TreeTask in both of its modes.
 	[Fact]
 	public void Tasks()
@@ -215,7 +215,7 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 		public void AllDownloadComplete(int failed) { calls.Add("complete " + failed); complete = true; }
 	}
 
-	/// J34: MultiDownloader fetches file URLs into persistentDataPath one after another or in parallel batches
+	/// MultiDownloader fetches file URLs into persistentDataPath one after another or in parallel batches
 	/// (gunzipped when asked), reports each result and the progress, and a retry fetches only the failed ones.
 	[Fact]
 	public void Downloads()
@@ -264,7 +264,7 @@ public class LibraryTests : IClassFixture<LibraryTests.Engine>, IDisposable
 		Assert.StartsWith("progress 2/", two.calls.FindLast(c => c.StartsWith("progress")));
 	}
 
-	/// J34: AssetService loads from Resources with or without the folder's slash, and bundles from the streaming assets;
+	/// AssetService loads from Resources with or without the folder's slash, and bundles from the streaming assets;
 	/// GameStatus writes its two versions encrypted and reads them back, and drops a file that does not decrypt.
 	[Fact]
 	public void AssetsAndVersionFile()

@@ -1,4 +1,4 @@
-// J23, J25–J32: the forum's social side (profile, message boards, mood wall, missions, another user's profile,
+// The forum's social side (profile, message boards, mood wall, missions, another user's profile,
 // match-making, videos, village map, popups), run from the host's forum scene against the game server stand-in.
 using System;
 using System.IO;
@@ -38,7 +38,7 @@ public class SocialTests : IDisposable
 		return Regex.Match(output.Substring(at + 1), @"^.*\n(  .*\n)*").Value;
 	}
 
-	/// J23: logged out, the header asks to log in, the four tiles show 0 and a tile opens the login canvas; logged in,
+	/// Logged out, the header asks to log in, the four tiles show 0 and a tile opens the login canvas; logged in,
 	/// the header and tiles show the player's name, title and counts from the server.
 	[Fact]
 	public void ProfileShowsThePlayersCountsAndAsksLoggedOutPlayersToLogIn()
@@ -57,7 +57,7 @@ public class SocialTests : IDisposable
 		Assert.Matches("\"11\"\\s+m_midSubText : Text \"帖子\"[\\s\\S]*\"11\"\\s+m_midSubText : Text \"收藏\"[\\s\\S]*\"2\"\\s+m_midSubText : Text \"跟帖\"[\\s\\S]*\"60\"\\s+m_midSubText : Text \"贝壳\"", after);
 	}
 
-	/// J25: one's own board, opened while the server is gone, loads its comments on a tap of retry once it is back; a
+	/// One's own board, opened while the server is gone, loads its comments on a tap of retry once it is back; a
 	/// one-letter comment is refused, a reply quotes the comment it answers, and the posted comments show at the top at
 	/// once; opened again, the board reads them back from the server, a page and then more.
 	[Fact]
@@ -77,7 +77,7 @@ public class SocialTests : IDisposable
 		Assert.Matches("\"留言11\"[\\s\\S]*\"留言01\"[\\s\\S]*\"阿明\"\\s+m_dateTimeText : Text \"刚刚\"\\s+CommentText : Text \"\"欢迎你来社区!\"\\\\n\\\\n谢谢欢迎\"[\\s\\S]*\"欢迎你来社区!\"", again);
 	}
 
-	/// J26: one's own mood wall, opened while the server is gone, loads its moods on a tap of retry once it is back; it
+	/// One's own mood wall, opened while the server is gone, loads its moods on a tap of retry once it is back; it
 	/// refuses a one-letter mood and shows a posted one at the top; opened again it reads the moods back from the server,
 	/// newest first, a page and then more, the more on a tap of retry when the server was gone at first.
 	[Fact]
@@ -102,7 +102,7 @@ public class SocialTests : IDisposable
 		Assert.Matches("m_userText : Text \"阿明\"\\s+m_messageText : Text \"心情10\"[\\s\\S]*\"心情01\"[\\s\\S]*\"今天心情不错\"", again);
 	}
 
-	/// J27: a reply to the rules thread completes mission 101: the mission and credit toasts show, credits go up by both
+	/// A reply to the rules thread completes mission 101: the mission and credit toasts show, credits go up by both
 	/// (28 + 2 + 20), the rank change is toasted and becomes the title, and the missions screen marks 101 done; the
 	/// toasts then fade out and hide.
 	[Fact]
@@ -125,7 +125,7 @@ public class SocialTests : IDisposable
 		Assert.Matches("\"崭露头脸！\"[\\s\\S]*\"入乡知俗！ （已完成）\"[\\s\\S]*\"闯荡社区！\"", Dumped(run, "UIMissionsCanvas(Clone)#2"));
 	}
 
-	/// J28 (and J25/J26 on another user): a comment's author opens that user's profile (name, rank, picture), on a tap of
+	/// A comment's author opens that user's profile (name, rank, picture), on a tap of
 	/// retry when the server was gone at first, whose buttons open that user's board, where a comment is posted and read
 	/// back, and mood wall, without its editor.
 	[Fact]
@@ -148,7 +148,7 @@ public class SocialTests : IDisposable
 		Assert.Matches("CommentText : Text \"小编你好\"\\s+[\\s\\S]*CommentText : Text \"小编辛苦了!\"", Dumped(run, "UIComments(Clone)#3"));
 	}
 
-	/// J29: the form needs a login; then the traits picked (she, kind) find the users that have them, and a result opens
+	/// The form needs a login; then the traits picked (she, kind) find the users that have them, and a result opens
 	/// that user's profile; traits that nobody else has give the empty notice.
 	[Fact]
 	public void MatchMakingNeedsALoginAndFindsUsersWithTheTraits()
@@ -166,7 +166,7 @@ public class SocialTests : IDisposable
 		Assert.Contains("m_LoadingPanelText : Text \"没有跟您有缘的用户\"", Dumped(run, "UIMatchResult(Clone)#2"));
 	}
 
-	/// J30: the first page (ten, newest first) and its cache time; while the server is gone a pull down and a scroll up
+	/// The first page (ten, newest first) and its cache time; while the server is gone a pull down and a scroll up
 	/// fail, and once it is back a pull down refreshes and a tap of retry loads the rest; a video's info opens its thread
 	/// and its picture opens the video's address.
 	[Fact]
@@ -199,7 +199,7 @@ public class SocialTests : IDisposable
 		Assert.DoesNotContain("\nPolling(Clone) :", run);
 	}
 
-	/// J31: the village lights (makes tappable) the buildings of the player's forums only; a lit building opens its
+	/// The village lights (makes tappable) the buildings of the player's forums only; a lit building opens its
 	/// forum's tab and the map fades away.
 	[Fact]
 	public void VillageLightsThePlayersForumsAndOpensOne()
@@ -212,7 +212,7 @@ public class SocialTests : IDisposable
 		Assert.Matches("Name : Text \"新手签到\"\\s+Selected :", run);
 	}
 
-	/// J32: popups stack above the scene (normal ones from order 11, those above everything from 92); closing takes the top
+	/// Popups stack above the scene (normal ones from order 11, those above everything from 92); closing takes the top
 	/// one; the advert shows web images from the server and a file, and its close button fades it out and closes it; a
 	/// sliding canvas blocks input while it slides in; polling (until each request hides it) and the fade show.
 	[Fact]

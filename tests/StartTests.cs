@@ -5,7 +5,7 @@ using Xunit;
 
 public class StartTests
 {
-	/// J1: SceneStarter loads or creates the player, fades the splash into the diary's start menu and saves the
+	/// SceneStarter loads or creates the player, fades the splash into the diary's start menu and saves the
 	/// player encrypted under State/; the next start reads that save back.
 	[Fact]
 	public void StartOpensTheDiaryAndTheNextStartReadsTheSave()

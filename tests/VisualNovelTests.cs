@@ -12,7 +12,7 @@ public class VisualNovelTests
 
 	static string[] Texts(string output) => Regex.Matches(output, "^ *Text : Text \"(.*)\"$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
 
-	/// J15: taps play chapter 1 (the typewriter finished by a tap, names and portraits, characters, sounds, a wait,
+	/// Taps play chapter 1 (the typewriter finished by a tap, names and portraits, characters, sounds, a wait,
 	/// the question), its gotochapter fades into chapter 2 (a fadein, a new background, a fadeout), whose last line runs past
 	/// the end: NextChapter 0 ends the story. A character its chardel removed can be added again under the same key.
 	[Fact]
@@ -42,7 +42,7 @@ public class VisualNovelTests
 		Assert.DoesNotContain("[Exception]", output);
 	}
 
-	/// J16: the question's choice sets the player's values (library=1/0, trust+2/-1); the later conditions, in chapter 1
+	/// The question's choice sets the player's values (library=1/0, trust+2/-1); the later conditions, in chapter 1
 	/// ("library=1") and chapter 2 ("trust>0"), go one way for the first choice and the other way for the second.
 	[Fact]
 	public void EachChoiceLeadsTheLaterConditionsItsOwnWay()
@@ -56,7 +56,7 @@ public class VisualNovelTests
 		}
 	}
 
-	/// J17: the options panel keeps text speed and volumes in PlayerPrefs, which the next start reads back; auto mode
+	/// The options panel keeps text speed and volumes in PlayerPrefs, which the next start reads back; auto mode
 	/// advances the lines by itself, the backlog lists the lines said, skip runs on to the question.
 	[Fact]
 	public void OptionsPersistAutoAdvancesBacklogListsAndSkipReachesTheQuestion()
@@ -76,7 +76,7 @@ public class VisualNovelTests
 		Assert.Contains("textbox : Text \"Where should they look for the page?\"", output);
 	}
 
-	/// J18: a slot saved while the question is open keeps that moment: after another choice and a load of the slot
+	/// A slot saved while the question is open keeps that moment: after another choice and a load of the slot
 	/// (GameLoader.LoadGame → VNSceneScreen → UILoad, with no new server handshake) the question, text and characters
 	/// (at their places and sizes) are back, the loaded question saves again, the values are the slot's, and the other
 	/// choice leads the conditions its way.
