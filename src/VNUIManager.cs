@@ -424,10 +424,10 @@ public class VNUIManager : MonoBehaviour
                 // A running move tween is saved at its target, so restoring lands where the tween
                 // would have ended.
                 if (tempMove != null && tempMove.enabled == true)
-                    childDict["pos"] = (float)tempMove.toPosition.x;
+                    childDict["pos"] = tempMove.toPosition.x;
 
                 if (tempScale != null && tempScale.enabled == true)
-                    childDict["scale"] = (float)tempScale.toScale.x;
+                    childDict["scale"] = tempScale.toScale.x;
                 // All these convoluted data gets in the child dictionary
                 charDict.Add(chars.Key, childDict);
 
