@@ -31,7 +31,7 @@ public class QuestionTrial : MonoBehaviour {
 
     private float m_buttonHeight = 0;
 
-    private float midx = 0f;
+    private float m_nextPos = 0f;
 
     private float m_startpos = 0;
 
@@ -46,7 +46,7 @@ public class QuestionTrial : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        midx = 0;
+        m_nextPos = 0;
         // The third child serves as the button template, and its height sets the spacing between
         // choices.
         m_myButton = transform.gameObject.transform.GetChild(2).gameObject;
@@ -104,18 +104,18 @@ public class QuestionTrial : MonoBehaviour {
             }
             else
             {
-                GameObject tempObject = Instantiate(m_myButton, new Vector2(textbox.transform.localPosition.x + textbox.transform.localPosition.x * 0.5f, midx), Quaternion.identity) as GameObject;
-                Debug.Log(midx);
+                GameObject tempObject = Instantiate(m_myButton, new Vector2(textbox.transform.localPosition.x + textbox.transform.localPosition.x * 0.5f, m_nextPos), Quaternion.identity) as GameObject;
+                Debug.Log(m_nextPos);
                 tempObject.transform.SetParent(this.transform, false);
 
-                Debug.Log(midx);
-                m_startpos = midx;
+                Debug.Log(m_nextPos);
+                m_startpos = m_nextPos;
                 tempObject.GetComponentInChildren<Text>().text = choices.ElementAt(i).Key;
                 tempObject.GetComponentInChildren<QuestionButton>().id = i;
             }
             // Each pass moves the next slot down by one button height from the slot just used.
-            midx = m_startpos - buttontrans.sizeDelta.y;
-            Debug.Log(midx);
+            m_nextPos = m_startpos - buttontrans.sizeDelta.y;
+            Debug.Log(m_nextPos);
             Debug.Log(buttontrans.sizeDelta.y);
         }
         // Clones are made while the template is active, so they stay visible, and only the
