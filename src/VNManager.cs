@@ -251,7 +251,7 @@ public class VNManager : MonoBehaviour
 	private void handleVNActions(VNItem currentItem){
 		
 		bool autoNext = false;
-		bool TimedAutoNext = false;
+		bool timedAutoNext = false;
 		float delayTime = 0;
 
 		m_currentAction = (VNActions)currentItem.id;
@@ -259,7 +259,7 @@ public class VNManager : MonoBehaviour
 		// Move On To The Next Action
 		if (currentItem.autonext != 0) {
 			Debug.Log (currentItem.autonext);
-			TimedAutoNext = true;
+			timedAutoNext = true;
 			delayTime = currentItem.autonext;
 		}
 
@@ -392,7 +392,7 @@ public class VNManager : MonoBehaviour
 		if(autoNext)
 			NextCommandReceived ();
 
-		if (TimedAutoNext) {
+		if (timedAutoNext) {
 			// The name string lets NextCommandReceived cancel this delay with StopCoroutine when
 			// input arrives first.
 			StartCoroutine ("TimedAutoNext",delayTime);
