@@ -18,8 +18,8 @@ public class AdsImageScript : MonoBehaviour
     {
         m_link = link;
         // A Button is added at run time, so calling Init twice adds a second Button and listener.
-        var trans = gameObject.AddComponent<Button>();
-        ((Button)trans.GetComponent<Button>()).onClick.AddListener(OpenURL);
+        var button = gameObject.AddComponent<Button>();
+        button.GetComponent<Button>().onClick.AddListener(OpenURL);
         
     }
     private void OpenURL()

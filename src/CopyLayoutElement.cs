@@ -11,9 +11,9 @@ public class CopyLayoutElement : MonoBehaviour
 		
 	void Start ()
 	{
-		LayoutElement __le	= GetComponent<LayoutElement>();
-		__le.preferredHeight= m_parent.preferredHeight;
-		__le.preferredWidth	= m_parent.preferredWidth;
+		LayoutElement layoutElement	= GetComponent<LayoutElement>();
+		layoutElement.preferredHeight= m_parent.preferredHeight;
+		layoutElement.preferredWidth	= m_parent.preferredWidth;
 	}
 	
 	void Update () 
