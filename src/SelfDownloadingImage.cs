@@ -80,8 +80,8 @@ public class SelfDownloadingImage : MonoBehaviour
 			m_myDownloadText.enabled = false;
 
 		}
-		var texture = param[0] as Sprite;
-		GetComponent<Image>().overrideSprite = texture;
+		var sprite = param[0] as Sprite;
+		GetComponent<Image>().overrideSprite = sprite;
 		this.enabled = false;
 		m_isdownloading = false;
 	}
