@@ -85,12 +85,12 @@ public class TaskMonitor{
 		List<Task> finishedTaskList = new List<Task>();
 
 		while(m_areRunning){
-			bool tmp = false;
+			bool anyRunning = false;
 			// The scan stops at the first running task, so only finished tasks ahead of it are
 			// collected on that frame; with [done, running, done], only the first is removed.
 			for(int i=0;i<m_tasks.Count;i++){
 				if(m_tasks[i].Running){
-					tmp = true;
+					anyRunning = true;
 					break;
 				}
 				finishedTaskList.Add(m_tasks[i]);
@@ -98,7 +98,7 @@ public class TaskMonitor{
 
 			//If any of the tasks were still running.
 			//We will not call areRunning.
-			m_areRunning = tmp; 
+			m_areRunning = anyRunning; 
 
 			//Remove finished tasks in the list.
 			for(int i=0;i<finishedTaskList.Count;i++){
