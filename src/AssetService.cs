@@ -259,11 +259,11 @@ public class AssetService : CSingleton{
 		/// </summary>
 		public void LoadSoundDLCListMapping(TextAsset dlcSoundList){
 			m_gameSpecificKeyMap = new Dictionary<int, List<string>>();
-			List<List<string>> serverWMGList = dlcSoundList.text.Parse();
-			for(int i = 1; i < serverWMGList.Count; i++){
+			List<List<string>> rows = dlcSoundList.text.Parse();
+			for(int i = 1; i < rows.Count; i++){
 				int tempGameID = 0;
-				string tempAssetKey = serverWMGList[i][0];
-				int.TryParse(serverWMGList[i][1], out tempGameID);
+				string tempAssetKey = rows[i][0];
+				int.TryParse(rows[i][1], out tempGameID);
 				if(tempGameID != 0){
 					if(m_gameSpecificKeyMap.ContainsKey(tempGameID)){
 						m_gameSpecificKeyMap[tempGameID].Add(tempAssetKey);
