@@ -170,10 +170,10 @@ namespace ObriTro {
 		/// missing body or a missing key fails loading with the response's status data.
 		/// </summary>
 		private void GetTimeCompleted (object[] param) {
-			HttpResponse m_response = param [0] as HttpResponse;
+			HttpResponse httpResponse = param [0] as HttpResponse;
 			object value = null;
-			if (m_response.ResponseData != null) {
-				Dictionary <string, object> dict = JsonReader.Deserialize<Dictionary <string, object>> (m_response.ResponseData);
+			if (httpResponse.ResponseData != null) {
+				Dictionary <string, object> dict = JsonReader.Deserialize<Dictionary <string, object>> (httpResponse.ResponseData);
 				dict.TryGetValue ("time", out value);
 			}
 			if (value != null) {
@@ -200,7 +200,7 @@ namespace ObriTro {
 					
 				}
 			} else if (m_gameLoader != null) {
-				m_gameLoader.LoadingFailed (m_loadingStatus, m_response.status_data);
+				m_gameLoader.LoadingFailed (m_loadingStatus, httpResponse.status_data);
 			}
 		}
 
@@ -210,9 +210,9 @@ namespace ObriTro {
 		/// data and opens the session as step 2 of 3.
 		/// </summary>
 		private void LoginCompleted (object[] param) {
-			HttpResponse m_response = param [0] as HttpResponse;
-			if (m_response.IsSuccess ()) {
-				LoginResponse response = JsonReader.Deserialize<LoginResponse> (m_response.GetDecodedResponse ());
+			HttpResponse httpResponse = param [0] as HttpResponse;
+			if (httpResponse.IsSuccess ()) {
+				LoginResponse response = JsonReader.Deserialize<LoginResponse> (httpResponse.GetDecodedResponse ());
 				m_gamestate.m_GB_DEFAULT.player_key = response.player_key;
 				m_gamestate.m_GB_DEFAULT.server_identifier = response.server_identifier;
 				m_gamestate.GamePlayer.server_identifier = response.server_identifier;
@@ -225,7 +225,7 @@ namespace ObriTro {
 					m_gameLoader.CurrentProgress (m_loadingStatus);
 				}
 			} else if (m_gameLoader != null) {
-				m_gameLoader.LoadingFailed (m_loadingStatus, m_response.status_data);
+				m_gameLoader.LoadingFailed (m_loadingStatus, httpResponse.status_data);
 			}
 		}
 
@@ -235,16 +235,16 @@ namespace ObriTro {
 		/// Fetched_User_Data as step 3 of 3.
 		/// </summary>
 		private void ConnectCompleted (object[] param) {
-			HttpResponse m_response = param [0] as HttpResponse;
-			if (m_response.IsSuccess ()) {
-				LoginResponse response = JsonReader.Deserialize<LoginResponse> (m_response.GetDecodedResponse ());
+			HttpResponse httpResponse = param [0] as HttpResponse;
+			if (httpResponse.IsSuccess ()) {
+				LoginResponse response = JsonReader.Deserialize<LoginResponse> (httpResponse.GetDecodedResponse ());
 				m_gamestate.GamePlayer.processServerResponse (response);
 				
-				ObriTroUtilities.setConfigData(m_response.config_data);
-				if (!String.IsNullOrEmpty(m_response.config_data.live_version))
+				ObriTroUtilities.setConfigData(httpResponse.config_data);
+				if (!String.IsNullOrEmpty(httpResponse.config_data.live_version))
 				{
 				}
-				if (!String.IsNullOrEmpty(m_response.config_data.languages))
+				if (!String.IsNullOrEmpty(httpResponse.config_data.languages))
 				{
 					
 					// IsInit stops a repeated session from loading the language settings again.
@@ -269,12 +269,12 @@ namespace ObriTro {
 			} else {
 				// A session that is refused because the account is in use on another device shows
 				// a popup instead of failing the loading.
-				if (m_response.Status == StatusCode.PLAYING_FROM_OTHER_DEVICE) {
-					m_gameLoader.ShowPopup (m_response.Status);
+				if (httpResponse.Status == StatusCode.PLAYING_FROM_OTHER_DEVICE) {
+					m_gameLoader.ShowPopup (httpResponse.Status);
 				} else {
                     if (m_gameLoader != null)
                     {
-                        m_gameLoader.LoadingFailed(m_loadingStatus, m_response.status_data);
+                        m_gameLoader.LoadingFailed(m_loadingStatus, httpResponse.status_data);
                     }
 				}
 				
@@ -306,11 +306,11 @@ namespace ObriTro {
 		}
 
 		private void LoginToBELRENEXLiveRequestCompleted (object[] param) {
-			HttpResponse m_response = param [0] as HttpResponse;
-            Debug.Log ("loginToBELRENEXLiveRequestCompleted Response =  " + m_response.ResponseData);
-			if (m_response.IsSuccess ()) {
+			HttpResponse httpResponse = param [0] as HttpResponse;
+            Debug.Log ("loginToBELRENEXLiveRequestCompleted Response =  " + httpResponse.ResponseData);
+			if (httpResponse.IsSuccess ()) {
 			} else if (m_gameLoader != null) {
-				m_gameLoader.LoadingFailed (m_loadingStatus, m_response.status_data);
+				m_gameLoader.LoadingFailed (m_loadingStatus, httpResponse.status_data);
 			}
 		}
 		
