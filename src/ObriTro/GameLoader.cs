@@ -46,7 +46,7 @@ namespace ObriTro {
 			}
 		}
 		
-		public IGameLoader M_gameLoader {
+		public IGameLoader GameLoaderDelegate {
 			get {
 				return m_gameLoader;
 			}
