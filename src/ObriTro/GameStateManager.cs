@@ -133,18 +133,18 @@ public class GameStateManager : CSingleton {
 		Dictionary <string, object> playerDict = player.ToDict ();
 		string str = JsonWriter.Serialize (playerDict);
 		byte[] data = Ionic.Zlib.GZipStream.CompressString (str);
-		String encodedUrl = ObriTroUtilities.EncodeBytesToBase64(data);
-		String encData = UnityExtensions.EncryptionExtensions.Encrypt(encodedUrl);
-		byte[] data2 = Encoding.UTF8.GetBytes(encData); 
+		String encodedData = ObriTroUtilities.EncodeBytesToBase64(data);
+		String encData = UnityExtensions.EncryptionExtensions.Encrypt(encodedData);
+		byte[] encBytes = Encoding.UTF8.GetBytes(encData); 
 		using (FileStream writeStream = new FileStream (path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite)) {
 			try {
 				// OpenOrCreate keeps the old bytes, so the length is set to the new data size so a
 				// longer earlier save does not leave a tail.
-				writeStream.SetLength (data2.Length);
+				writeStream.SetLength (encBytes.Length);
 				writeStream.Flush ();
 				is_writing = true;
 				// The write is ended before the finally closes the stream, so the save is written whole.
-				OnWriteBytesComplete (writeStream.BeginWrite (data2, 0, data2.Length, null, writeStream));
+				OnWriteBytesComplete (writeStream.BeginWrite (encBytes, 0, encBytes.Length, null, writeStream));
 				
 			} catch (SystemException exce) {
 				Debug.Log ("Exception occoured while writing" + exce.Message);
@@ -159,10 +159,10 @@ public class GameStateManager : CSingleton {
 	/// <summary>
 	/// Lowers is_writing before EndWrite, so saving is unblocked even if EndWrite throws.
 	/// </summary>
-	private void OnWriteBytesComplete (IAsyncResult AsyncResult) {
+	private void OnWriteBytesComplete (IAsyncResult asyncResult) {
 		is_writing = false;
-		FileStream fs = (FileStream)AsyncResult.AsyncState;
-		fs.EndWrite (AsyncResult);
+		FileStream fs = (FileStream)asyncResult.AsyncState;
+		fs.EndWrite (asyncResult);
 	}
 
 
