@@ -172,13 +172,13 @@ public class GameUtility{
 	/// <summary>
 	/// Maps '=' to 1, '+' to 2 and '-' to 0, and returns -1 for any other character.
 	/// </summary>
-	private static int getCharValue(char m_currChar){
+	private static int getCharValue(char currChar){
 		int charValue = -1;
-		if(m_currChar == '='){
+		if(currChar == '='){
 			charValue = 1;
-		} else if(m_currChar == '+'){
+		} else if(currChar == '+'){
 			charValue = 2;
-		} else if(m_currChar == '-'){
+		} else if(currChar == '-'){
 			charValue = 0;
 		}
 
