@@ -321,8 +321,8 @@ public class GamePlayerHandler : IGameState
 			{
 				string s = Encoding.UTF8.GetString(bytes);
 				string decryptedStr = s.Decrypt();
-				byte[] uncompressedString = ObriTroUtilities.DecodeBase64String(decryptedStr);
-				string plain = global::Ionic.Zlib.GZipStream.UncompressString(uncompressedString);
+				byte[] compressedBytes = ObriTroUtilities.DecodeBase64String(decryptedStr);
+				string plain = global::Ionic.Zlib.GZipStream.UncompressString(compressedBytes);
 				var jsonData = JsonReader.Deserialize<Dictionary<string, object>>(plain);
 				GamePlayer p = new GamePlayer();
 				p.FromDict(new DictionaryExtended (jsonData));
