@@ -8,7 +8,6 @@ public class StoryNextPrevNormalize : StateMachineBehaviour {
 
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        bool _True = true;
         Debug.LogError("New page initiated");
         // Clears the click trigger so the transition does not fire again; false in the direction
         // flag means previous, true means next.
@@ -18,7 +17,7 @@ public class StoryNextPrevNormalize : StateMachineBehaviour {
         {
             UniversalController.m_UniversalGameController.m_GameScreen[(int)UniversalController.ScreensList.WholeStory].GetComponent<UIWholeStory>().ForcePreviousEntry();
         }
-        else if (_ToNext == _True)
+        else if (_ToNext)
         {
             UniversalController.m_UniversalGameController.m_GameScreen[(int)UniversalController.ScreensList.WholeStory].GetComponent<UIWholeStory>().ForceNextEntry();
         }
