@@ -14,7 +14,7 @@ public class KeyClaimerScript : MonoBehaviour {
     [SerializeField] private RectTransform m_KeyNumbers;
     [SerializeField] private RectTransform m_ClaimButtonTransform;
 
-    private UIStoryValues m_StoryValuesGet;
+    private UIStoryValues m_storyValues;
     private bool m_GoToPosition;
     private Vector3 m_WhereToGo;
 
@@ -25,20 +25,20 @@ public class KeyClaimerScript : MonoBehaviour {
         m_KeyObject.gameObject.SetActive(false);
 	}
 
-    public void UpdateNewKey(RectTransform _WhereToGo, UIStoryValues _GetStoryValues)
+    public void UpdateNewKey(RectTransform target, UIStoryValues storyValues)
     {
         Service.Get<SoundService>().PlayOneShot("snd_keysclaimed");
-        m_StoryValuesGet = _GetStoryValues;
+        m_storyValues = storyValues;
 
         m_GoToPosition = false;
         m_KeyObject.gameObject.SetActive(true);
         m_KeyObject.localScale = Vector3.one;
         m_KeyObject.position = m_ClaimButtonTransform.position;
-        m_WhereToGo = _WhereToGo.position;
+        m_WhereToGo = target.position;
         // The landing point is the target's position moved 0.6 right and 0.1 down, in world units.
         m_WhereToGo += new Vector3(0.6f, -0.1f, 0);
         StartCoroutine(ToGoPosition());
-        Debug.LogError(_WhereToGo);
+        Debug.LogError(target);
     }
 
     IEnumerator ToGoPosition()
@@ -50,7 +50,7 @@ public class KeyClaimerScript : MonoBehaviour {
         yield return new WaitForSeconds(1);
         m_GoToPosition = false;
         m_WhereToGo = Vector3.zero;
-        m_StoryValuesGet.ForceShowStory();
+        m_storyValues.ForceShowStory();
 
         m_KeyObject.gameObject.SetActive(false);
         m_KeyObject.localScale = Vector3.zero;

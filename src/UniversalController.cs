@@ -43,7 +43,7 @@ public class UniversalController : MonoBehaviour {
     public enum StoryListToDo { LoadNone, LoadProfile, LoadStory, BackHome }
     public StoryListToDo m_StoryListToDo;
 
-    private UIStoryValues m_SetNextStoryValues;
+    private UIStoryValues m_storyToLoad;
 
     void Awake()
     {
@@ -95,18 +95,18 @@ public class UniversalController : MonoBehaviour {
     }
     #endregion
 
-    public void SetStoryToLoad(UIStoryValues _StoryValuesGet)
+    public void SetStoryToLoad(UIStoryValues storyValues)
     {
-        m_SetNextStoryValues = _StoryValuesGet;
+        m_storyToLoad = storyValues;
     }
 
     /// <summary>
-    /// m_SetNextStoryValues stays null until SetStoryToLoad is called, so that call must come
+    /// m_storyToLoad stays null until SetStoryToLoad is called, so that call must come
     /// first.
     /// </summary>
     public void LoadNewStory()
     {
-        m_SetNextStoryValues.ForceOpenStory();
+        m_storyToLoad.ForceOpenStory();
     }
 
     /// <summary>
