@@ -62,12 +62,12 @@ public class UIClaimScript : MonoBehaviour
         Dictionary<string, object> unlockedDid = GameUtility.GetGamePlayer().unlockedDID;
         if (unlockedDid.ContainsKey(m_seasonNumber))
         {
-            List<string> userId_list = (unlockedDid[m_seasonNumber] as IEnumerable<string>).Cast<string>().ToList();
-            Dictionary<int, Dictionary<string, string>> diaryList = Service.Get<SqlText>().LoadListDiaryData(userId_list);
+            List<string> unlockedDidList = (unlockedDid[m_seasonNumber] as IEnumerable<string>).Cast<string>().ToList();
+            Dictionary<int, Dictionary<string, string>> diaryList = Service.Get<SqlText>().LoadListDiaryData(unlockedDidList);
 
             Dictionary<string, string> DiaryData = new Dictionary<string, string>();
 
-            for (int i = 0; i < userId_list.Count; i++)
+            for (int i = 0; i < unlockedDidList.Count; i++)
             {
                 DiaryData = diaryList.Values.ElementAt(i);
                 CreateButton(DiaryData, null);
@@ -116,28 +116,28 @@ public class UIClaimScript : MonoBehaviour
 
     private void CreateButton(Dictionary<string, string> DiaryData, Texture2D image)
     {
-        GameObject m_tempStory = Instantiate(m_button);
-        m_tempStory.GetComponent<UIStoryValues>().UseValues(DiaryData, image);
-        m_tempStory.transform.SetParent(m_panel.transform, false);
-        m_tempStory.SetActive(true);
-        m_tempStory.transform.SetSiblingIndex(0);
+        GameObject storyButton = Instantiate(m_button);
+        storyButton.GetComponent<UIStoryValues>().UseValues(DiaryData, image);
+        storyButton.transform.SetParent(m_panel.transform, false);
+        storyButton.SetActive(true);
+        storyButton.transform.SetSiblingIndex(0);
     }
 
     private void CreateUpdateButton()
     {
-        GameObject m_tempStory = Instantiate(m_updateButton);
-        m_tempStory.transform.SetParent(m_panel.transform, false);
-        m_tempStory.SetActive(true);
-        m_tempStory.transform.SetSiblingIndex(0);
-        m_updatePlaceHolder = m_tempStory;
+        GameObject updateButton = Instantiate(m_updateButton);
+        updateButton.transform.SetParent(m_panel.transform, false);
+        updateButton.SetActive(true);
+        updateButton.transform.SetSiblingIndex(0);
+        m_updatePlaceHolder = updateButton;
     }
 
     private void CreateNextMonthButton()
     {
-        GameObject m_tempStory = Instantiate(m_nextMonthButton);
-        m_tempStory.transform.SetParent(m_panel.transform, false);
-        m_tempStory.SetActive(true);
-        m_tempStory.transform.SetSiblingIndex(0);
+        GameObject nextMonthButton = Instantiate(m_nextMonthButton);
+        nextMonthButton.transform.SetParent(m_panel.transform, false);
+        nextMonthButton.SetActive(true);
+        nextMonthButton.transform.SetSiblingIndex(0);
     }
 
     public void OnClickNextMonth()
