@@ -49,12 +49,12 @@ public class UISelectSeason : MonoBehaviour
     private void CreateSeriesList()
     {
         //Toggling the lock/unlock view of the series button.
-        Dictionary<string, object> m_unlockedDiary = GameUtility.GetGamePlayer().unlockedDID;
+        Dictionary<string, object> unlockedDiary = GameUtility.GetGamePlayer().unlockedDID;
         for(int i = 0; i < m_SeriesButtons.Length; ++i)
         {
             // Button i shows season i+1. The first is always unlocked; another is unlocked if its
             // id is a key in unlockedDID or lastFinishedSeason is at least i.
-            if(i == 0 || m_unlockedDiary.ContainsKey((i + 1).ToString()) || GameUtility.GetGamePlayer().lastFinishedSeason >= i)
+            if(i == 0 || unlockedDiary.ContainsKey((i + 1).ToString()) || GameUtility.GetGamePlayer().lastFinishedSeason >= i)
             {
                 m_SeriesButtons[i].Init(i + 1, true, this);
             }
@@ -99,11 +99,11 @@ public class UISelectSeason : MonoBehaviour
         m_DiaryClaimObj.GetComponent<UIClaimScript>().Init(selectedSeasonID);
 
         m_footerObj.SetActive(true);
-        UIFooterScript temp = m_footerObj.GetComponent<UIFooterScript>();
-        temp.Init();
+        UIFooterScript footer = m_footerObj.GetComponent<UIFooterScript>();
+        footer.Init();
         // SeasonID is set after Init, so it keeps this value whatever Init does to it.
-        temp.SeasonID = selectedSeasonID;
-        temp.ToggleChildImages(true);
+        footer.SeasonID = selectedSeasonID;
+        footer.ToggleChildImages(true);
 
         gameObject.SetActive(false);
     }

@@ -642,10 +642,10 @@ public class UIWholeStory : MonoBehaviour
         m_isChoicesActive = false;
 
         m_footerObject.SetActive(true);
-        UIFooterScript TempFooterScript = m_footerObject.GetComponent<UIFooterScript>();
-        TempFooterScript.Init();
-        TempFooterScript.SeasonID = m_NextSeasonID;
-        TempFooterScript.ToggleChildImages(true);
+        UIFooterScript footer = m_footerObject.GetComponent<UIFooterScript>();
+        footer.Init();
+        footer.SeasonID = m_NextSeasonID;
+        footer.ToggleChildImages(true);
 
         m_claimObject.SetActive(true);
         Debug.Log("m_NextSeasonID: " + m_NextSeasonID);
