@@ -52,11 +52,11 @@ public class UIStoryValues : MonoBehaviour {
 		m_images = DiaryData["attachment"].Split(new char[]{' '}).ToList();
 
 		// Removes attachment tags followed by a newline before building the preview.
-		string _StoryText = Regex.Replace(DiaryData["message"], "\\[attach\\]\\d+\\[/attach\\]\n", string.Empty);
-		string[] _strings = _StoryText.Split(new char[] {' '});
+		string _strippedMessage = Regex.Replace(DiaryData["message"], "\\[attach\\]\\d+\\[/attach\\]\n", string.Empty);
+		string[] _words = _strippedMessage.Split(new char[] {' '});
 		int _countLines = 0;
 		m_messText.text = string.Empty;
-		float m_maxwidth = m_messText.rectTransform.rect.width;
+		float maxWidth = m_messText.rectTransform.rect.width;
 
 		string _MessageRemoveLast = string.Empty;
 		string _MessageRemoveSecLast = string.Empty;
@@ -65,23 +65,23 @@ public class UIStoryValues : MonoBehaviour {
 		TextGenerationSettings settings = m_messText.GetGenerationSettings(m_messText.rectTransform.rect.size);
 		// Adds words until the text overflows the box width a second time, giving at most two
 		// lines. On the first overflow the word moves to a new line.
-		for (int i = 0; i < _strings.Length; i++) {
+		for (int i = 0; i < _words.Length; i++) {
 			_MessageRemoveSecLast = _MessageRemoveLast;
 			_MessageRemoveLast = _storyText;
-			_storyText += _strings[i]+" ";
-			if (generator.GetPreferredWidth(_storyText, settings) > m_maxwidth) {
+			_storyText += _words[i]+" ";
+			if (generator.GetPreferredWidth(_storyText, settings) > maxWidth) {
 				if( _countLines > 0)
 					break;
 				_countLines++;
-				_storyText = _MessageRemoveLast + "\n" + _strings[i] + " ";
+				_storyText = _MessageRemoveLast + "\n" + _words[i] + " ";
 			}
 		}
 		Debug.LogError (m_messText);
 		// A text that fits is shown whole. Otherwise it cuts the trailing space and appends "...";
 		// if that still overflows, it falls back one more word.
-		bool _fits = generator.GetPreferredWidth(_storyText, settings) <= m_maxwidth;
+		bool _fits = generator.GetPreferredWidth(_storyText, settings) <= maxWidth;
 		_storyText = _fits ? _storyText.TrimEnd(' ') : (_MessageRemoveLast.TrimEnd(' ') + "...");
-		if (!_fits && generator.GetPreferredWidth(_storyText, settings) > m_maxwidth)
+		if (!_fits && generator.GetPreferredWidth(_storyText, settings) > maxWidth)
 			_storyText = (_MessageRemoveSecLast.TrimEnd(' ') + "...");
 		m_messText.text = _storyText;
 
@@ -193,10 +193,10 @@ public class UIStoryValues : MonoBehaviour {
 	/// </summary>
 	private void ChangeMarker(GameObject markerType) {
 		if (markerType != null) {
-			GameObject m_currentMarker = Instantiate (markerType) as GameObject;
-			m_currentMarker.transform.SetParent (transform, false);
-			m_currentMarker.transform.SetAsFirstSibling ();
-			m_currentMarker.SetActive (true);
+			GameObject marker = Instantiate (markerType);
+			marker.transform.SetParent (transform, false);
+			marker.transform.SetAsFirstSibling ();
+			marker.SetActive (true);
 		}
 	}
 	private void AddText(string text)
