@@ -129,10 +129,10 @@ public class UIWholeStory : MonoBehaviour
         m_images = data["attachment"].Split(' ').ToList<string>();
 
         //Date
-        string[] DATE_ARRAY = data["dateofentry"].Split();
+        string[] dates = data["dateofentry"].Split();
 
-        m_monthText.text = m_monthText.text = ObriTro.Service.Get<LocalizationService>().GetLocalizedText("MONTH_TEXT");
-        m_dateText.text = DATE_ARRAY[1];
+        m_monthText.text = ObriTro.Service.Get<LocalizationService>().GetLocalizedText("MONTH_TEXT");
+        m_dateText.text = dates[1];
 
         //Check Date for Next and Previous
         m_nextTab.gameObject.SetActive(false);
@@ -398,7 +398,7 @@ public class UIWholeStory : MonoBehaviour
 
     void AddText(string text)
     {        
-        GameObject newText = Instantiate(m_textTemplate.gameObject) as GameObject;
+        GameObject newText = Instantiate(m_textTemplate.gameObject);
         newText.transform.SetParent(m_messagePanel.transform);
         newText.transform.localScale = Vector3.one;
         newText.GetComponent<Text>().text = text;
@@ -407,7 +407,7 @@ public class UIWholeStory : MonoBehaviour
 
     void AddLink(string text)
     {
-        GameObject newText = Instantiate(m_linkTemplate.gameObject) as GameObject;
+        GameObject newText = Instantiate(m_linkTemplate.gameObject);
         newText.transform.SetParent(m_messagePanel.transform);
         newText.transform.localScale = Vector3.one;
         newText.GetComponent<UIUrlLinkScript>().Init(text);
@@ -426,15 +426,15 @@ public class UIWholeStory : MonoBehaviour
         }
     }
 
-    void AddImage(int url)
+    void AddImage(int index)
     {
-        Debug.LogError(url);
-        GameObject newImage = Instantiate(m_imageTemplate.gameObject) as GameObject;
+        Debug.LogError(index);
+        GameObject newImage = Instantiate(m_imageTemplate.gameObject);
 
         newImage.transform.SetParent(m_messagePanel.transform);
         newImage.transform.localScale = Vector3.one;
 
-        newImage.GetComponent<UIPopupThreadImageScript>().getimage(new object[] { ImagesGetterScript.m_ImagesGetterController.m_ImagesList[url] });
+        newImage.GetComponent<UIPopupThreadImageScript>().getimage(new object[] { ImagesGetterScript.m_ImagesGetterController.m_ImagesList[index] });
 
         newImage.SetActive(true);
     }
@@ -449,7 +449,7 @@ public class UIWholeStory : MonoBehaviour
         }
     }
 
-    void AddAnimatedSprite(int url)
+    void AddAnimatedSprite(int index)
     {
     }
 
@@ -464,7 +464,7 @@ public class UIWholeStory : MonoBehaviour
 
         int i = 0;
 
-        GameObject newAnimatedSprite = Instantiate(m_animatedSpriteTemplate.gameObject) as GameObject;
+        GameObject newAnimatedSprite = Instantiate(m_animatedSpriteTemplate.gameObject);
 
         newAnimatedSprite.transform.SetParent(m_messagePanel.transform);
         newAnimatedSprite.transform.localScale = Vector3.one;
@@ -496,7 +496,7 @@ public class UIWholeStory : MonoBehaviour
         if (!m_isChoicesActive)
         {
             m_isChoicesActive = true;
-            GameObject newChoicesPanel = Instantiate(m_choicesPanel.gameObject) as GameObject;
+            GameObject newChoicesPanel = Instantiate(m_choicesPanel.gameObject);
             newChoicesPanel.transform.SetParent(m_messagePanel.transform);
             newChoicesPanel.transform.localScale = Vector3.one;
             newChoicesPanel.SetActive(true);
@@ -517,7 +517,7 @@ public class UIWholeStory : MonoBehaviour
         if (!m_isChoicesActive)
         {
             m_isChoicesActive = true;
-            GameObject newChoicesPanel = Instantiate(m_choicesPanel.gameObject) as GameObject;
+            GameObject newChoicesPanel = Instantiate(m_choicesPanel.gameObject);
             newChoicesPanel.transform.SetParent(m_messagePanel.transform);
             newChoicesPanel.transform.localScale = Vector3.one;
             newChoicesPanel.SetActive(true);
@@ -526,7 +526,7 @@ public class UIWholeStory : MonoBehaviour
         }
 
         {
-            GameObject newQuestionPlate = Instantiate(m_questionTemplate.gameObject) as GameObject;
+            GameObject newQuestionPlate = Instantiate(m_questionTemplate.gameObject);
             newQuestionPlate.transform.SetParent(m_choicesPanelHolder.transform, false);
             newQuestionPlate.GetComponent<UIQuestionScript>().Init(question, m_myColor);
             m_CurrentQuestionPlate = newQuestionPlate.GetComponent<UIQuestionScript>().m_QuestionPlateTransform;
@@ -542,7 +542,7 @@ public class UIWholeStory : MonoBehaviour
     void AddChoice(string choice)
     {
         {
-            GameObject newChoiceToggle = Instantiate(m_toggleTemplate.gameObject) as GameObject;
+            GameObject newChoiceToggle = Instantiate(m_toggleTemplate.gameObject);
             newChoiceToggle.transform.SetParent(m_CurrentQuestionPlate, false);
             newChoiceToggle.transform.localScale = Vector3.one;
             newChoiceToggle.GetComponent<Toggle>().isOn = false;
@@ -751,8 +751,8 @@ public class UIWholeStory : MonoBehaviour
     public void ForceNextEntry()
     {
         //Force goes straight to next entry without keys and backgroud lock animations
-        Dictionary<string, string> tempDIDDATA = ObriTro.Service.Get<SqlText>().LoadDiaryData(m_nextDID);
-        m_images = tempDIDDATA["attachment"].Split(' ').ToList<string>();
+        Dictionary<string, string> nextData = ObriTro.Service.Get<SqlText>().LoadDiaryData(m_nextDID);
+        m_images = nextData["attachment"].Split(' ').ToList<string>();
 
         AddtoColorIndex();
 
@@ -835,8 +835,8 @@ public class UIWholeStory : MonoBehaviour
         m_lockAnimationCanvas.SetActive(false);
         m_isChoicesActive = false;
 
-        Dictionary<string, string> tempNextDID = ObriTro.Service.Get<SqlText>().LoadDiaryData(m_nextDID);
-        int seasonId = Int32.Parse(tempNextDID["groupid"]);
+        Dictionary<string, string> nextData = ObriTro.Service.Get<SqlText>().LoadDiaryData(m_nextDID);
+        int seasonId = Int32.Parse(nextData["groupid"]);
         m_claimObject.GetComponent<UIClaimScript>().Init(seasonId);
 
         StopAllCoroutines();
@@ -849,8 +849,8 @@ public class UIWholeStory : MonoBehaviour
     /// </summary>
     void AddtoColorIndex()
     {
-        Dictionary<string, string> tempNextDID = ObriTro.Service.Get<SqlText>().LoadDiaryData(m_nextDID);
-        int seasonId = Int32.Parse(tempNextDID["groupid"]);
+        Dictionary<string, string> nextData = ObriTro.Service.Get<SqlText>().LoadDiaryData(m_nextDID);
+        int seasonId = Int32.Parse(nextData["groupid"]);
         if (Convert.ToInt32(m_groupid) == seasonId)
         {
             if (m_ColorIndex < 4)
