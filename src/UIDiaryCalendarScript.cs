@@ -44,7 +44,7 @@ public class UIDiaryCalendarScript : MonoBehaviour
     public void InstantiateButtons()
     {
         // One button, for the season shown, named as the season picker's are.
-        GameObject obj = (GameObject)Instantiate(m_seasonButton);
+        GameObject obj = Instantiate(m_seasonButton);
         obj.transform.SetParent(m_seasonPanel.transform, false);
         obj.SetActive(true);
         m_monthText.text = "Season " + m_seasonNumber.ToString();

@@ -28,7 +28,7 @@ public class UIDiarySeasonScript : MonoBehaviour
         // Exactly three buttons are built; labels are 1-based while index is 0-based.
         for (int index = 0; index < 3; index++)
         {
-            GameObject obj = (GameObject)Instantiate(m_seasonButton);
+            GameObject obj = Instantiate(m_seasonButton);
             obj.transform.SetParent(m_seasonPanel.transform, false);
             obj.SetActive(true);
             obj.GetComponent<SeasonButtonScript>().Init(index + 1, "Description");
