@@ -128,8 +128,8 @@ public class DLCDownloader : MonoBehaviour
                 WWW download = new WWW(m_url[m_index]);
                 while (!download.isDone)
                 {
-                    float m_CurrentValue = download.progress * 100;
-                    m_progressText.text = ((int)m_CurrentValue).ToString() + "%";
+                    float percent = download.progress * 100;
+                    m_progressText.text = ((int)percent).ToString() + "%";
                     m_progressSlider.value = download.progress;
                     yield return null;
                 }
@@ -156,8 +156,8 @@ public class DLCDownloader : MonoBehaviour
                 WWW download = new WWW(m_url[m_index]);
                 while (!download.isDone)
                 {
-                    float m_CurrentValue = download.progress * 100;
-                    m_progressText.text = ((int)m_CurrentValue).ToString() + "%";
+                    float percent = download.progress * 100;
+                    m_progressText.text = ((int)percent).ToString() + "%";
                     m_progressSlider.value = download.progress;
                     yield return null;
                 }

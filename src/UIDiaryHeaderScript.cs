@@ -317,8 +317,8 @@ public class UIDiaryHeaderScript : MonoBehaviour
             yield return new WaitForSeconds(1f);
             totalsecs--;
 
-            System.TimeSpan m_timeLeft = System.TimeSpan.FromSeconds(totalsecs);
-            m_countdownText.text = m_timeLeft.ToString();
+            System.TimeSpan timeLeft = System.TimeSpan.FromSeconds(totalsecs);
+            m_countdownText.text = timeLeft.ToString();
         }
     }
 

@@ -238,8 +238,8 @@ public class UIFooterScript : MonoBehaviour {
             {
                 yield return new WaitForSeconds(1);
                 totalsecs--;
-                TimeSpan m_timeLeft = TimeSpan.FromSeconds(totalsecs);
-                m_countdownText.text = m_timeLeft.ToString();
+                TimeSpan timeLeft = TimeSpan.FromSeconds(totalsecs);
+                m_countdownText.text = timeLeft.ToString();
             }
             else
             {
