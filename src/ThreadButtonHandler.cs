@@ -17,8 +17,7 @@ public class ThreadButtonHandler : MonoBehaviour
     {
         image.Init(url);
 		// Only the subject is HTML-decoded; the message is shown as received.
-		string tempa = GameUtility.HtmlDecode(Subject);
-		subjectText.text = tempa;
+		subjectText.text = GameUtility.HtmlDecode(Subject);
         messageText.text = Message;
         viewsText.text = Views+"查看";
         m_id = id;
