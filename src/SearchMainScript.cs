@@ -155,8 +155,7 @@ public class SearchMainScript : MonoBehaviour {
                 m_LoadingPanelText.text = "无搜索结果";
                 m_LoadingPanelImage.gameObject.SetActive(false);
             }
-            List<JsonCreditData> aks = m_jsonThreadData.credit;
-            GameUtility.GetGamePlayer().manageRegularCredit(aks);
+            GameUtility.GetGamePlayer().manageRegularCredit(m_jsonThreadData.credit);
         }
         else
         {
