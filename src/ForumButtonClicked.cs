@@ -72,8 +72,7 @@ public class ForumButtonClicked : MonoBehaviour
         m_isClicked = true;
         m_horizontalSnap.ChangeScreenPosition();
         LerpT = 0f;
-		int index = -1;
-        index = m_myForumHandler.GetIndex(m_myButtonText.text);
+		int index = m_myForumHandler.GetIndex(m_myButtonText.text);
         // A thin box, 5% of the button width, tested against the canvas bounds to decide if the
         // button is off screen.
         m_myBounds = new Bounds(m_myTransform.InverseTransformPoint(m_ParentTransform.transform.position), new Vector2(m_myTransform.sizeDelta.x * 0.05f,m_myTransform.sizeDelta.y));
