@@ -186,14 +186,14 @@ public class MyPostHandler : MonoBehaviour
 	{
 		Uri uriResult;
 		// Only absolute http or https URLs produce an image; anything else is dropped.
-		bool a = Uri.TryCreate(url, UriKind.Absolute, out uriResult) && (uriResult.Scheme == Uri.UriSchemeHttp || uriResult.Scheme == Uri.UriSchemeHttps);
+		bool isURL = Uri.TryCreate(url, UriKind.Absolute, out uriResult) && (uriResult.Scheme == Uri.UriSchemeHttp || uriResult.Scheme == Uri.UriSchemeHttps);
 
-		if (a) {
-			GameObject hi = Instantiate (m_imageTemplate.gameObject) as GameObject;
-			hi.transform.SetParent (m_textPanels.transform);
-			hi.transform.localScale = Vector3.one;
-			hi.GetComponent<SelfDownloadingImage> ().Init (url);
-			hi.SetActive (true);
+		if (isURL) {
+			GameObject image = Instantiate (m_imageTemplate.gameObject) as GameObject;
+			image.transform.SetParent (m_textPanels.transform);
+			image.transform.localScale = Vector3.one;
+			image.GetComponent<SelfDownloadingImage> ().Init (url);
+			image.SetActive (true);
 		}
 	}
 
