@@ -69,37 +69,37 @@ public class MainControl : MonoBehaviour {
 		tempTopPanel.Add("grouptitle", "Title");
 		TopPanel(tempTopPanel);
 
-		List<int> tempList = new List<int>();
-		tempList.Add(GameUtility.GetGamePlayer().getThreadCount());
-		tempList.Add(GameUtility.GetGamePlayer().getFavoritesCount());
-		tempList.Add(GameUtility.GetGamePlayer().getPostCount());
-		tempList.Add(GameUtility.GetGamePlayer().getCreditsCount());
-		List<string> tempList2 = new List<string>();
-		tempList2.Add("帖子");
-		tempList2.Add("收藏");
-		tempList2.Add("跟帖");
-		tempList2.Add("贝壳");
+		List<int> subValue = new List<int>();
+		subValue.Add(GameUtility.GetGamePlayer().getThreadCount());
+		subValue.Add(GameUtility.GetGamePlayer().getFavoritesCount());
+		subValue.Add(GameUtility.GetGamePlayer().getPostCount());
+		subValue.Add(GameUtility.GetGamePlayer().getCreditsCount());
+		List<string> subText = new List<string>();
+		subText.Add("帖子");
+		subText.Add("收藏");
+		subText.Add("跟帖");
+		subText.Add("贝壳");
 		// Counter values and labels are matched by position, so both lists need at least four
 		// entries in the same order.
-		StartCoroutine(MidPanelDelay(tempList, tempList2));
+		StartCoroutine(MidPanelDelay(subValue, subText));
 
-		List<string> tempList3 = new List<string>();
-		tempList3.Add("vellatec - Speech");
-		tempList3.Add("vellatec - Smiley");
-		tempList3.Add("vellatec - Task");
-		tempList3.Add("vellatec - Settings");
+		List<string> iconName = new List<string>();
+		iconName.Add("vellatec - Speech");
+		iconName.Add("vellatec - Smiley");
+		iconName.Add("vellatec - Task");
+		iconName.Add("vellatec - Settings");
 
-		List<string> tempList4 = new List<string>();
-		tempList4.Add("留言板");
-		tempList4.Add("心情墙");
-		tempList4.Add("任务");
-		tempList4.Add("设置");
+		List<string> rightTextValue = new List<string>();
+		rightTextValue.Add("留言板");
+		rightTextValue.Add("心情墙");
+		rightTextValue.Add("任务");
+		rightTextValue.Add("设置");
 
-		List<string> tempList5 = new List<string>();
+		List<string> leftTextValue = new List<string>();
 
 		// The bottom panel ends by deactivating this whole object, so the screen starts hidden
 		// until something shows it again.
-		StartCoroutine(BottomPanelDelay(tempList3, tempList4, tempList5));
+		StartCoroutine(BottomPanelDelay(iconName, rightTextValue, leftTextValue));
 
 		//avatar button
 		m_topProfileImage.GetComponent<Button>().onClick.AddListener(() =>
