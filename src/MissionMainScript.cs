@@ -61,7 +61,7 @@ public class MissionMainScript : MonoBehaviour
 		m_MissionDesc.Add("为了让您地社区经历更愉快，请到城门区的公告栏阅读 ［用户必读］社区总版规， 并回帖。");
 		m_MissionDesc.Add("该去社区闯荡一番了！ 任务内容： 请到社区城门的新手签到版块发表一个新主题并作一个自我介绍. 让大家认识你吧！");
 
-		CallGetMyThreadService ();
+		CallGetTaskStatusService ();
 
 		RectTransform parentRect = this.GetComponent<RectTransform> ();
 		// Bounds are computed after the request is sent; the response arrives through a callback.
@@ -78,7 +78,7 @@ public class MissionMainScript : MonoBehaviour
 	}
 
 
-	private void CallGetMyThreadService()
+	private void CallGetTaskStatusService()
 	{ 
 		Service.Get<ServerService> ().GetTaskStatus(0, getRequestedMyTask);
 	}
@@ -113,9 +113,9 @@ public class MissionMainScript : MonoBehaviour
 
 			int numOfCredits = 20; 
 			string subject = m_tempMissions [i];
-			GameObject newMyThread = Instantiate (m_myMission, Vector2.zero, Quaternion.identity) as GameObject;
-			newMyThread.transform.SetParent (m_myMissionPanel.transform, false);
-			newMyThread.SetActive (true);
+			GameObject newMission = Instantiate (m_myMission, Vector2.zero, Quaternion.identity) as GameObject;
+			newMission.transform.SetParent (m_myMissionPanel.transform, false);
+			newMission.SetActive (true);
 
 			// Completion is matched by id: the mission is done when any server entry has its taskid.
 			if (currentData.mytask_data.Exists (task => task.taskid == m_taskid [i])) {
@@ -123,8 +123,8 @@ public class MissionMainScript : MonoBehaviour
 			}
 				// Every mission is worth a flat 20 credits, and i doubles as the icon index into
 				// MissionHandler's sprite list.
-				newMyThread.GetComponent<MissionHandler>().MyTextsContent (subject, m_MissionDesc [i],numOfCredits,i);
-				newMyThread.transform.SetSiblingIndex (i);
+				newMission.GetComponent<MissionHandler>().MyTextsContent (subject, m_MissionDesc [i],numOfCredits,i);
+				newMission.transform.SetSiblingIndex (i);
 		}
 
 		// The template row is hidden only after it has been cloned.
