@@ -25,12 +25,12 @@ public class UIFavoriteMainScript : MonoBehaviour
 	[SerializeField]
 	private Text						m_LoadingPanelText = null;
 
-    private int                         m_lastFaveTid;
+    private int                         m_lastFavid;
     private int 					    indextouse;
     private Bounds                      myparentbounds;
 	private MFavoriteData			    m_jsonFaveData = null;
     private Bounds 					    mybounds;
-	private bool                        m_isGettingThreads;
+	private bool                        m_canGetMore;
 
 
 	public void Init() {
@@ -41,7 +41,7 @@ public class UIFavoriteMainScript : MonoBehaviour
 		m_LoadingPanel.SetActive (true);
 		m_RetryPanel.SetActive (false);
 
-        // Fetches after 1s; the bounds below are set at once, while m_isGettingThreads (false
+        // Fetches after 1s; the bounds below are set at once, while m_canGetMore (false
         // until a full page arrives) keeps Update from paging.
         Invoke("CallGetFavoriteService", 1F);
 
@@ -66,10 +66,10 @@ public class UIFavoriteMainScript : MonoBehaviour
 		Service.Get<ObriTro.ServerService>().getFavorite(0, new BELRENEXAction(getRequestedFavorite));
 	}
 
-    private void CallMoreMyThreadService() {
+    private void CallMoreFavoriteService() {
 		
         m_moreLoadingImage.enabled = true;
-        Service.Get<ObriTro.ServerService>().moreFavorite(0, m_lastFaveTid, new BELRENEXAction(getRequestedFavorite));
+        Service.Get<ObriTro.ServerService>().moreFavorite(0, m_lastFavid, new BELRENEXAction(getRequestedFavorite));
 	}
 
 	/// <summary>
@@ -86,7 +86,7 @@ public class UIFavoriteMainScript : MonoBehaviour
 
             if(m_jsonFaveData.favorite_data.Count > 0) {
                 // favid of the last entry is the cursor for moreFavorite.
-                m_lastFaveTid = m_jsonFaveData.favorite_data[m_jsonFaveData.favorite_data.Count - 1].favid;
+                m_lastFavid = m_jsonFaveData.favorite_data[m_jsonFaveData.favorite_data.Count - 1].favid;
 				InstantiateFave();
 				enableThreads();
 			} else {
@@ -124,18 +124,18 @@ public class UIFavoriteMainScript : MonoBehaviour
 		// page ends paging.
 		if(m_jsonFaveData.favorite_data.Count < 10) {
             m_addButton.SetActive (false);
-			m_isGettingThreads = false;
+			m_canGetMore = false;
 		} else 
-            m_isGettingThreads = true;		
+            m_canGetMore = true;		
 	}
 
 	void Update() {
 
-        if(myparentbounds.SqrDistance (m_addButton.transform.position) < 10f && m_isGettingThreads) {
-			CallMoreMyThreadService ();
+        if(myparentbounds.SqrDistance (m_addButton.transform.position) < 10f && m_canGetMore) {
+			CallMoreFavoriteService ();
 			// Cleared at once so one request is sent per full page; the next full page re-enables
 			// it.
-			m_isGettingThreads = false;
+			m_canGetMore = false;
 		}
 	}
 
@@ -144,9 +144,9 @@ public class UIFavoriteMainScript : MonoBehaviour
 		
 		m_LoadingPanel.SetActive (true);
 		m_RetryPanel.SetActive (false);
-		if (m_lastFaveTid == 0)
+		if (m_lastFavid == 0)
 			CallGetFavoriteService();
 		else
-			CallMoreMyThreadService();
+			CallMoreFavoriteService();
 	}
 }
