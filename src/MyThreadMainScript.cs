@@ -25,7 +25,7 @@ public class MyThreadMainScript : MonoBehaviour {
 	Bounds myparentbounds;
 	Bounds mybounds;
 
-	bool m_isGettingThreads;
+	bool m_canGetMore;
 
 	// Use this for initialization
 	public void Init () 
@@ -126,14 +126,14 @@ public class MyThreadMainScript : MonoBehaviour {
 		if(currentData.thread_data.Count < 10)
 		{
 			m_addButton.SetActive(false);
-			m_isGettingThreads = false;
+			m_canGetMore = false;
 		}
 		else
 		{
 			// An index past the end is clamped by Unity, which keeps the button as the last child
 			// below the new rows.
 			m_addButton.transform.SetSiblingIndex(m_myThreadPanel.transform.childCount+2);
-			m_isGettingThreads = true;
+			m_canGetMore = true;
 		}
 	}
 
@@ -143,10 +143,10 @@ public class MyThreadMainScript : MonoBehaviour {
 		// Loads once when the button is within a squared distance of 10 of the parent bounds; the
 		// flag is cleared so further frames don't send duplicate requests until the next full
 		// page.
-		if(myparentbounds.SqrDistance(m_addButton.transform.position)<10f && m_isGettingThreads == true)
+		if(myparentbounds.SqrDistance(m_addButton.transform.position)<10f && m_canGetMore == true)
 		{
 			CallMoreMyThreadService();
-			m_isGettingThreads = false;
+			m_canGetMore = false;
 		}
 	}
 
