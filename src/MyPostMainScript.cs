@@ -28,7 +28,7 @@ public class MyPostMainScript : MonoBehaviour
 
 	private int m_lastIndexUsed;
 
-	private bool m_isGetting;
+	private bool m_canGetMore;
 
 	Bounds m_CanvasBounds;
 
@@ -136,7 +136,7 @@ public class MyPostMainScript : MonoBehaviour
 			if (m_myPostData.post_data.Count < 10) {
 
 				m_moreMyPostButton.SetActive (false);
-				m_isGetting = false;
+				m_canGetMore = false;
 			} else {
 
 				Invoke ("DelayFlagChange", 0.2f);
@@ -147,18 +147,18 @@ public class MyPostMainScript : MonoBehaviour
 
 	void DelayFlagChange()
 	{
-		m_isGetting = true;
+		m_canGetMore = true;
 	}
 
 	void Update()
 	{
 		// A square distance below 10 means the button is inside or next to the panel bounds. The
 		// flag is cleared at once so only one request fires.
-		if (m_CanvasBounds.SqrDistance (m_moreMyPostButton.transform.position) < 10 && m_isGetting) {
+		if (m_CanvasBounds.SqrDistance (m_moreMyPostButton.transform.position) < 10 && m_canGetMore) {
 
 			print ("check");
 			CallMoreMyPost ();
-			m_isGetting = false;
+			m_canGetMore = false;
 		}
 	}
 
