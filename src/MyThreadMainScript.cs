@@ -123,7 +123,7 @@ public class MyThreadMainScript : MonoBehaviour {
 
 		// A page shorter than 10 is taken as the last one, so the button is hidden and loading
 		// stops.
-		if(currentData.thread_data.Count < 10)
+		if(currentData.thread_data.Count < GameConstants.thread_Limit)
 		{
 			m_addButton.SetActive(false);
 			m_canGetMore = false;

@@ -102,7 +102,7 @@ public class PostPanelInstantiator : MonoBehaviour {
 
         // A page under 10 comments is final: the button hides and m_isGetting stays true, so
         // Update never asks for more.
-        if (m_threadCD.post_data.Count < 10)
+        if (m_threadCD.post_data.Count < GameConstants.update_postLimit)
         {
             m_AddCommentsButton.SetActive(false);
             m_isGetting = true;

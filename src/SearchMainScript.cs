@@ -88,7 +88,7 @@ public class SearchMainScript : MonoBehaviour {
         }
         m_AddSearchButton.SetActive(true);
         // A page of fewer than 10 results counts as the last page, so the more button is hidden.
-        if (m_threadData.thread_data.Count < 10)
+        if (m_threadData.thread_data.Count < GameConstants.thread_Limit)
         {
             m_AddSearchButton.SetActive(false);
         }

@@ -141,7 +141,7 @@ public class ThreadPanelInstantiator : MonoBehaviour
 
         // Fewer than 10 threads in a batch is treated as the last page, but never while a refresh
         // is in progress.
-        if (currentData.thread_data.Count < 10 && !m_refreshingThreads)
+        if (currentData.thread_data.Count < GameConstants.thread_Limit && !m_refreshingThreads)
             DestroyAddThreadButton();
         if (m_refreshingThreads)
         {

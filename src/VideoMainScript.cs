@@ -115,7 +115,7 @@ public class VideoMainScript : MonoBehaviour {
 				m_AddVideoButton.transform.SetAsLastSibling ();
 
 			// Fewer than 10 items in a page is taken as the end of the list, so paging stops.
-			if (m_videoData.videocache_data.Count < 10 && !isrefreshing) {
+			if (m_videoData.videocache_data.Count < GameConstants.video_limit && !isrefreshing) {
 				m_AddVideoButton.SetActive(false);
 			}
 
