@@ -43,10 +43,10 @@ int[] m_fids = new int[] {2,39,45,49,55,72,61,57,60};
 	/// <summary>
 	/// The argument is an index into m_fids, not a forum id.
 	/// </summary>
-	public void BuildingClicked(int fid)
+	public void BuildingClicked(int index)
 	{
 		GetComponent<TweenFade> ().enabled = true;
-		m_fourmHandler.GetForumButton (m_fids[fid]);
+		m_fourmHandler.GetForumButton (m_fids[index]);
 	}
 	public void OnFinishFade()
 	{
