@@ -66,9 +66,9 @@ public class OpenGalleryforImage : MonoBehaviour {
 			using (AndroidJavaClass ajc = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
 				m_activityContext = ajc.GetStatic<AndroidJavaObject> ("currentActivity");
 			}
-			using (AndroidJavaClass testtemp = new AndroidJavaClass ("com.onevcat.uniwebview.AndroidPlugin")) {
-				if (testtemp != null) {
-					m_ajo = testtemp.CallStatic<AndroidJavaObject> ("instance");
+			using (AndroidJavaClass pluginClass = new AndroidJavaClass ("com.onevcat.uniwebview.AndroidPlugin")) {
+				if (pluginClass != null) {
+					m_ajo = pluginClass.CallStatic<AndroidJavaObject> ("instance");
 					m_activityContext.Call ("runOnUiThread", new AndroidJavaRunnable (() => {
 						m_ajo.Call("GetImage");
 					}));
