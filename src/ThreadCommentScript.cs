@@ -54,12 +54,12 @@ public class ThreadCommentScript : MonoBehaviour
 				return;
 			}
 
-			Dictionary< string, object> data1 = new Dictionary<string, object>();
+			Dictionary< string, object> textBlock = new Dictionary<string, object>();
 			// Post content is sent as a list of typed blocks; type 1 is used here for the plain
 			// text.
-			data1.Add( "type", 1 );
-			data1.Add( "data", characters );
-			Service.Get<ServerService> ().InsertPost(0, m_tid, new List<object>(){ data1 }, OnQuickReplyFinished);
+			textBlock.Add( "type", 1 );
+			textBlock.Add( "data", characters );
+			Service.Get<ServerService> ().InsertPost(0, m_tid, new List<object>(){ textBlock }, OnQuickReplyFinished);
 			Service.Get<PopupService>().ShowPolling();
 		}
 
