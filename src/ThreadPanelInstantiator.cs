@@ -76,8 +76,8 @@ public class ThreadPanelInstantiator : MonoBehaviour
     {
         // Pull distance is mapped to a scale of 1 to 3 at 100 units per step; pulling down 250
         // gives 2.5.
-        float currentPos = Mathf.Clamp(-GetComponent<RectTransform>().anchoredPosition.y / 100, 1, 3);
-        TopScaledObject.GetComponent<RectTransform>().localScale = new Vector2(currentPos, currentPos);
+        float pullScale = Mathf.Clamp(-GetComponent<RectTransform>().anchoredPosition.y / 100, 1, 3);
+        TopScaledObject.GetComponent<RectTransform>().localScale = new Vector2(pullScale, pullScale);
         if (m_canCallUpdate)
         {
             // A refresh fires only at full scale 3, and only after the indicator has returned to
