@@ -27,7 +27,7 @@ public class UIFavoriteMainScript : MonoBehaviour
 
     private int                         m_lastFavid;
     private int 					    indextouse;
-    private Bounds                      myparentbounds;
+    private Bounds                      m_parentBounds;
 	private MFavoriteData			    m_jsonFaveData = null;
     private Bounds 					    mybounds;
 	private bool                        m_canGetMore;
@@ -50,7 +50,7 @@ public class UIFavoriteMainScript : MonoBehaviour
 		m_addButton.transform.SetParent (m_myFavePanel.transform, false);
 
         RectTransform rt = this.GetComponent<RectTransform>();
-        myparentbounds = new Bounds(rt.transform.InverseTransformVector(rt.anchoredPosition), rt.sizeDelta);
+        m_parentBounds = new Bounds(rt.transform.InverseTransformVector(rt.anchoredPosition), rt.sizeDelta);
 	}
 
 	private void enableThreads() {
@@ -104,18 +104,18 @@ public class UIFavoriteMainScript : MonoBehaviour
 
 		for(int i = 0; i < m_jsonFaveData.favorite_data.Count; i++) {
 
-			JsonFavoriteData m_jsonFave = m_jsonFaveData.favorite_data[i];
+			JsonFavoriteData favorite = m_jsonFaveData.favorite_data[i];
 
 			GameObject threads = Instantiate(m_FaveThread, Vector2.zero, Quaternion.identity) as GameObject;
 			threads.transform.SetParent(m_myFavePanel.transform, false);
 			threads.SetActive(true);
             // Only the first thread_data entry of each favorite is shown; an empty thread_data
             // would throw.
-            threads.GetComponent<ThreadButtonHandler>().Init(m_jsonFave.thread_data[0].tid, 
-												   			 m_jsonFave.thread_data[0].image,
-												   			 m_jsonFave.thread_data[0].subject,
-												   			 m_jsonFave.thread_data[0].message,
-												   			 m_jsonFave.thread_data[0].views.ToString());
+            threads.GetComponent<ThreadButtonHandler>().Init(favorite.thread_data[0].tid, 
+												   			 favorite.thread_data[0].image,
+												   			 favorite.thread_data[0].subject,
+												   			 favorite.thread_data[0].message,
+												   			 favorite.thread_data[0].views.ToString());
 			threads.transform.SetAsLastSibling ();
 			m_addButton.transform.SetAsLastSibling ();
 		}
@@ -131,7 +131,7 @@ public class UIFavoriteMainScript : MonoBehaviour
 
 	void Update() {
 
-        if(myparentbounds.SqrDistance (m_addButton.transform.position) < 10f && m_canGetMore) {
+        if(m_parentBounds.SqrDistance (m_addButton.transform.position) < 10f && m_canGetMore) {
 			CallMoreFavoriteService ();
 			// Cleared at once so one request is sent per full page; the next full page re-enables
 			// it.
