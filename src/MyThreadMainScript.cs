@@ -20,9 +20,9 @@ public class MyThreadMainScript : MonoBehaviour {
 	[SerializeField] Text m_LoadingPanelText;
 
 	int m_lastThreadTid;
-	int indextouse;
+	int m_lastIndexUsed;
 
-	Bounds myparentbounds;
+	Bounds m_parentBounds;
 	Bounds mybounds;
 
 	bool m_canGetMore;
@@ -42,7 +42,7 @@ public class MyThreadMainScript : MonoBehaviour {
 		m_addButton.transform.SetParent(m_myThreadPanel.transform,false);
 
 		RectTransform parentRectTransform = GetComponent<RectTransform>();
-        myparentbounds = new Bounds(parentRectTransform.transform.InverseTransformVector(parentRectTransform.anchoredPosition), parentRectTransform.sizeDelta);
+        m_parentBounds = new Bounds(parentRectTransform.transform.InverseTransformVector(parentRectTransform.anchoredPosition), parentRectTransform.sizeDelta);
 	}
 
 	void enableThreads()
@@ -108,18 +108,18 @@ public class MyThreadMainScript : MonoBehaviour {
 
 	void InstantiateThread(MThreadData currentData)
 	{
-		// Rows go at sibling indices from indextouse onward. Example: second page of 10 after 10
+		// Rows go at sibling indices from m_lastIndexUsed onward. Example: second page of 10 after 10
 		// rows gives j from 10 to 19 and data indices 0 to 9.
-		for(int i=currentData.thread_data.Count+indextouse, j=indextouse; j<i; j++)
+		for(int i=currentData.thread_data.Count+m_lastIndexUsed, j=m_lastIndexUsed; j<i; j++)
 		{
 			GameObject clone = Instantiate(m_myThread, Vector2.zero, Quaternion.identity) as GameObject;
 			clone.transform.SetParent(m_myThreadPanel.transform, false);
 			clone.SetActive(true);
-			clone.GetComponent<MyThreadPanelHandler>().MyTextsContent(currentData.thread_data[j-indextouse].tid, currentData.thread_data[j-indextouse].image, currentData.thread_data[j-indextouse].subject, currentData.thread_data[j-indextouse].message, currentData.thread_data[j-indextouse].views.ToString()); 
+			clone.GetComponent<MyThreadPanelHandler>().MyTextsContent(currentData.thread_data[j-m_lastIndexUsed].tid, currentData.thread_data[j-m_lastIndexUsed].image, currentData.thread_data[j-m_lastIndexUsed].subject, currentData.thread_data[j-m_lastIndexUsed].message, currentData.thread_data[j-m_lastIndexUsed].views.ToString()); 
 			clone.transform.SetSiblingIndex(j);
 		}
 
-		indextouse += currentData.thread_data.Count;
+		m_lastIndexUsed += currentData.thread_data.Count;
 
 		// A page shorter than 10 is taken as the last one, so the button is hidden and loading
 		// stops.
@@ -143,7 +143,7 @@ public class MyThreadMainScript : MonoBehaviour {
 		// Loads once when the button is within a squared distance of 10 of the parent bounds; the
 		// flag is cleared so further frames don't send duplicate requests until the next full
 		// page.
-		if(myparentbounds.SqrDistance(m_addButton.transform.position)<10f && m_canGetMore == true)
+		if(m_parentBounds.SqrDistance(m_addButton.transform.position)<10f && m_canGetMore == true)
 		{
 			CallMoreMyThreadService();
 			m_canGetMore = false;
