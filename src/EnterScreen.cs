@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class EnterScreen : MonoBehaviour {
     [SerializeField] private GameObject m_parentCanvas;
-    Bounds myparentbounds;
+    Bounds m_parentBounds;
 
     [SerializeField] private GameObject m_Scrollview;
     Bounds mybounds;
@@ -21,7 +21,7 @@ public class EnterScreen : MonoBehaviour {
         mytrans = GetComponent<RectTransform>();
         // Parent bounds are computed once in Start, so later moves or resizes of the parent canvas
         // are not reflected.
-        myparentbounds = new Bounds(r.transform.InverseTransformVector(r.anchoredPosition), r.sizeDelta);
+        m_parentBounds = new Bounds(r.transform.InverseTransformVector(r.anchoredPosition), r.sizeDelta);
     }
 	
 	void Update ()
@@ -30,7 +30,7 @@ public class EnterScreen : MonoBehaviour {
 
         // A squared distance under 10 means a real distance under about 3.16; after the request,
         // only Start sets the flag back to false.
-        if (myparentbounds.SqrDistance(transform.position) < 10 && !m_isGettingThreads)
+        if (m_parentBounds.SqrDistance(transform.position) < 10 && !m_isGettingThreads)
         {
             m_Scrollview.GetComponent<UIScrollTab>().CallMoreThread();
             m_isGettingThreads = true;
