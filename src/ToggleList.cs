@@ -22,7 +22,7 @@ public class ToggleList : MonoBehaviour {
 
 	// Use this for initialization
 	public void Init () {
-		MainControl();
+		BuildColumns();
 	}
 	
 	// Update is called once per frame
@@ -30,7 +30,7 @@ public class ToggleList : MonoBehaviour {
 	
 	}
 
-	void MainControl()
+	void BuildColumns()
 	{
 		// Both columns use the same labels, so left and right ids refer to the same options.
 		string tempTopLeft = "我是:";
