@@ -89,14 +89,14 @@ public class DoURLMainScript : MonoBehaviour
 
         m_DoGroupPanel.SetActive (true);
 
-        GameObject thread = Instantiate(m_DoPanels, Vector2.zero, Quaternion.identity) as GameObject;
-		thread.transform.SetParent(m_DoGroupPanel.transform, false);
-		thread.SetActive (true);
+        GameObject doPanel = Instantiate(m_DoPanels, Vector2.zero, Quaternion.identity) as GameObject;
+		doPanel.transform.SetParent(m_DoGroupPanel.transform, false);
+		doPanel.SetActive (true);
 
         var username = Service.Get<ObriTro.GameStateManager>().GamePlayer.username;
         var avatar_url = Service.Get<ObriTro.GameStateManager>().GamePlayer.avatar_url;
-        thread.GetComponent<DoUrlHandler>().UseDoData (username, m_inputField.text, CurrentTime(), avatar_url);
-        thread.transform.SetAsFirstSibling ();
+        doPanel.GetComponent<DoUrlHandler>().UseDoData (username, m_inputField.text, CurrentTime(), avatar_url);
+        doPanel.transform.SetAsFirstSibling ();
 
         m_DoPanels.SetActive(false);
         if(m_LoadingPanel.activeInHierarchy) {
@@ -121,12 +121,12 @@ public class DoURLMainScript : MonoBehaviour
 
         for (int i = 0; i < m_doData.do_data.Count; i++) {
 
-			GameObject thread = Instantiate(m_DoPanels, Vector2.zero, Quaternion.identity) as GameObject;
-			thread.transform.SetParent(m_DoGroupPanel.transform, false);
-			thread.SetActive (true);
+			GameObject doPanel = Instantiate(m_DoPanels, Vector2.zero, Quaternion.identity) as GameObject;
+			doPanel.transform.SetParent(m_DoGroupPanel.transform, false);
+			doPanel.SetActive (true);
 
-            thread.GetComponent<DoUrlHandler>().UseDoData (m_doData.do_data[i].username, m_doData.do_data[i].message, m_doData.do_data[i].dateline, m_doData.do_data[i].avatar_url);
-			thread.transform.SetAsLastSibling ();
+            doPanel.GetComponent<DoUrlHandler>().UseDoData (m_doData.do_data[i].username, m_doData.do_data[i].message, m_doData.do_data[i].dateline, m_doData.do_data[i].avatar_url);
+			doPanel.transform.SetAsLastSibling ();
 
             m_AddDoButton.transform.SetAsLastSibling ();
 
