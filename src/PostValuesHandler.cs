@@ -165,7 +165,7 @@ public class PostValuesHandler : MonoBehaviour
                 m_dealingText += "\r\n";
             }
             string text = obj.content;
-            string s = string.Empty;
+            string tagBuilder = string.Empty;
             bool enterBrackets = false;
             int tempObjCount = 0;
             // Content is scanned one character at a time; a bracketed "bbcodechild" placeholder is
@@ -190,21 +190,21 @@ public class PostValuesHandler : MonoBehaviour
                 {
                     // Extra placeholders beyond the inner object count are kept as literal text
                     // instead of indexing past the list.
-                    if (s == "bbcodechild" && obj.innerObject.Count>tempObjCount)
+                    if (tagBuilder == "bbcodechild" && obj.innerObject.Count>tempObjCount)
                     {
                         CrawlBBCodeObj(obj.innerObject[tempObjCount]);
                         tempObjCount++;
                     }
                     else
                     {
-                        m_dealingText = m_dealingText + "[" + s + "]";
+                        m_dealingText = m_dealingText + "[" + tagBuilder + "]";
                     }
                     enterBrackets = false;
-                    s = string.Empty;
+                    tagBuilder = string.Empty;
                 }
                 else
                 {
-                    s += c;
+                    tagBuilder += c;
                 }
             }
         }
