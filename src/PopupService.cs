@@ -132,12 +132,12 @@ public class PopupService : ObriTro.CSingleton {
 	{
 		// Only the named layer is opened. The title, message, button and action arguments are not
 		// applied here.
-		GameObject m_infoPopupObject = this.CreateUiLayer("General_InfoPopup", aboveEverything);
-		if(m_infoPopupObject != null)
+		GameObject canvas = this.CreateUiLayer("General_InfoPopup", aboveEverything);
+		if(canvas != null)
 		{
 		}
 
-		return m_infoPopupObject;
+		return canvas;
 	}
 	public void ShowPolling() {
 		if (m_pollingObject == null) {
@@ -199,32 +199,32 @@ public class PopupService : ObriTro.CSingleton {
 		ShowPostsPopup(tid, subject);
 	}
 	public void ShowMyThreadPopup() {
-		GameObject m_inboxCanvas = CreateUiLayer("UIMyThreadCanvas", false);
-		if (m_inboxCanvas != null) {
-			m_inboxCanvas.GetComponent<MyThreadMainScript>().Init();
+		GameObject canvas = CreateUiLayer("UIMyThreadCanvas", false);
+		if (canvas != null) {
+			canvas.GetComponent<MyThreadMainScript>().Init();
 		}
 	}
 	public void ShowFavoritePopup() {
-		GameObject m_inboxCanvas = CreateUiLayer("UIFavoriteCanvas", false);
-		if (m_inboxCanvas != null) {
-			m_inboxCanvas.GetComponent<UIFavoriteMainScript>().Init();
+		GameObject canvas = CreateUiLayer("UIFavoriteCanvas", false);
+		if (canvas != null) {
+			canvas.GetComponent<UIFavoriteMainScript>().Init();
 		}
 	}
 	public void ShowSettingsPopup() {
-		GameObject m_settingsCanvas = CreateUiLayer("SettingsPopup", false);
-		if (m_settingsCanvas != null) {
-			m_settingsCanvas.GetComponent<UISettingsScript>().Init();
+		GameObject canvas = CreateUiLayer("SettingsPopup", false);
+		if (canvas != null) {
+			canvas.GetComponent<UISettingsScript>().Init();
 		}
 	}
 	public void ShowMyPostPopup() {
-		GameObject m_inboxCanvas = CreateUiLayer("UIMyPostCanvas", false);
-		if (m_inboxCanvas != null) {
-			m_inboxCanvas.GetComponent<MyPostMainScript>().Init();
+		GameObject canvas = CreateUiLayer("UIMyPostCanvas", false);
+		if (canvas != null) {
+			canvas.GetComponent<MyPostMainScript>().Init();
 		}
 	}
 	public void LoginPopup()
 	{
-		GameObject m_loginPopupObject = CreateUiLayer ("UILoginCanvas", false);
+		CreateUiLayer ("UILoginCanvas", false);
 	}
 	public void RegisterPopup()
 	{
@@ -237,42 +237,42 @@ public class PopupService : ObriTro.CSingleton {
 	}
 
 	public void ShowErrorPopup(string subject, string desc, string buttons, BELRENEXAction action=null) {
-		GameObject m_sendReportCanvas = CreateUiLayer("UIRetryNetPopup", true);
-		if (m_sendReportCanvas != null) {
-			m_sendReportCanvas.GetComponent<UIPopupRetryNet>().Init(subject, desc, buttons, action);
+		GameObject canvas = CreateUiLayer("UIRetryNetPopup", true);
+		if (canvas != null) {
+			canvas.GetComponent<UIPopupRetryNet>().Init(subject, desc, buttons, action);
 		}
 	}
 
 	public void ShowInfoPopup(string message) {
-		GameObject m_sendReportCanvas = CreateUiLayer("UIInfoPopup", true);
-		if (m_sendReportCanvas != null) {
-			m_sendReportCanvas.GetComponent<UIPopupInfo>().Init(message);
+		GameObject canvas = CreateUiLayer("UIInfoPopup", true);
+		if (canvas != null) {
+			canvas.GetComponent<UIPopupInfo>().Init(message);
 		}
 	}
 
 	public void ShowConfirmationPopup(BELRENEXAction onYes) {
-		GameObject m_sendReportCanvas = CreateUiLayer("UIYesNoPopup", true);
-		if (m_sendReportCanvas != null) {
-			m_sendReportCanvas.GetComponent<UIPopupYesNoScript>().Init(onYes);
+		GameObject canvas = CreateUiLayer("UIYesNoPopup", true);
+		if (canvas != null) {
+			canvas.GetComponent<UIPopupYesNoScript>().Init(onYes);
 		}
 	}
 		
 	public void ShowGeneralYesNoPopup(string subject, string desc, string buttonYes, string buttonNo, BELRENEXAction yesAction=null, BELRENEXAction noAction=null) {
-		GameObject m_YesNoCanvas = CreateUiLayer("UIYesNoPopup", true);
-		if (m_YesNoCanvas != null) {
-			m_YesNoCanvas.GetComponent<UIPopupYesNoScript>().Init(subject, desc, buttonYes, buttonNo, yesAction, noAction);
+		GameObject canvas = CreateUiLayer("UIYesNoPopup", true);
+		if (canvas != null) {
+			canvas.GetComponent<UIPopupYesNoScript>().Init(subject, desc, buttonYes, buttonNo, yesAction, noAction);
 		}
 	}
 	public void ShowAdvertPopup(List<string> imageLinks){
-		GameObject m_AdvertCanvas = CreateUiLayer("UIAdvertPageView", false);
-		if (m_AdvertCanvas != null) {
-			m_AdvertCanvas.GetComponent<UIPopupAdvertPageView>().Init(imageLinks);
+		GameObject canvas = CreateUiLayer("UIAdvertPageView", false);
+		if (canvas != null) {
+			canvas.GetComponent<UIPopupAdvertPageView>().Init(imageLinks);
 		}
 	}
 	public void ShowPostsPopup(int tid , string subject) {
-		GameObject m_PostCanvas = CreateUiLayer("UIThreadComments", false);
-		if (m_PostCanvas != null) {
-			m_PostCanvas.GetComponent<PostPanelInstantiator>().Init(tid, subject);
+		GameObject canvas = CreateUiLayer("UIThreadComments", false);
+		if (canvas != null) {
+			canvas.GetComponent<PostPanelInstantiator>().Init(tid, subject);
 		}
 	}
 
@@ -324,31 +324,31 @@ public class PopupService : ObriTro.CSingleton {
 
 	// Messages
 	public void ShowCommentsPopup(int uid) {
-		GameObject m_CommentsCanvas = CreateUiLayer("UIComments", false);
-		if (m_CommentsCanvas != null) {
-			m_CommentsCanvas.GetComponent<CommentsHandler>().Init(uid);
+		GameObject canvas = CreateUiLayer("UIComments", false);
+		if (canvas != null) {
+			canvas.GetComponent<CommentsHandler>().Init(uid);
 		}
 	}
 
 
 	public void ShowHomeComments() {
-		GameObject m_CommentsCanvas = CreateUiLayer("UIComments", false);
-		if (m_CommentsCanvas != null) {
-			m_CommentsCanvas.GetComponent<CommentsHandler>().HomeInit();
+		GameObject canvas = CreateUiLayer("UIComments", false);
+		if (canvas != null) {
+			canvas.GetComponent<CommentsHandler>().HomeInit();
 		}
 	}
 
 	public void ShowDoURL(int uid, bool editPanel = true) {
-		GameObject m_CommentsCanvas = CreateUiLayer("UIDoURL", false);
-		if (m_CommentsCanvas != null) {
-			m_CommentsCanvas.GetComponent<DoURLMainScript>().Init(uid, editPanel);
+		GameObject canvas = CreateUiLayer("UIDoURL", false);
+		if (canvas != null) {
+			canvas.GetComponent<DoURLMainScript>().Init(uid, editPanel);
 		}
 	}
 
 	public void ShowMyDoURL() {
-		GameObject m_CommentsCanvas = CreateUiLayer("UIDoURL", false);
-		if (m_CommentsCanvas != null) {
-			m_CommentsCanvas.GetComponent<DoURLMainScript>().MyInit();
+		GameObject canvas = CreateUiLayer("UIDoURL", false);
+		if (canvas != null) {
+			canvas.GetComponent<DoURLMainScript>().MyInit();
 		}
 	}
 
@@ -357,21 +357,21 @@ public class PopupService : ObriTro.CSingleton {
 	}
 
 	public void ShowEditPostPopup(string subject, int tid){
-		GameObject m_PostCanvas = CreateUiLayer("UIPostEditPopup", false);
-		if (m_PostCanvas != null) {
-			m_PostCanvas.GetComponent<UIPostEditPopupScript>().InitReplyForPost(subject,tid);
+		GameObject canvas = CreateUiLayer("UIPostEditPopup", false);
+		if (canvas != null) {
+			canvas.GetComponent<UIPostEditPopupScript>().InitReplyForPost(subject,tid);
 		}
 	}
 	public void ShowUserProfile(int uid){
-		GameObject m_PostCanvas = CreateUiLayer("UIUserProfile", false);
-		if (m_PostCanvas != null) {
-			m_PostCanvas.GetComponent<UIUserProfileScript>().Init(uid);
+		GameObject canvas = CreateUiLayer("UIUserProfile", false);
+		if (canvas != null) {
+			canvas.GetComponent<UIUserProfileScript>().Init(uid);
 		}
 	}
 	public void ShowMatchResult(List<int> user_trait, List<int> partner_trait){
-		GameObject m_PostCanvas = CreateUiLayer("UIMatchResult", false);
-		if (m_PostCanvas != null) {
-			m_PostCanvas.GetComponent<MatchResultScript>().Init(user_trait, partner_trait);
+		GameObject canvas = CreateUiLayer("UIMatchResult", false);
+		if (canvas != null) {
+			canvas.GetComponent<MatchResultScript>().Init(user_trait, partner_trait);
 		}
 	}
 	public void ShowUploadCanvas(){
@@ -381,15 +381,15 @@ public class PopupService : ObriTro.CSingleton {
 		CreateUiLayer("UIFavoriteMenu", false);
 	}
 	public void ShowReplyComment(int cid, string message){
-		GameObject m_PostCanvas = CreateUiLayer("UIReplyCommentCanvas", false);
-		if (m_PostCanvas != null) {
-			m_PostCanvas.GetComponent<ReplyComment>().Init(cid, message);
+		GameObject canvas = CreateUiLayer("UIReplyCommentCanvas", false);
+		if (canvas != null) {
+			canvas.GetComponent<ReplyComment>().Init(cid, message);
 		}
 	}
 	public void ShowMissionsCanvas(){
-		GameObject m_PostCanvas = CreateUiLayer("UIMissionsCanvas", false);
-		if (m_PostCanvas != null) {
-			m_PostCanvas.GetComponent<MissionMainScript>().Init();
+		GameObject canvas = CreateUiLayer("UIMissionsCanvas", false);
+		if (canvas != null) {
+			canvas.GetComponent<MissionMainScript>().Init();
 		}
 	}
 	public void DLCDownloader(List<string> urls, BELRENEXAction callback=null, bool isBGneeded = false){
@@ -413,9 +413,9 @@ public class PopupService : ObriTro.CSingleton {
 		CreateUiLayer("UINoKeyPopup", true);
 	}
 	public void ShowSeasonInfoPopup(string message) {
-		GameObject m_sendReportCanvas = CreateUiLayer("UISeasonInfoPopup", true);
-		if (m_sendReportCanvas != null) {
-			m_sendReportCanvas.GetComponent<UISeasonInfoPopup>().Init(message);
+		GameObject canvas = CreateUiLayer("UISeasonInfoPopup", true);
+		if (canvas != null) {
+			canvas.GetComponent<UISeasonInfoPopup>().Init(message);
 		}
 	}
 
@@ -424,9 +424,9 @@ public class PopupService : ObriTro.CSingleton {
 		// Each pop lowers the layer counter so the next normal popup sorts from 11 again. The
 		// above-everything depth is not reset.
 		while (m_popupStack.Count > 0) {
-			GameObject m_popUp = m_popupStack.Pop();
+			GameObject popup = m_popupStack.Pop();
 			m_currentLayer--;
-			GameObject.DestroyObject(m_popUp);
+			GameObject.DestroyObject(popup);
 		}
 		// unload unused resource to save space
 		Service.Get<AssetService>().UnloadUnusedAssetsFromResource();
@@ -437,9 +437,9 @@ public class PopupService : ObriTro.CSingleton {
 		if (m_popupStack.Count == 0) {
 			return;
 		}
-		GameObject m_popUp = m_popupStack.Pop();
+		GameObject popup = m_popupStack.Pop();
 		m_currentLayer--;
-		GameObject.DestroyObject(m_popUp);
+		GameObject.DestroyObject(popup);
 	}
 
 	public void HidePolling() {
@@ -479,9 +479,9 @@ public class PopupService : ObriTro.CSingleton {
 
 	GameObject CreateUiLayer(string uilayerName, bool aboveEverthing = false)
 	{
-		GameObject m_layerObject = (GameObject)GameObject.Instantiate(Service.Get<AssetService>().LoadFromResource("UiLayers", uilayerName));
-		if (!m_layerObject.activeSelf) {
-			m_layerObject.SetActive(true);
+		GameObject layerObject = (GameObject)GameObject.Instantiate(Service.Get<AssetService>().LoadFromResource("UiLayers", uilayerName));
+		if (!layerObject.activeSelf) {
+			layerObject.SetActive(true);
 		}
 		// layer
 		m_currentLayer++;
@@ -492,30 +492,30 @@ public class PopupService : ObriTro.CSingleton {
 			m_currentAboveEverythingDepth++;
 		}
 
-		Canvas m_canvas = m_layerObject.GetComponentInChildren<Canvas> ();
-		if (m_canvas != null) {
+		Canvas canvas = layerObject.GetComponentInChildren<Canvas> ();
+		if (canvas != null) {
 			// Only the first Canvas found among the children gets the order. A prefab without a
 			// Canvas is still pushed and counted, but keeps its own sorting.
-			m_canvas.sortingOrder = aboveEverthing ? m_currentAboveEverythingDepth : (10 + m_currentLayer);
+			canvas.sortingOrder = aboveEverthing ? m_currentAboveEverythingDepth : (10 + m_currentLayer);
 		}
 
 		// The pushed object was just instantiated, so the stack cannot already hold it and this
 		// branch never returns null; callers still null-check the result.
-		if (m_popupStack.Contains(m_layerObject))
+		if (m_popupStack.Contains(layerObject))
 			return null;
 
-		if (!m_popupStack.Contains(m_layerObject))
-			m_popupStack.Push(m_layerObject);
+		if (!m_popupStack.Contains(layerObject))
+			m_popupStack.Push(layerObject);
 
-		return m_layerObject;
+		return layerObject;
 	}
 
 	void ApplyBlurEffect(){
 		// Only the topmost popup's camera is changed, and a Blur component is added the first time
 		// it is needed.
 		if (m_popupStack.Count > 0) {
-			GameObject m_popUp = m_popupStack.Peek();
-			Camera cam = m_popUp.GetComponentInChildren<Camera>();
+			GameObject popup = m_popupStack.Peek();
+			Camera cam = popup.GetComponentInChildren<Camera>();
 			if (cam != null) {
 				Blur blur = cam.gameObject.GetComponent<Blur>();
 				if (blur == null) {
@@ -531,10 +531,10 @@ public class PopupService : ObriTro.CSingleton {
 
 	void removeBlurEffect(){
 		if (m_popupStack.Count > 0) {
-			GameObject m_popUp = m_popupStack.Peek();
+			GameObject popup = m_popupStack.Peek();
 			// This assumes the top popup has a child camera that already carries a Blur component.
-			if (m_popUp != null)
-				m_popUp.GetComponentInChildren<Camera>().gameObject.GetComponent<Blur>().enabled = false;
+			if (popup != null)
+				popup.GetComponentInChildren<Camera>().gameObject.GetComponent<Blur>().enabled = false;
 		}
 	}
 
@@ -545,25 +545,25 @@ public class PopupService : ObriTro.CSingleton {
 	/// </summary>
 	GameObject CreateUiLayer(string uilayerName, int targetLayer, bool aboveEverthing = false)
 	{
-		GameObject m_layerObject = (GameObject)GameObject.Instantiate(Service.Get<AssetService>().LoadFromResource("UiLayers", uilayerName));
-		if (!m_layerObject.activeSelf) {
-			m_layerObject.SetActive(true);
+		GameObject layerObject = (GameObject)GameObject.Instantiate(Service.Get<AssetService>().LoadFromResource("UiLayers", uilayerName));
+		if (!layerObject.activeSelf) {
+			layerObject.SetActive(true);
 		}
 		// layer
-		Canvas m_canvas = m_layerObject.GetComponentInChildren<Canvas> ();
-		if (m_canvas != null) {
-			m_canvas.sortingOrder = aboveEverthing ? m_currentAboveEverythingDepth : targetLayer;
+		Canvas canvas = layerObject.GetComponentInChildren<Canvas> ();
+		if (canvas != null) {
+			canvas.sortingOrder = aboveEverthing ? m_currentAboveEverythingDepth : targetLayer;
 		}
 
 		// Opening the same name again destroys the earlier instance before storing the new one, so
 		// Add never meets a duplicate key.
 		if (m_layerMap.ContainsKey (uilayerName)) {
-			GameObject m_gameObject = m_layerMap[uilayerName];
+			GameObject oldLayer = m_layerMap[uilayerName];
 			m_layerMap.Remove (uilayerName);
-			GameObject.DestroyObject (m_gameObject);
+			GameObject.DestroyObject (oldLayer);
 		}
-		m_layerMap.Add (uilayerName, m_layerObject);
+		m_layerMap.Add (uilayerName, layerObject);
 
-		return m_layerObject;
+		return layerObject;
 	}
 }
