@@ -102,7 +102,7 @@ public class CommentsHandler : MonoBehaviour
 
         for (int i = m_lastIndexUsed; i < m_commentData.comment_data.Count + m_lastIndexUsed; i++) {
 
-			GameObject comments = Instantiate(m_CommentPanels, Vector2.zero, Quaternion.identity) as GameObject;
+			GameObject comments = Instantiate(m_CommentPanels, Vector2.zero, Quaternion.identity);
 			comments.transform.SetParent(m_commentGroupPanel.transform, false);
 			comments.SetActive(true);
 			comments.GetComponent<CommentValuesHandler>().UseCommentsData(m_commentData.comment_data[i - m_lastIndexUsed].quote,
@@ -255,7 +255,7 @@ public class CommentsHandler : MonoBehaviour
 		m_CommentPanels.SetActive (true);
 		m_commentGroupPanel.SetActive(true);
 
-		GameObject comments = Instantiate(m_CommentPanels, Vector2.zero, Quaternion.identity) as GameObject;
+		GameObject comments = Instantiate(m_CommentPanels, Vector2.zero, Quaternion.identity);
 		comments.transform.SetParent(m_commentGroupPanel.transform, false);
 
         String nameToUse = Service.Get<ObriTro.GameStateManager>().GamePlayer.username;

@@ -89,7 +89,7 @@ public class DoURLMainScript : MonoBehaviour
 
         m_DoGroupPanel.SetActive (true);
 
-        GameObject doPanel = Instantiate(m_DoPanels, Vector2.zero, Quaternion.identity) as GameObject;
+        GameObject doPanel = Instantiate(m_DoPanels, Vector2.zero, Quaternion.identity);
 		doPanel.transform.SetParent(m_DoGroupPanel.transform, false);
 		doPanel.SetActive (true);
 
@@ -121,7 +121,7 @@ public class DoURLMainScript : MonoBehaviour
 
         for (int i = 0; i < m_doData.do_data.Count; i++) {
 
-			GameObject doPanel = Instantiate(m_DoPanels, Vector2.zero, Quaternion.identity) as GameObject;
+			GameObject doPanel = Instantiate(m_DoPanels, Vector2.zero, Quaternion.identity);
 			doPanel.transform.SetParent(m_DoGroupPanel.transform, false);
 			doPanel.SetActive (true);
 

@@ -46,7 +46,7 @@ public class ForumListHandler : MonoBehaviour
     {
         for (int i = 0; i < forum_data.Count; i++)
         {
-            GameObject newElement = Instantiate(m_SingleForumButton.gameObject, Vector2.zero, Quaternion.identity) as GameObject;
+            GameObject newElement = Instantiate(m_SingleForumButton.gameObject, Vector2.zero, Quaternion.identity);
 
             newElement.transform.SetParent(transform, false);
             newElement.SetActive(true);

@@ -36,7 +36,7 @@ public class InstantRButton : MonoBehaviour {
 		myTrans = new Vector2(transform.position.x,transform.position.y);
 
 		for (int i=0; i<m_numberOfSlot; i++){
-			GameObject newElement = Instantiate(m_myRadioButton,new Vector3(myTrans.x, myTrans.y, 0),Quaternion.identity) as GameObject;
+			GameObject newElement = Instantiate(m_myRadioButton,new Vector3(myTrans.x, myTrans.y, 0),Quaternion.identity);
 			newElement.transform.SetParent(transform, false);
 			newElement.GetComponentInChildren<QuestionButton>().id = i;
 			buttons.Add(newElement.GetComponent<Toggle>());

@@ -160,7 +160,7 @@ public class MainControl : MonoBehaviour {
 		// throws.
 		for(int i=0; i<4; i++)
 		{
-			GameObject clone = Instantiate(m_midSubPanel, midSubPanelLoc, Quaternion.identity) as GameObject;
+			GameObject clone = Instantiate(m_midSubPanel, midSubPanelLoc, Quaternion.identity);
 			clone.transform.SetParent(m_midPanel.transform, false);
 			// Sibling index 0 to 3 is what MidPanelHandler switches on to choose the tile's
 			// action, so this order sets which popup each tile opens.
@@ -181,7 +181,7 @@ public class MainControl : MonoBehaviour {
 		Vector2 bottomButtonLoc = new Vector2(m_bottomButton.transform.position.x, m_bottomButton.transform.position.y);
 		for(int i=0; i<iconName.Count; i++)
 		{
-			GameObject clone = Instantiate(m_bottomButton, bottomButtonLoc, Quaternion.identity) as GameObject;
+			GameObject clone = Instantiate(m_bottomButton, bottomButtonLoc, Quaternion.identity);
 			clone.transform.SetParent(m_bottomPanel.transform, false);
 			clone.transform.SetSiblingIndex(i);
 			clone.GetComponent<BottomPanelHandler>().AddIcon(iconName[i]);

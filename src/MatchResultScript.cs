@@ -82,7 +82,7 @@ public class MatchResultScript : MonoBehaviour
 
 		for(int i = 0; i < dataCount; i++) {
 
-            GameObject result = Instantiate(m_resultPanel, Vector2.zero, Quaternion.identity) as GameObject;
+            GameObject result = Instantiate(m_resultPanel, Vector2.zero, Quaternion.identity);
             result.transform.SetParent(m_matchResultPanel.transform, false);
             result.SetActive(true);
             result.GetComponent<MatchResultPanelHandler>().MatchResultContent(currentData.match_making_data[i].avatar_url,

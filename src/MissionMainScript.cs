@@ -113,7 +113,7 @@ public class MissionMainScript : MonoBehaviour
 
 			int numOfCredits = 20; 
 			string subject = m_tempMissions [i];
-			GameObject newMission = Instantiate (m_myMission, Vector2.zero, Quaternion.identity) as GameObject;
+			GameObject newMission = Instantiate (m_myMission, Vector2.zero, Quaternion.identity);
 			newMission.transform.SetParent (m_myMissionPanel.transform, false);
 			newMission.SetActive (true);
 

@@ -189,7 +189,7 @@ public class MyPostHandler : MonoBehaviour
 		bool isURL = Uri.TryCreate(url, UriKind.Absolute, out uriResult) && (uriResult.Scheme == Uri.UriSchemeHttp || uriResult.Scheme == Uri.UriSchemeHttps);
 
 		if (isURL) {
-			GameObject image = Instantiate (m_imageTemplate.gameObject) as GameObject;
+			GameObject image = Instantiate (m_imageTemplate.gameObject);
 			image.transform.SetParent (m_textPanels.transform);
 			image.transform.localScale = Vector3.one;
 			image.GetComponent<SelfDownloadingImage> ().Init (url);
@@ -230,7 +230,7 @@ public class MyPostHandler : MonoBehaviour
 
 	void AddText (string text)
 	{
-		m_text = Instantiate(m_textTemplate.gameObject, new Vector2(m_textTemplate.transform.localPosition.x,m_textTemplate.transform.localPosition.y), Quaternion.identity) as GameObject;
+		m_text = Instantiate(m_textTemplate.gameObject, new Vector2(m_textTemplate.transform.localPosition.x,m_textTemplate.transform.localPosition.y), Quaternion.identity);
 		m_text.SetActive(true);
 		m_text.transform.SetParent(m_textPanels.transform);
 		m_text.transform.localScale = Vector3.one;

@@ -108,7 +108,7 @@ public class MyPostMainScript : MonoBehaviour
 			// 10 new posts, i goes from 10 to 19 and the data index is i minus 10.
 			for (int i = m_lastIndexUsed; i < m_myPostData.post_data.Count + m_lastIndexUsed; i++) {
 
-				GameObject newMyPostPanel = Instantiate (m_myPostPanel, Vector2.zero, Quaternion.identity) as GameObject;
+				GameObject newMyPostPanel = Instantiate (m_myPostPanel, Vector2.zero, Quaternion.identity);
 
 				newMyPostPanel.transform.SetParent (m_postGroupPanel.transform, false);
 				newMyPostPanel.SetActive (true);	

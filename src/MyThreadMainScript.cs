@@ -112,7 +112,7 @@ public class MyThreadMainScript : MonoBehaviour {
 		// rows gives j from 10 to 19 and data indices 0 to 9.
 		for(int i=currentData.thread_data.Count+m_lastIndexUsed, j=m_lastIndexUsed; j<i; j++)
 		{
-			GameObject clone = Instantiate(m_myThread, Vector2.zero, Quaternion.identity) as GameObject;
+			GameObject clone = Instantiate(m_myThread, Vector2.zero, Quaternion.identity);
 			clone.transform.SetParent(m_myThreadPanel.transform, false);
 			clone.SetActive(true);
 			clone.GetComponent<MyThreadPanelHandler>().MyTextsContent(currentData.thread_data[j-m_lastIndexUsed].tid, currentData.thread_data[j-m_lastIndexUsed].image, currentData.thread_data[j-m_lastIndexUsed].subject, currentData.thread_data[j-m_lastIndexUsed].message, currentData.thread_data[j-m_lastIndexUsed].views.ToString()); 

@@ -81,7 +81,7 @@ public class PostPanelInstantiator : MonoBehaviour {
         m_isGetting = true;
         for (int i = 0; i < m_threadCD.post_data.Count; i++)
         {
-            GameObject newObj = GameObject.Instantiate(m_PostPanels, Vector2.zero, Quaternion.identity) as GameObject;
+            GameObject newObj = GameObject.Instantiate(m_PostPanels, Vector2.zero, Quaternion.identity);
             newObj.transform.SetParent(m_postGroupPanel.transform, false);
             newObj.SetActive(true);
             JsonThreadCommentsData jtcd = m_threadCD.post_data[i];

@@ -95,7 +95,7 @@ public class QuestionTrial : MonoBehaviour {
 
             if (i == 0)
             {
-                GameObject tempObject = Instantiate(m_myButton, new Vector2(textbox.transform.localPosition.x + textbox.transform.localPosition.x * 0.5f, m_startpos), Quaternion.identity) as GameObject;
+                GameObject tempObject = Instantiate(m_myButton, new Vector2(textbox.transform.localPosition.x + textbox.transform.localPosition.x * 0.5f, m_startpos), Quaternion.identity);
                 tempObject.transform.SetParent(this.transform, false);
 
                 Debug.Log(m_startpos);
@@ -104,7 +104,7 @@ public class QuestionTrial : MonoBehaviour {
             }
             else
             {
-                GameObject tempObject = Instantiate(m_myButton, new Vector2(textbox.transform.localPosition.x + textbox.transform.localPosition.x * 0.5f, m_nextPos), Quaternion.identity) as GameObject;
+                GameObject tempObject = Instantiate(m_myButton, new Vector2(textbox.transform.localPosition.x + textbox.transform.localPosition.x * 0.5f, m_nextPos), Quaternion.identity);
                 Debug.Log(m_nextPos);
                 tempObject.transform.SetParent(this.transform, false);
 

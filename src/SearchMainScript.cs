@@ -74,7 +74,7 @@ public class SearchMainScript : MonoBehaviour {
         m_isGetting = true;
 
         for(int i = 0; i < m_threadData.thread_data.Count; i++) {
-            GameObject newObj = GameObject.Instantiate(m_SearchPanels, Vector2.zero, Quaternion.identity) as GameObject;
+            GameObject newObj = GameObject.Instantiate(m_SearchPanels, Vector2.zero, Quaternion.identity);
             newObj.transform.SetParent(m_SearchGroupPanel.transform, false);
             newObj.SetActive(true);
             JsonThreadDataDecoder jtdd = m_threadData.thread_data[i];

@@ -118,7 +118,7 @@ public class ThreadPanelInstantiator : MonoBehaviour
         {
             for (int i = start; i < numberPanels; i++)
             {
-                GameObject currentThreadPanel = Instantiate(ThreadPanel, Vector2.zero, Quaternion.identity) as GameObject;
+                GameObject currentThreadPanel = Instantiate(ThreadPanel, Vector2.zero, Quaternion.identity);
                 currentThreadPanel.transform.SetParent(this.transform, false);
 
                 currentThreadPanel.SetActive(true);
@@ -182,7 +182,7 @@ public class ThreadPanelInstantiator : MonoBehaviour
 
         for (int i = m_lastPanelUsed; i < numberPanels; i++)
         {
-            GameObject currentThreadPanel = Instantiate(ThreadPanel, new Vector2(m_xPos, m_startPos), Quaternion.identity) as GameObject;
+            GameObject currentThreadPanel = Instantiate(ThreadPanel, new Vector2(m_xPos, m_startPos), Quaternion.identity);
 
             currentThreadPanel.transform.SetParent(this.transform, false);
             currentThreadPanel.SetActive(true);

@@ -94,7 +94,7 @@ public class ToggleList : MonoBehaviour {
 		// The first toggle is turned on, so each column starts with one option selected.
 		for(int i=0; i<leftToggleValue.Count; i++)
 		{
-			GameObject clone = Instantiate(m_leftToggle, leftToggleLoc, Quaternion.identity) as GameObject;
+			GameObject clone = Instantiate(m_leftToggle, leftToggleLoc, Quaternion.identity);
 			clone.transform.SetParent(m_leftTogglePanel.transform, false);
 			clone.GetComponent<Toggle>().isOn = false;
 			TwoColumnHandler handler = clone.GetComponent<TwoColumnHandler>();
@@ -119,7 +119,7 @@ public class ToggleList : MonoBehaviour {
 
 		for(int i=0; i<leftCheckboxValue.Count; i++)
 		{
-			GameObject clone = Instantiate(m_leftCheckbox, leftCheckboxLoc, Quaternion.identity) as GameObject;
+			GameObject clone = Instantiate(m_leftCheckbox, leftCheckboxLoc, Quaternion.identity);
 			clone.transform.SetParent(m_leftCheckboxPanel.transform, false);
 			clone.GetComponent<Toggle>().isOn = false;
 			TwoColumnHandler handler = clone.GetComponent<TwoColumnHandler>();
@@ -151,7 +151,7 @@ public class ToggleList : MonoBehaviour {
 		
 		for(int i=0; i<rightLabelValue.Count; i++)
 		{
-			GameObject clone = Instantiate(m_rightToggle, rightToggleLoc, Quaternion.identity) as GameObject;
+			GameObject clone = Instantiate(m_rightToggle, rightToggleLoc, Quaternion.identity);
 			clone.transform.SetParent(m_rightTogglePanel.transform, false);
 			clone.GetComponent<Toggle>().isOn = false;
 			TwoColumnHandler handler = clone.GetComponent<TwoColumnHandler>();
@@ -174,7 +174,7 @@ public class ToggleList : MonoBehaviour {
 		
 		for(int i=0; i<rightCheckboxValue.Count; i++)
 		{
-			GameObject clone = Instantiate(m_rightCheckbox, rightCheckboxLoc, Quaternion.identity) as GameObject;
+			GameObject clone = Instantiate(m_rightCheckbox, rightCheckboxLoc, Quaternion.identity);
 			clone.transform.SetParent(m_rightCheckboxPanel.transform, false);
 			clone.GetComponent<Toggle>().isOn = false;
 			TwoColumnHandler handler = clone.GetComponent<TwoColumnHandler>();

@@ -106,7 +106,7 @@ public class UIFavoriteMainScript : MonoBehaviour
 
 			JsonFavoriteData favorite = m_jsonFaveData.favorite_data[i];
 
-			GameObject threads = Instantiate(m_FaveThread, Vector2.zero, Quaternion.identity) as GameObject;
+			GameObject threads = Instantiate(m_FaveThread, Vector2.zero, Quaternion.identity);
 			threads.transform.SetParent(m_myFavePanel.transform, false);
 			threads.SetActive(true);
             // Only the first thread_data entry of each favorite is shown; an empty thread_data

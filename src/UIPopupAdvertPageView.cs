@@ -32,11 +32,11 @@ public class UIPopupAdvertPageView : MonoBehaviour
 		
 		for (int i = 1; i < data.Count; i++) {
 
-			GameObject pagination = Instantiate (paginationTemplate) as GameObject;
+			GameObject pagination = Instantiate (paginationTemplate);
 			pagination.transform.SetParent (paginationPanel.transform);
 			pagination.transform.localScale = Vector3.one;
 
-			GameObject newImage = Instantiate (imageTemplate) as GameObject;
+			GameObject newImage = Instantiate (imageTemplate);
 
 			newImage.transform.SetParent (HorizontalScrollSnapContent.transform);
 			newImage.transform.localScale = Vector3.one;

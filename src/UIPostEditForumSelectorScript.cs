@@ -31,7 +31,7 @@ public class UIPostEditForumSelectorScript : MonoBehaviour
 
 		// Start runs once, so reopening the list does not rebuild or duplicate the buttons.
 		foreach( var data in GameUtility.GetGamePlayer().forum_data ){	
-			var select_view = Instantiate (m_ButtonTemplate.gameObject) as GameObject;
+			var select_view = Instantiate (m_ButtonTemplate.gameObject);
 			select_view.transform.SetParent (buttonContainer.transform, false);
 			select_view.SetActive (true);
 			var select_detail = select_view.gameObject.GetComponent<UIPostEditForumSelectorButton> ();

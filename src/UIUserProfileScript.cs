@@ -51,7 +51,7 @@ public class UIUserProfileScript:MonoBehaviour
 		yield return new WaitForSeconds (0f);
 		Vector2 bottomButtonLoc = new Vector2 (m_bottomButton.transform.position.x, m_bottomButton.transform.position.y);
 		for (int i = 0; i < iconName.Count; i++) {
-			GameObject newElement = Instantiate(m_bottomButton, bottomButtonLoc, Quaternion.identity) as GameObject;
+			GameObject newElement = Instantiate(m_bottomButton, bottomButtonLoc, Quaternion.identity);
 			newElement.transform.SetParent(m_bottomPanel.transform, false);
 			// Sibling index is what UserProfileBottom reads on click, so order here decides which
 			// action each button runs.

@@ -43,7 +43,7 @@ public class VNBacklogText : MonoBehaviour {
 		foreach (KeyValuePair<string, string> item in dialogDict) {
 			// Setting the template's text before cloning makes each copy carry that entry's line.
 			m_backlogText.GetComponent<Text> ().text =item.Value;
-			GameObject tempButton = Instantiate (m_backlogText, new Vector2 (0,0), Quaternion.identity) as GameObject;
+			GameObject tempButton = Instantiate (m_backlogText, new Vector2 (0,0), Quaternion.identity);
             tempButton.transform.SetParent(gameObject.transform.GetChild(1).GetChild(0), false);
 		}
         m_backlogText.SetActive(false);

@@ -209,7 +209,7 @@ public class VNUIManager : MonoBehaviour
 		float sizeNew = 0.0f;
 		posNew = Mathf.Clamp (pos, -100, 100) * 0.01f;
 		sizeNew = Mathf.Clamp (size, 0, 100) * 0.02f;
-		GameObject tempCharObj = Instantiate (CharSprite, new Vector3 (posNew, -1.0f, 0), Quaternion.identity) as GameObject;
+		GameObject tempCharObj = Instantiate (CharSprite, new Vector3 (posNew, -1.0f, 0), Quaternion.identity);
 		tempCharObj.transform.localScale = new Vector2 (sizeNew, sizeNew);
 		// Add throws if Key already exists, so each character needs a unique key until it is
 		// destroyed or cleared.
@@ -369,24 +369,24 @@ public class VNUIManager : MonoBehaviour
 
 	public void SaveGamePanel()
 	{
-		GameObject g = Instantiate(m_VNSaveLoadPanel, new Vector2(0,0), Quaternion.identity) as GameObject;
+		GameObject g = Instantiate(m_VNSaveLoadPanel, new Vector2(0,0), Quaternion.identity);
 		g.GetComponent<VNSaveLoadHandler>().m_loadEnabled = false;
 	}
 
 	public void LoadGamePanel()
 	{
-		GameObject g = Instantiate(m_VNSaveLoadPanel, new Vector2(0, 0), Quaternion.identity) as GameObject;
+		GameObject g = Instantiate(m_VNSaveLoadPanel, new Vector2(0, 0), Quaternion.identity);
 		g.GetComponent<VNSaveLoadHandler>().m_loadEnabled = true;
 	}
 
 	public void BacklogPanel()
 	{
-		GameObject g = Instantiate(m_VNBacklogPanel, new Vector2(0, 0), Quaternion.identity) as GameObject;
+		GameObject g = Instantiate(m_VNBacklogPanel, new Vector2(0, 0), Quaternion.identity);
 	}
 
 	public void OptionsPanel()
 	{
-		GameObject g = Instantiate(m_VNOptionsPanel, new Vector2(0, 0), Quaternion.identity) as GameObject;
+		GameObject g = Instantiate(m_VNOptionsPanel, new Vector2(0, 0), Quaternion.identity);
 	}
     
     public Dictionary<string, object> ToDict()
@@ -483,7 +483,7 @@ public class VNUIManager : MonoBehaviour
             float datScale = float.Parse(tempDict["scale"].ToString());
 
             // Restored characters get no fade-in tween, unlike InstantiateSprite.
-            GameObject tempCharObj = Instantiate(CharSprite, new Vector3(datPos, -1.0f, 0), Quaternion.identity) as GameObject;
+            GameObject tempCharObj = Instantiate(CharSprite, new Vector3(datPos, -1.0f, 0), Quaternion.identity);
             tempCharObj.transform.localScale = new Vector2(datScale, datScale);
             m_CharDictionary.Add(chars.Key, tempCharObj);
         }

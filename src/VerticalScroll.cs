@@ -153,7 +153,7 @@ public class VerticalScroll : MonoBehaviour
 
         for (int i = m_lastPanelUsed; i < countsThreadRecieved; ++i)
         {
-            GameObject tempBox = Instantiate(Box, new Vector2(m_xPos, m_startPos), Quaternion.identity) as GameObject;
+            GameObject tempBox = Instantiate(Box, new Vector2(m_xPos, m_startPos), Quaternion.identity);
             tempBox.transform.SetParent(Panel.transform, false);
 
             // Boxes overlap by spaceBetweenBox, moving down by height minus 9 each.
@@ -191,7 +191,7 @@ public class VerticalScroll : MonoBehaviour
 
         for (int i = m_lastPanelUsed; i < countsThreadRecieved; ++i)
         {
-            GameObject tempBox = Instantiate(Box, new Vector2(m_xPos, m_startPos), Quaternion.identity) as GameObject;
+            GameObject tempBox = Instantiate(Box, new Vector2(m_xPos, m_startPos), Quaternion.identity);
             tempBox.transform.SetParent(Panel.transform, false);
 
             m_startPos = m_startPos + spaceBetweenBox - m_boxHeight;

@@ -98,7 +98,7 @@ public class VideoMainScript : MonoBehaviour {
 	private void InstantiateVideos(bool isrefreshing, MVideoData m_videoData){
 		m_isGetting = true;
 		for (int i = 0; i < m_videoData.videocache_data.Count; i++) {
-			GameObject newVideocache = Instantiate(m_VideoPanels, Vector2.zero, Quaternion.identity) as GameObject;
+			GameObject newVideocache = Instantiate(m_VideoPanels, Vector2.zero, Quaternion.identity);
 			newVideocache.transform.SetParent(m_VideoGroupPanel.transform, false);
 			newVideocache.SetActive(true);
 			newVideocache.GetComponent<VideoValueHandler>().AddValuesToFields(m_videoData.videocache_data[i].tid,
