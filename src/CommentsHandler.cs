@@ -97,20 +97,20 @@ public class CommentsHandler : MonoBehaviour
 	/// panels created so far, so page rows land at sibling indices lastIndex..lastIndex+Count-1
 	/// (e.g. 10 shown, 7 new: indices 10..16, then lastIndex becomes 17).
 	/// </summary>
-	private void InstantiateComments(MCommentURLData m_commentData) {
+	private void InstantiateComments(MCommentURLData commentData) {
         m_isGetting = true;
 
-        for (int i = m_lastIndexUsed; i < m_commentData.comment_data.Count + m_lastIndexUsed; i++) {
+        for (int i = m_lastIndexUsed; i < commentData.comment_data.Count + m_lastIndexUsed; i++) {
 
 			GameObject comments = Instantiate(m_CommentPanels, Vector2.zero, Quaternion.identity);
 			comments.transform.SetParent(m_commentGroupPanel.transform, false);
 			comments.SetActive(true);
-			comments.GetComponent<CommentValuesHandler>().UseCommentsData(m_commentData.comment_data[i - m_lastIndexUsed].quote,
-																		  m_commentData.comment_data[i - m_lastIndexUsed].message,
-																		  m_commentData.comment_data[i - m_lastIndexUsed].author,
-																		  m_commentData.comment_data[i - m_lastIndexUsed].date,
-																		  m_commentData.comment_data[i - m_lastIndexUsed].avatar_url,
-                                                                          m_commentData.comment_data[i - m_lastIndexUsed].cid,
+			comments.GetComponent<CommentValuesHandler>().UseCommentsData(commentData.comment_data[i - m_lastIndexUsed].quote,
+																		  commentData.comment_data[i - m_lastIndexUsed].message,
+																		  commentData.comment_data[i - m_lastIndexUsed].author,
+																		  commentData.comment_data[i - m_lastIndexUsed].date,
+																		  commentData.comment_data[i - m_lastIndexUsed].avatar_url,
+                                                                          commentData.comment_data[i - m_lastIndexUsed].cid,
                                                                           true);
             comments.transform.SetSiblingIndex (i);
 
@@ -120,18 +120,18 @@ public class CommentsHandler : MonoBehaviour
 
 			// First authorid seen for a name wins; later comments by the same name do not replace
 			// it.
-			if(!m_authorID.ContainsKey(m_commentData.comment_data[i - m_lastIndexUsed].author)) {
-				m_authorID.Add(m_commentData.comment_data[i - m_lastIndexUsed].author, m_commentData.comment_data[i - m_lastIndexUsed].authorid);
+			if(!m_authorID.ContainsKey(commentData.comment_data[i - m_lastIndexUsed].author)) {
+				m_authorID.Add(commentData.comment_data[i - m_lastIndexUsed].author, commentData.comment_data[i - m_lastIndexUsed].authorid);
 			}
 		}
 
-		m_lastIndexUsed = m_commentData.comment_data.Count + m_lastIndexUsed;
+		m_lastIndexUsed = commentData.comment_data.Count + m_lastIndexUsed;
 
 		m_CommentPanels.SetActive (false);
 
 		// A page shorter than 10 is taken as the last page, so the load-more button is hidden and
 		// Update stops requesting more.
-		if(m_commentData.comment_data.Count < 10) {
+		if(commentData.comment_data.Count < 10) {
 			m_AddCommentsButton.SetActive(false);
 		}
 

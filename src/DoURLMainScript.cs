@@ -114,25 +114,25 @@ public class DoURLMainScript : MonoBehaviour
     /// Appends each entry to the end, keeping the load-more button last; isrefreshing true would
     /// keep the button visible even for a short page.
     /// </summary>
-    private void InstantiateDo(bool isrefreshing, MDoURLData m_doData) {
+    private void InstantiateDo(bool isrefreshing, MDoURLData doData) {
 
         m_DoGroupPanel.SetActive (true);
         m_isGetting = true;
 
-        for (int i = 0; i < m_doData.do_data.Count; i++) {
+        for (int i = 0; i < doData.do_data.Count; i++) {
 
 			GameObject doPanel = Instantiate(m_DoPanels, Vector2.zero, Quaternion.identity);
 			doPanel.transform.SetParent(m_DoGroupPanel.transform, false);
 			doPanel.SetActive (true);
 
-            doPanel.GetComponent<DoUrlHandler>().UseDoData (m_doData.do_data[i].username, m_doData.do_data[i].message, m_doData.do_data[i].dateline, m_doData.do_data[i].avatar_url);
+            doPanel.GetComponent<DoUrlHandler>().UseDoData (doData.do_data[i].username, doData.do_data[i].message, doData.do_data[i].dateline, doData.do_data[i].avatar_url);
 			doPanel.transform.SetAsLastSibling ();
 
             m_AddDoButton.transform.SetAsLastSibling ();
 
             // Fewer than 10 entries is treated as the last page and the load-more button is
             // hidden.
-            if(m_doData.do_data.Count < 10 && !isrefreshing) {
+            if(doData.do_data.Count < 10 && !isrefreshing) {
 				m_AddDoButton.SetActive(false);
 			}
 		}

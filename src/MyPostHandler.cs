@@ -52,25 +52,25 @@ public class MyPostHandler : MonoBehaviour
 
 	}
 
-	public void UsePostText(JsonThreadCommentsData m_data,List<JsonAttachmentData> attachments)
+	public void UsePostText(JsonThreadCommentsData postData,List<JsonAttachmentData> attachments)
 	{
 
-		m_myID = m_data.authorid;
+		m_myID = postData.authorid;
 		m_myAttachment_data = attachments;
-		m_tid = m_data.tid;
-		m_pid = m_data.pid;
+		m_tid = postData.tid;
+		m_pid = postData.pid;
 
-		m_userNameText.GetComponent<Text>().text = m_data.author;
-		m_likesText.GetComponent<Text> ().text = m_data.likes.ToString ();
-		m_dateTimeText.GetComponent<Text>().text = Utilities.FormattedTimeSince(m_data.date, false);
-		BBCodeDocument document = new BBCodeDocument (m_data.message);
+		m_userNameText.GetComponent<Text>().text = postData.author;
+		m_likesText.GetComponent<Text> ().text = postData.likes.ToString ();
+		m_dateTimeText.GetComponent<Text>().text = Utilities.FormattedTimeSince(postData.date, false);
+		BBCodeDocument document = new BBCodeDocument (postData.message);
 
 		FormatDocument (document);
 		// The height is read a moment later so the layout has sized the new children first.
 		Invoke ("AdjustHeight", 0.01f);
 
-		if (m_data.avatar_url != string.Empty) {
-			m_profilePicture.Init (m_data.avatar_url);
+		if (postData.avatar_url != string.Empty) {
+			m_profilePicture.Init (postData.avatar_url);
 		}
 	}
 

@@ -99,41 +99,41 @@ public class MyPostMainScript : MonoBehaviour
 		}
 	}
 
-	void InstantiateMyPost(MThreadCommentsData m_myPostData)
+	void InstantiateMyPost(MThreadCommentsData myPostData)
 	{
 
-		if (m_myPostData.post_data.Count > 0) {
+		if (myPostData.post_data.Count > 0) {
 
 			// i runs over absolute sibling positions. For example, with 10 rows already shown and
 			// 10 new posts, i goes from 10 to 19 and the data index is i minus 10.
-			for (int i = m_lastIndexUsed; i < m_myPostData.post_data.Count + m_lastIndexUsed; i++) {
+			for (int i = m_lastIndexUsed; i < myPostData.post_data.Count + m_lastIndexUsed; i++) {
 
 				GameObject newMyPostPanel = Instantiate (m_myPostPanel, Vector2.zero, Quaternion.identity);
 
 				newMyPostPanel.transform.SetParent (m_postGroupPanel.transform, false);
 				newMyPostPanel.SetActive (true);	
 
-				JsonThreadCommentsData cooked_data = m_myPostData.post_data [i - m_lastIndexUsed];
+				JsonThreadCommentsData cooked_data = myPostData.post_data [i - m_lastIndexUsed];
 				attachment_data = cooked_data.attachment_data;
-				newMyPostPanel.GetComponent<MyPostHandler> ().UsePostText (m_myPostData.post_data [i - m_lastIndexUsed], attachment_data);
+				newMyPostPanel.GetComponent<MyPostHandler> ().UsePostText (myPostData.post_data [i - m_lastIndexUsed], attachment_data);
 
 				newMyPostPanel.transform.SetSiblingIndex (i);
 				m_moreMyPostButton.transform.SetAsLastSibling ();
 			
 				// Only the first id seen for an author name is kept, because names are the lookup
 				// key for GetAuthorID.
-				if (!m_authorID.ContainsKey (m_myPostData.post_data [i - m_lastIndexUsed].author)) {
-					m_authorID.Add (m_myPostData.post_data [i - m_lastIndexUsed].author, m_myPostData.post_data [i - m_lastIndexUsed].authorid);
+				if (!m_authorID.ContainsKey (myPostData.post_data [i - m_lastIndexUsed].author)) {
+					m_authorID.Add (myPostData.post_data [i - m_lastIndexUsed].author, myPostData.post_data [i - m_lastIndexUsed].authorid);
 				}
 			}
 
-			m_lastIndexUsed = m_myPostData.post_data.Count + m_lastIndexUsed;
+			m_lastIndexUsed = myPostData.post_data.Count + m_lastIndexUsed;
 
 			m_myPostPanel.SetActive (false);
 
 			// A page under 10 posts is taken as the last page. A full page re-arms loading only
 			// after 0.2 s.
-			if (m_myPostData.post_data.Count < 10) {
+			if (myPostData.post_data.Count < 10) {
 
 				m_moreMyPostButton.SetActive (false);
 				m_canGetMore = false;

@@ -77,16 +77,16 @@ public class PostPanelInstantiator : MonoBehaviour {
         m_RetryPanel.SetActive(false);
     }
 
-    private void InstantiateComments(MThreadCommentsData m_threadCD) {
+    private void InstantiateComments(MThreadCommentsData commentsData) {
         m_isGetting = true;
-        for (int i = 0; i < m_threadCD.post_data.Count; i++)
+        for (int i = 0; i < commentsData.post_data.Count; i++)
         {
             GameObject newObj = GameObject.Instantiate(m_PostPanels, Vector2.zero, Quaternion.identity);
             newObj.transform.SetParent(m_postGroupPanel.transform, false);
             newObj.SetActive(true);
-            JsonThreadCommentsData jtcd = m_threadCD.post_data[i];
+            JsonThreadCommentsData jtcd = commentsData.post_data[i];
             attachment_data = jtcd.attachment_data;
-            newObj.GetComponent<PostValuesHandler>().UsePostText(m_threadCD.post_data[i], attachment_data, m_tid);
+            newObj.GetComponent<PostValuesHandler>().UsePostText(commentsData.post_data[i], attachment_data, m_tid);
 
             //Toggle the location of add comments after the thread instantiation.
             newObj.transform.SetAsLastSibling();
@@ -94,15 +94,15 @@ public class PostPanelInstantiator : MonoBehaviour {
 
             // Each author's id is stored once, under the first name seen, and GetAuthorID uses
             // this map to open profiles.
-            if (!m_authorID.ContainsKey(m_threadCD.post_data[i - m_lastIndexUsed].author))
+            if (!m_authorID.ContainsKey(commentsData.post_data[i - m_lastIndexUsed].author))
             { 
-                m_authorID.Add(m_threadCD.post_data[i].author, m_threadCD.post_data[i].authorid);
+                m_authorID.Add(commentsData.post_data[i].author, commentsData.post_data[i].authorid);
             }
         }
 
         // A page under 10 comments is final: the button hides and m_isGetting stays true, so
         // Update never asks for more.
-        if (m_threadCD.post_data.Count < GameConstants.update_postLimit)
+        if (commentsData.post_data.Count < GameConstants.update_postLimit)
         {
             m_AddCommentsButton.SetActive(false);
             m_isGetting = true;

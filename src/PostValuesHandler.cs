@@ -38,29 +38,29 @@ public class PostValuesHandler : MonoBehaviour
     {
         
     }
-    public void UsePostText(JsonThreadCommentsData m_data, List<JsonAttachmentData> attachments, int tid)
+    public void UsePostText(JsonThreadCommentsData postData, List<JsonAttachmentData> attachments, int tid)
     {
-        m_myID = m_data.authorid;
+        m_myID = postData.authorid;
         m_myAttachment_data = attachments;
         m_tid = tid;
-        m_pid = m_data.pid;
+        m_pid = postData.pid;
 
         // Text fields are looked up through GetComponent each time, so the serialized objects must
         // carry a Text component.
-        m_userNameText.GetComponent<Text>().text = m_data.author;
-        m_likesText.GetComponent<Text>().text = m_data.likes.ToString();
-        m_dateTimeText.GetComponent<Text>().text = Utilities.FormattedTimeSince(m_data.date, false);
+        m_userNameText.GetComponent<Text>().text = postData.author;
+        m_likesText.GetComponent<Text>().text = postData.likes.ToString();
+        m_dateTimeText.GetComponent<Text>().text = Utilities.FormattedTimeSince(postData.date, false);
         // The message is parsed as markup and turned into alternating text and image children
         // under m_textPanels, in document order.
-        BBCodeDocument doc = new BBCodeDocument(m_data.message);
+        BBCodeDocument doc = new BBCodeDocument(postData.message);
         FormatDocument(doc);
         // The height is computed a moment later so layout has sized the new text and image panels
         // first.
         Invoke("AdjustHeight", 0.01f);
 
-        if (m_data.avatar_url != string.Empty)
+        if (postData.avatar_url != string.Empty)
         {
-            m_profilePicture.Init(m_data.avatar_url);
+            m_profilePicture.Init(postData.avatar_url);
         }
     }
     public void AdjustHeight()

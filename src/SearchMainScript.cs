@@ -67,17 +67,17 @@ public class SearchMainScript : MonoBehaviour {
         m_RetryPanel.SetActive(false);
     }
 
-    private void InstantiateSearch(MThreadData m_threadData) {
+    private void InstantiateSearch(MThreadData threadData) {
         m_SearchGroupPanel.SetActive(true);
         // Loading stays blocked while panels are built, and is reopened 0.2 seconds later by
         // DelayFlagChange.
         m_isGetting = true;
 
-        for(int i = 0; i < m_threadData.thread_data.Count; i++) {
+        for(int i = 0; i < threadData.thread_data.Count; i++) {
             GameObject newObj = GameObject.Instantiate(m_SearchPanels, Vector2.zero, Quaternion.identity);
             newObj.transform.SetParent(m_SearchGroupPanel.transform, false);
             newObj.SetActive(true);
-            JsonThreadDataDecoder jtdd = m_threadData.thread_data[i];
+            JsonThreadDataDecoder jtdd = threadData.thread_data[i];
             newObj.GetComponent<ThreadButtonHandler>().Init(jtdd.tid, jtdd.image, jtdd.subject, jtdd.message, jtdd.views.ToString());
 
             newObj.transform.SetAsLastSibling();
@@ -88,7 +88,7 @@ public class SearchMainScript : MonoBehaviour {
         }
         m_AddSearchButton.SetActive(true);
         // A page of fewer than 10 results counts as the last page, so the more button is hidden.
-        if (m_threadData.thread_data.Count < GameConstants.thread_Limit)
+        if (threadData.thread_data.Count < GameConstants.thread_Limit)
         {
             m_AddSearchButton.SetActive(false);
         }

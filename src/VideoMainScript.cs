@@ -95,18 +95,18 @@ public class VideoMainScript : MonoBehaviour {
 	/// Adds one panel per entry; refresh results go to the top in received order, paged results go
 	/// to the end, with the add-more button kept last.
 	/// </summary>
-	private void InstantiateVideos(bool isrefreshing, MVideoData m_videoData){
+	private void InstantiateVideos(bool isrefreshing, MVideoData videoData){
 		m_isGetting = true;
-		for (int i = 0; i < m_videoData.videocache_data.Count; i++) {
+		for (int i = 0; i < videoData.videocache_data.Count; i++) {
 			GameObject newVideocache = Instantiate(m_VideoPanels, Vector2.zero, Quaternion.identity);
 			newVideocache.transform.SetParent(m_VideoGroupPanel.transform, false);
 			newVideocache.SetActive(true);
-			newVideocache.GetComponent<VideoValueHandler>().AddValuesToFields(m_videoData.videocache_data[i].tid,
-				                                                              m_videoData.videocache_data[i].author,
-				                                                              m_videoData.videocache_data[i].subject, 
-				                                                              m_videoData.videocache_data[i].vid, 
-				                                                              m_videoData.videocache_data[i].video_url,
-				                                                              m_videoData.videocache_data[i].image_url);
+			newVideocache.GetComponent<VideoValueHandler>().AddValuesToFields(videoData.videocache_data[i].tid,
+				                                                              videoData.videocache_data[i].author,
+				                                                              videoData.videocache_data[i].subject, 
+				                                                              videoData.videocache_data[i].vid, 
+				                                                              videoData.videocache_data[i].video_url,
+				                                                              videoData.videocache_data[i].image_url);
 			if (!isrefreshing) {
 				newVideocache.transform.SetAsLastSibling ();
 			} else {
@@ -115,7 +115,7 @@ public class VideoMainScript : MonoBehaviour {
 				m_AddVideoButton.transform.SetAsLastSibling ();
 
 			// Fewer than 10 items in a page is taken as the end of the list, so paging stops.
-			if (m_videoData.videocache_data.Count < GameConstants.video_limit && !isrefreshing) {
+			if (videoData.videocache_data.Count < GameConstants.video_limit && !isrefreshing) {
 				m_AddVideoButton.SetActive(false);
 			}
 
