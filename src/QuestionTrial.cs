@@ -84,8 +84,8 @@ public class QuestionTrial : MonoBehaviour {
         // choices and a 40-high button, m_startpos is 40 and the buttons land at 40, 0 and -40.
         m_startpos = (m_numberofchoices - 1) * (buttontrans.sizeDelta.y/2); //mid Number
 
-        Text m_textbox = textbox.GetComponent<Text>();
-        m_textbox.text = question;
+        Text questionText = textbox.GetComponent<Text>();
+        questionText.text = question;
 
         //Add Choices Here:
        
